@@ -1,4 +1,3 @@
-using Doozy.Engine.UI.Animation;
 using DorlaRia;
 using DorlaRia.API;
 using UnityEngine;

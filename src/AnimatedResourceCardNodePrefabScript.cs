@@ -1,6 +1,5 @@
 using System;
 using DorlaRia;
-using Doozy.Engine.UI.Animation;
 using TMPro;
 using UnityEngine;
 

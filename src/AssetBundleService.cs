@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using AssetBundles;
 using JetBrains.Annotations;
-using JP.Config;
 using UnityEngine;
 using UnityEngine.Networking;
 

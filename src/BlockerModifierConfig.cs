@@ -1,5 +1,4 @@
 using FullInspector;
-using FullSerializer;
 
 namespace DorlaRia
 {

@@ -1,4 +1,3 @@
-using SilentOrbit.ProtocolBuffers;
 
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using FullInspector;
-using FullSerializer;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using MicroLibrary;
 using UnityEngine;
 using UnityEngine.UI;
 using Alsanor.Foundation;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using UniRx;
 using System;
 using System.Linq;
 using DG.Tweening;

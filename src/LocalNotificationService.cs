@@ -1,6 +1,5 @@
 using PathologicalGames;
 using System;
-using UniRx;
 using UnityEngine;
 using VoxelBusters.NativePlugins;
 

@@ -2,7 +2,6 @@ namespace DorlaRia
 {
     using System;
     using System.Collections.Generic;
-    using FullSerializer;
     using UnityEngine;
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Doozy.Engine;
 using DorlaRia;
 using DG.Tweening;
 using Facebook.Unity;

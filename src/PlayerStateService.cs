@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using FullSerializer;
-using Prime31;
 using Promises;
 using DorlaRia.API;
 using Alsanor.Services.KeyValueStore;

@@ -1,6 +1,5 @@
 using Alsanor.Foundation.Json;
 using System.Collections.Generic;
-using MicroLibrary;
 
 namespace DorlaRia
 {

@@ -1,5 +1,4 @@
 using System;
-using DorlaRia.Trololol;
 using UnityEngine;
 
 namespace DorlaRia.API

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DorlaRia.Trololol;
 using UnityEngine;
 
 namespace DorlaRia.API

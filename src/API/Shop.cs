@@ -1,4 +1,3 @@
-using Substance.Game;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Substance.Game;
 using UnityEngine;
 
 namespace DorlaRia.API
