@@ -16,7 +16,7 @@ public class AndroidBackButtonController : MonoBehaviour {
 				_showPopup = true;
 				var config = new SmallInfoPopupConfig("Quit Game?", "Do you want to quit the game?", "ui.losing.button.tryAgainAnswerYes", () => QuitGame(), "ui.losing.button.tryAgainAnswerNo", () => ClosePopup(), null, true);
 				config.ShowOnTopLayer = true;
-				ServiceLocator.Get<ISceneLoadService>().Push<SmallInfoPopupConfig>(SceneState.SmallInfoPopup, config, null);
+				ServiceLocator.Get<ISceneLoadService>().Push(SceneState.SmallInfoPopup, config, null);
 			} else if(!ServiceLocator.Get<ISceneLoadService>().IsTopState(SceneState.Pause) && ServiceLocator.Get<ILevelPlayService>().IsPlaying) {
 				ServiceLocator.Get<IAudioService>().PlaySFX(AudioConfig.SFX_UI_BUTTON_QUIT, 1f, 0, false);
 				ServiceLocator.Get<ISceneLoadService>().Push(SceneState.Pause, true, null);

@@ -284,7 +284,7 @@ namespace DorlaRia
 				// Cancelled first so that a repeated Setup never leaves two repeating ticks.
 				ServiceLocator.Get<IScheduler>().CancelAction(_tickingActionID);
 				// Only scheduled if unlocked at Setup; a node locked then never ticks.
-				_tickingActionID = ServiceLocator.Get<IScheduler>().ScheduleAction(UpdateProgress, FACTORY_NODE_UPDATE_DELAY, repeating: true);
+				_tickingActionID = ServiceLocator.Get<IScheduler>().ScheduleAction(UpdateProgress, FACTORY_NODE_UPDATE_DELAY, recurring: true);
 			}
 		}
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using DG.Tweening;
 
-using DorlaRia.Localization;
 
 using UnityEngine;
 using UnityEngine.UI;

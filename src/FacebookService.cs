@@ -7,7 +7,7 @@ using Alsanor.Lambda.Control;
 using Alsanor.Lambda.Storage;
 using Alsanor.Lambda.Network;
 using Promises;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 using Alsanor.Services.KeyValueStore;
 using Alsanor.Foundation.Json;
 using Alsanor.Tracking;

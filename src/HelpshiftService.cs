@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 using Alsanor.Lambda.Storage;
 
 namespace DorlaRia

@@ -44,7 +44,7 @@ namespace DorlaRia
         /// </summary>
         void SaveState(bool updateProgress = true, bool sync = false);
         void QuitLevel(LevelPlayStats stats);
-        void FinishedLevel(LevelPlayOutcome outcome, int score, int movesLimit, int movesLeft);
+        void FinishedLevel(LevelPlayOutcome outcome, int score, int max, int movesRemaining);
         void ResetPlayerState(bool onlyClear = false, bool prioritizeInMerge = true);
         void ResetCurrentWorldProgress(IEnumerable<MapBranchConfig> branchesUsedInCurrentWorld);
         void ReplacePlayerState(PlayerState playerState);

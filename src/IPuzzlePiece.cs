@@ -73,7 +73,7 @@ namespace DorlaRia
         /// <summary>
         /// Unlike Touch and Hold, this takes a delay and gives it no default.
         /// </summary>
-        void PrepareForExplosion(bool prepared, float delay);
+        void PrepareForExplosion(bool prepared, float delay = 0f);
         void Dim(bool dimmed);
         void SetDimPower(float power);
 

@@ -1,4 +1,4 @@
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 
 namespace DorlaRia
 {

@@ -13,15 +13,15 @@ namespace DorlaRia
 
         bool ShouldLoadStartScreen { get; set; }
 
-        void Push(string name, object param, Action onPushComplete = null);
+        void Push(string name, object param = null, Action onPushComplete = null);
 
-        void Pop(bool destroyPoppedView = false, Action onHide = null);
+        void Pop(bool pushTransitionClearance = false, Action callback = null);
 
         /// <summary>
         /// pushFirst defaults to true and decides whether the new scene goes on before the old top
         /// is popped.
         /// </summary>
-        void ReplaceTopWith(string name, object param, bool pushFirst = true, bool destroyPoppedView = false,
+        void ReplaceTopWith(string name, object param = null, bool pushFirst = true, bool destroyPoppedView = false,
             Action onReplaceFinish = null);
 
         SceneState Peek();

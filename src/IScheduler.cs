@@ -13,7 +13,7 @@ namespace DorlaRia
         /// Returns the ID that CancelAction takes. timeLeft uses the same unit as Update's
         /// deltaTime.
         /// </summary>
-        int ScheduleAction(Action action, float timeLeft, bool recurring, Action onCancel = null);
+        int ScheduleAction(Action action, float timeLeft, bool recurring = false, Action onCancel = null);
 
         void CancelAllActions();
         void CancelAction(int ID);

@@ -6,7 +6,7 @@ using Promises;
 using Alsanor.Foundation.Json;
 using Alsanor.Services.Identity;
 using Alsanor.Services.KeyValueStore;
-using Alsanor.Services.SBS;
+using static Alsanor.Services.SBS;
 
 namespace DorlaRia
 {

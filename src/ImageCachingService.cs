@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.IO;
 using System.Collections.Generic;
-using Alsanor.ThreadSafe.Unity3D;
+using Alsanor.ThreadSafe; using static Alsanor.ThreadSafe.Unity3D;
 
 namespace DorlaRia
 {

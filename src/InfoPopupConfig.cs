@@ -36,9 +36,9 @@ namespace DorlaRia
         }
 
         public InfoPopupConfig(string popupTitle, string textBody, bool showCloseButton, 
-            string firstButtonLabel, Action onFirstButtonTap, string secondButtonLabel, 
-            Action onSecondButtonTap, MetaStateTrackingData metaStateTrackingData,
-			InfoPopupHeader header, NodeModel node = null) : this(popupTitle, textBody, metaStateTrackingData, header, node) {
+            string firstButtonLabel, Action onFirstButtonTap = null, string secondButtonLabel = null, 
+            Action onSecondButtonTap = null, MetaStateTrackingData metaStateTrackingData = null,
+			InfoPopupHeader header = InfoPopupHeader.None, NodeModel node = null) : this(popupTitle, textBody, metaStateTrackingData, header, node) {
             
             CloseButtonShown = showCloseButton;
             FirstButtonLabel = firstButtonLabel;

@@ -218,7 +218,7 @@ namespace DorlaRia
 				// find closest highlighted piece to cursor and use as distance
 				float nearestPieceDistance = float.MaxValue;
 				foreach (var piece in _levelPlayModel.HighlightedPieces) {
-					var distance = Vec2.Distance (piece.CachedTransform.position, position);
+					var distance = (float)Vec2.Distance (piece.CachedTransform.position, position);
 					nearestPieceDistance = Mathf.Min (nearestPieceDistance, distance);
 				}
 				// With no highlighted pieces the distance stays at float.MaxValue, so the move is

@@ -31,6 +31,20 @@ namespace DorlaRia {
             Alsanor.Services.ErrorAnalytics.Assert.Fatal(condition, message);
 		}
 
+		/// <summary>
+		/// The message is a format filled with args; with no args it is used as it is.
+		/// </summary>
+		public static void Assert (bool condition, string format, params object[] args){
+			Assert(condition, (args == null || args.Length == 0) ? format : string.Format(format, args));
+		}
+
+		/// <summary>
+		/// Asserts that a serialized field of owner is set.
+		/// </summary>
+		public static void ValidatePropertyAsserted (Object owner, Object property, [System.Runtime.CompilerServices.CallerArgumentExpression("property")] string propertyName = null){
+			Assert(property != null, "'{0}.{1}': Must be set!", owner.GetType().Name, propertyName);
+		}
+
 		public static void AddBreadcrumb (string message){
             Log.InfoBreadcrumb(message);
 			Debug.Log (message);

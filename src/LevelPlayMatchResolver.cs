@@ -147,7 +147,7 @@ namespace DorlaRia
 						piece.Radius + _maxNeighbourDistanceFromEdge,
 						(startingPiece, neighbourPiece) =>
 							startingPiece != neighbourPiece
-							&& neighbourPiece.PersistentState.Type == PieceType.Jelly
+							&& neighbourPiece.PersistentState.Type == PuzzlePieceType.Jelly
 							&& neighbourPiece.PersistentState.CanChangeColor);
 					// Only the first piece with enough recolourable jelly neighbours is used. This
 					// scans dead or alive jellies, unlike HasMatches.

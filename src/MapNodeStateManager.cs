@@ -174,7 +174,7 @@ namespace DorlaRia
         /// <summary>
         /// Unlocks the area's root and opens the chain up to its first monument.
         /// </summary>
-        public void TryUnlockArea(int areaID, bool hilightChange)
+        public void TryUnlockArea(int areaID, bool hilightChange = false)
         {
             Option<AreaModel> maybeArea = _cache.GetAreaModel(areaID);
             if (maybeArea.HasValue)

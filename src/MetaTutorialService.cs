@@ -314,7 +314,7 @@ namespace DorlaRia
 
 		private void TrackFunnel(MetaTutorialStepConfig stepData)
 		{
-			if (stepData.FunnelStep != TrackedFunnel.None)
+			if (stepData.FunnelStep != FunnelStep.None)
 			{
 				ServiceLocator.Get<ITrackingService>().TrackFunnel(stepData.FunnelStep);
 			}

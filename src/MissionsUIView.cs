@@ -105,12 +105,12 @@ namespace DorlaRia
 				bool success = API.Missions.TryClaimRewardsForMission(element.MissionId);
 				if (success)
 				{
-					API.Animation.FlyResourceFrom(missionState.Definition.Reward, element.transform.position, null, null, duration: 1.5f, rndDelay: 0.2f);
+					API.Animation.FlyResourceFrom(missionState.Definition.Reward, element.transform.position, null, null, duration: 1.5f, delay: 0.2f);
 					// Removing the row unsubscribes it, so a pooled row that is spawned again does
 					// not get a second handler.
 					RemoveUIListElement(element);
 					ServiceLocator.Get<IMissionService>().NotifyUIOnMissionClaimed();
-					API.UIUpdates.UpdateMapHUD(animated: true);
+					API.UIUpdates.UpdateMapHUD(animate: true);
 					ResetScroll();
 					Debug.Log($"Claimed mission: {element.MissionId}");
 				}

@@ -297,7 +297,7 @@ namespace DorlaRia
 
         public Option<int> GetHighScore(string branchName, int index)
         {
-            var state = NodeStates.GetState(branchName, index);
+            var state = NodeStates.GetAnyState(branchName, index);
             if (state.LevelState != null)
             {
                 return Option.Create(state.LevelState.HighScore);

@@ -184,7 +184,7 @@ namespace DorlaRia
 				var node = ServiceLocator.Get<IMapService>().SelectedNode;
 				JPDebug.Assert( node != null && node.NodeConfig.factoryNode != null, "PlayerStateService: Built factory but node no longer selected wtf." );
 
-				ServiceLocator.Get<ITrackingService>().TrackSpendingOnFactory( new NodePath( node.BranchName, node.Index ), node.NodeConfig.factoryNode );
+				ServiceLocator.Get<ITrackingService>().TrackSpendingOnFactory( new NodePath( node.BranchName, node.Index ), node.NodeConfig.factoryNode, 0 );
 			}
 
 			OnPlayerStateLevelFinishUpdate();

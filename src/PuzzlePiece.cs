@@ -366,7 +366,7 @@ namespace DorlaRia
             return 0f;
         }
 
-        public void PrepareForExplosion(bool prepared, float delay)
+        public void PrepareForExplosion(bool prepared, float delay = 0f)
         {
             InvokeActionWithDelay(() => DoPrepareForExplosion(prepared), "PrepForExplosion", delay);
         }

@@ -7,7 +7,7 @@ using Alsanor.Lambda.Control.Monad;
 using Alsanor.ScreenFlowService;
 using Alsanor.Services;
 using Alsanor.Services.Identity;
-using Alsanor.ThreadSafe.Unity3D;
+using static Alsanor.ThreadSafe.Unity3D;
 
 namespace DorlaRia
 {

@@ -19,7 +19,7 @@ namespace DorlaRia
 		private void Start()
 		{
 			// The meta game loads only once lifecycle init reports success.
-			API.LifeCycle.Initialize(reInitializing: false, initSuccess: StartLoadingMetaGame);
+			API.LifeCycle.Initialize(false, StartLoadingMetaGame);
 
 			ServiceLocator.Get<ISceneLoadService>().ShouldLoadStartScreen = true;
 		}
@@ -27,7 +27,7 @@ namespace DorlaRia
 		private void StartLoadingMetaGame()
 		{
 			Action initialWorldLoadingComplete = OnInitialLoadingComplete;
-			API.LifeCycle.LoadMetaGame(errorMessage => API.Worlds.ShowWorldInitErrorPopup(errorMessage), initialWorldLoadingComplete: initialWorldLoadingComplete);
+			API.LifeCycle.LoadMetaGame(errorMessage => API.Worlds.ShowWorldInitErrorPopup(errorMessage), onSceneLoadingComplete: initialWorldLoadingComplete);
 		}
 
 		private void OnInitialLoadingComplete()
@@ -45,7 +45,7 @@ namespace DorlaRia
 		{
 			ServiceLocator.Get<IAudioService>().StopMusic(0.05f);
 
-			ServiceLocator.Get<ISceneLoadService>().Push(API.Worlds.GetCurrentWorldSceneName(), postLoadScreenCallback: ReloadGame);
+			ServiceLocator.Get<ISceneLoadService>().Push(API.Worlds.GetCurrentWorldSceneName(), onPushComplete: ReloadGame);
 		}
 
 		private void ReloadGame()

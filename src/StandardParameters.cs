@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Alsanor.Tracking.Parameters;
+using DorlaRia;
 
 public class StandardParameters : IParameterProvider {
     int? _configVersion;

@@ -55,7 +55,7 @@ namespace DorlaRia {
 
         void TrackMetaState (string id, string type, string state, string action, List<Resource> deltas = null);
 
-        void TrackPaymentFunnel (BuyHardCurrencyFlowTrackingData trackingData, string step, string transactionId, string message);
+        void TrackPaymentFunnel (BuyHardCurrencyFlowTrackingData trackingData, string step, string transactionId = null, string message = null);
 
         void TrackFunnel (FunnelStep step);
 
@@ -109,7 +109,7 @@ namespace DorlaRia {
             // Known exception: The reference to MissionState leads the JSON converter to
             // want to store the whole mission state (which is unnecessary).
             [JsonIgnore]
-            public MissionState showMissionState = null;
+            public MissionState? showMissionState = null;
         }
 
         // private constants and properties
@@ -317,7 +317,7 @@ namespace DorlaRia {
         private static void AddObjectiveStats (List<IObjective> objectives, Dictionary<string, object> data) {
             int objectiveCounter = 1;
             foreach (IObjective objective in objectives) {
-                if (objective.ObjectiveConfigType == ObjectiveType.Score) {
+                if (objective.ObjectiveConfigType == ObjectiveConfigType.Score) {
                     data.Add ("sc_t", objective.CurrentStatus.TargetAmount);
                     data.Add ("sc_p", objective.CurrentStatus.CurrentAmount);
                 } else {
@@ -622,11 +622,11 @@ namespace DorlaRia {
             // The flag is set only when the mission shown most recently points at this exact node
             // path.
             var showMission = _persistentData.showMissionState != null
-                && _persistentData.showMissionState.NodePath.Equals(new NodePath(nodeModel));
+                && _persistentData.showMissionState.Value.NodePath.Equals(new NodePath(nodeModel));
             
             data.Add("m_sm", showMission);
             if(showMission)
-                data.Add("m_id", _persistentData.showMissionState.Id.GetHashCode());
+                data.Add("m_id", _persistentData.showMissionState.Value.Id.GetHashCode());
         }
         
         private TrackingEnvironment GetTrackingEnvironment()

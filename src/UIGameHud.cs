@@ -321,7 +321,7 @@ namespace DorlaRia
             foreach (IObjective objective in objectives) {
                 if (!(objective is ScoreObjective) && !(objective is MovesObjective)) {
                     UIObjectiveDisplay objDisplay = UIObjectives[row];
-                    objDisplay.ConfigureObjective(objective, animateObjective: true);
+                    objDisplay.ConfigureObjective(objective, true);
                     row++;
                 }
             }

@@ -11,7 +11,7 @@ namespace DorlaRia
         public readonly bool ShouldTween;
         public readonly float Scale;
 
-        public SpotlightConfig(RectTransform rect, bool shouldTween, float scale)
+        public SpotlightConfig(RectTransform rect, bool shouldTween, float scale = 1f)
         {
             Rect = rect;
             ShouldTween = shouldTween;

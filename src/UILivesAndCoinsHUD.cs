@@ -43,7 +43,7 @@ namespace DorlaRia
             this.CoinsView.gameObject.SetActive(showCoinsView);
         }
 
-        public void ActivateButtons(bool livesState, bool coinsState)
+        public void ActivateButtons(bool livesState, bool coinsState = false)
         {
             this.LivesView.ActivateBuyMoreButton(livesState);
             this.CoinsView.ActivateBuyMoreButton(coinsState);

@@ -62,7 +62,7 @@ namespace DorlaRia
             IPlayerStateService playerState = ServiceLocator.Get<IPlayerStateService>();
             int currentLives = playerState.GetLivesAmount();
 
-            Option<DateTime?> nextLivesUpdateDateSeconds = playerState.GetLivesSecondsUntilRenew();
+            Option<int> nextLivesUpdateDateSeconds = playerState.GetLivesSecondsUntilRenew();
             // No renew time means lives no longer need refilling, so the shop asks to close.
             if (!nextLivesUpdateDateSeconds.HasValue)
             {

@@ -110,7 +110,7 @@ namespace DorlaRia.API
 			return FlyResource(resource, sourceWorldCoords, to, parent, onFinished, duration, delay);
 		}
 
-		public static Sequence FlyResource(Resource resource, Vector3 from, Vector3 to, Transform parent, Action onFinished, float duration, float delay)
+		public static Sequence FlyResource(Resource resource, Vector3 from, Vector3 to, Transform parent, Action onFinished, float duration = 1.5f, float delay = 0.2f)
 		{
 			Vector3 mid = to + (from - to)/2f;
 			Vector3 mid2 = new Vector3(to.x, from.y, 0f);
@@ -123,7 +123,7 @@ namespace DorlaRia.API
 			{
 				Transform token = PoolManager.Pools["MapPool"].Spawn("ResourceType" + resource.type, from, Quaternion.identity);
 				token.position = from;
-				float scaleFactor = resource.type == Resources.Type.Preferred ? 1.5f : 1.2f;
+				float scaleFactor = resource.type == ResourceType.HardCurrency ? 1.5f : 1.2f;
 				token.localScale = new Vector3(scaleFactor, scaleFactor);
 				token.SetParent(parent);
 				result.Insert(0, token

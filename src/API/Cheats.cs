@@ -20,10 +20,10 @@ namespace DorlaRia.API
 			var node = ServiceLocator.Get<IMapService>().SelectLastUnlockedLevel();
 			if (node.NodeConfig.Type == MapNodeType.Level && node.State.LevelState.LastTierFinished < 1)
 			{
-				ServiceLocator.Get<IPlayerStateService>().FinishedLevel(LevelPlayOutcome.Win, tier: 1, max: 10, movesRemaining: 2);
+				ServiceLocator.Get<IPlayerStateService>().FinishedLevel(LevelPlayOutcome.Win, score: 1, max: 10, movesRemaining: 2);
 			}
 			ServiceLocator.Get<IMapService>().RefreshView();
-			UIUpdates.UpdateMapHUD(false, () => UIUpdates.UpdateMetaGameScene(refreshActions: false, snapToSelectedArea: false));
+			UIUpdates.UpdateMapHUD(false, () => UIUpdates.UpdateMetaGameScene(enableAutoplay: false));
 			ServiceLocator.Get<IMetaTutorialService>().Resume();
 #endif
 		}
@@ -34,7 +34,7 @@ namespace DorlaRia.API
 			int worldIDToLoad = ServiceLocator.Get<IPlayerStateService>().LastPlayedWorldID;
 			ServiceLocator.Get<ITrackingService>().ResetPersistantData();
 			ServiceLocator.Get<IPlayerStateService>().ResetPlayerState(false, true);
-			ServiceLocator.Get<IPlayerStateService>().SaveState(silently: false, fullSave: false);
+			ServiceLocator.Get<IPlayerStateService>().SaveState(sync: false);
 			if (worldIDToLoad == 1)
 			{
 				ReinitMapWithCurrentWorld();
@@ -42,7 +42,7 @@ namespace DorlaRia.API
 			else
 			{
 				ServiceLocator.Get<IPlayerStateService>().LastPlayedWorldID = worldIDToLoad;
-				Worlds.TryLoadWorldOrShowErrorPopup(1);
+				Worlds.TryLoadWorldOrShowErrorPopup(1, -1, null, null, null);
 			}
 			#endif
 		}
@@ -52,7 +52,7 @@ namespace DorlaRia.API
 			Init.InitializeMapService();
 			ServiceLocator.Get<IMapService>().SelectLastUnlockedLevel();
 			ServiceLocator.Get<IMapService>().RefreshView();
-			UIUpdates.UpdateMapHUD(false, () => UIUpdates.UpdateMetaGameScene(refreshActions: false, snapToSelectedArea: true));
+			UIUpdates.UpdateMapHUD(false, () => UIUpdates.UpdateMetaGameScene(enableAutoplay: false));
 		}
 
 		public static void CheatResetCurrentWorldProgress()
@@ -62,7 +62,7 @@ namespace DorlaRia.API
 			ServiceLocator.Get<ITrackingService>().ResetPersistantData();
 			IEnumerable<MapBranchConfig> mapBranchData = ServiceLocator.Get<IConfigService>().AllCachedBranches;
 			ServiceLocator.Get<IPlayerStateService>().ResetCurrentWorldProgress(mapBranchData);
-			ServiceLocator.Get<IPlayerStateService>().SaveState(silently: false, fullSave: false);
+			ServiceLocator.Get<IPlayerStateService>().SaveState(sync: false);
 
 			ReinitMapWithCurrentWorld();
 
@@ -86,10 +86,10 @@ namespace DorlaRia.API
 			ServiceLocator.Get<IMapService>()
 				.SelectLastUnlockedLevel(); //----- Needed for proper state with LastPlayedLEvel(tryPlay... etc.)
 			ServiceLocator.Get<IMapService>().SelectLastUnlockedArea(); //----- Update selected area
-			ServiceLocator.Get<IPlayerStateService>().FinishedLevel(LevelPlayOutcome.Win, tier: 1, max: 10, movesRemaining: 2);
+			ServiceLocator.Get<IPlayerStateService>().FinishedLevel(LevelPlayOutcome.Win, score: 1, max: 10, movesRemaining: 2);
 			ServiceLocator.Get<IMapService>().RefreshView();
-			ServiceLocator.Get<IPlayerStateService>().SaveState(silently: true, fullSave: false);
-			UIUpdates.UpdateMapHUD(false, () => UIUpdates.UpdateMetaGameScene(refreshActions: false, snapToSelectedArea: true));
+			ServiceLocator.Get<IPlayerStateService>().SaveState(sync: false);
+			UIUpdates.UpdateMapHUD(false, () => UIUpdates.UpdateMetaGameScene(enableAutoplay: false));
 		}
 
 		static void UnlockAllInArea(AreaModel area)

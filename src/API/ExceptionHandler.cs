@@ -37,7 +37,7 @@ namespace DorlaRia.API
 			}
 			if (ServiceLocator.Has<IScheduler>())
 			{
-				ServiceLocator.Get<IScheduler>().Cleanup();
+				ServiceLocator.Get<IScheduler>().Cleanup(true);
 			}
 			if (MonoSingletons.Has<TouchController>())
 			{
@@ -86,7 +86,8 @@ namespace DorlaRia.API
 		{
 			if (ServiceLocator.Has<IPlayerStateService>())
 			{
-				ServiceLocator.Get<IPlayerStateService>().ResetPlayerState(saveToDisk: true, supressEventFire: true);
+				ServiceLocator.Get<IPlayerStateService>().ResetPlayerState(onlyClear: true);
+				ServiceLocator.Get<IPlayerStateService>().SaveState(false);
 			}
 		}
 	}

@@ -66,7 +66,7 @@ namespace DorlaRia.API
 			ServiceLocator.Get<ITrackingService>().TrackSpendingOnFactory(new NodePath(node.BranchName, node.Index), node.NodeConfig.factoryNode, node.State.FactoryState.CurrentTier);
 			ServiceLocator.Get<IAudioService>().PlaySFX(AudioConfig.SFX_REBUILD_FACTORY);
 			// The meta scene refreshes only in the HUD update callback.
-			UIUpdates.UpdateMapHUD(true, () => UIUpdates.UpdateMetaGameScene(refreshActions: false));
+			UIUpdates.UpdateMapHUD(true, () => UIUpdates.UpdateMetaGameScene(enableAutoplay: false));
 		}
 
 		public static void BuildSelectedFactory()
@@ -79,7 +79,7 @@ namespace DorlaRia.API
 		{
 			ServiceLocator.Get<IMapService>().BuildFactory(areaID, branchName, index);
 			// A silent, non-full save straight after the build.
-			ServiceLocator.Get<IPlayerStateService>().SaveState(silently: true, fullSave: false);
+			ServiceLocator.Get<IPlayerStateService>().SaveState(sync: false);
 		}
 	}
 }

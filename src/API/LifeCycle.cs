@@ -141,9 +141,9 @@ namespace DorlaRia.API
             }
             if (MonoSingletons.Has<UIInteractionBlocker>())
             {
-                MonoSingletons.Get<UIInteractionBlocker>(createIfMissing: true).Block();
+                MonoSingletons.Get<UIInteractionBlocker>().Block();
             }
-            MonoSingletons.ForceCleanup(delayedCleanup: false);
+            MonoSingletons.ForceCleanup(true);
             ServiceLocator.Clear();
             UnityEngine.SceneManagement.SceneManager.LoadScene(SceneState.StartingScene);
         }
@@ -194,7 +194,7 @@ namespace DorlaRia.API
 
         private static void InvalidateCurrentMetaTutorialSequence()
         {
-            ServiceLocator.Get<IMetaTutorialService>().CompleteCurrentSequence(delayedCleanup: false);
+            ServiceLocator.Get<IMetaTutorialService>().CompleteCurrentSequence();
         }
 
         /// <summary>
@@ -262,8 +262,8 @@ namespace DorlaRia.API
         private static void ContinueWithUpdate()
         {
             ServiceLocator.Get<IMetaTutorialService>().Resume();
-            UIUpdates.UpdateMapHUD(redundantCheck: false);
-            UIUpdates.UpdateMetaGameScene(redundantCheck: false, levelWon: true);
+            UIUpdates.UpdateMapHUD();
+            UIUpdates.UpdateMetaGameScene();
         }
 
         /// <summary>
@@ -328,7 +328,7 @@ namespace DorlaRia.API
         /// <summary>
         /// While a scene push is in progress, no popup is shown and onComplete runs at once.
         /// </summary>
-        public static void RespondToVersionCheck(VersionCheckResult checkResult, Action onComplete)
+        public static void RespondToVersionCheck(VersionCheckResult checkResult, Action onComplete = null)
         {
             if (ServiceLocator.Get<ISceneLoadService>().IsPushing)
             {

@@ -159,7 +159,7 @@ namespace DorlaRia.API
 		}
 		#endregion
 
-		public static void ShowUpdatePopup(UpdatePopupType popupType, System.Action onPopupClose)
+		public static void ShowUpdatePopup(UpdatePopupType popupType, System.Action onPopupClose = null)
 		{
 			// The blocker may not exist yet, so blocking is skipped then. The matching unblock is
 			// appended to onPopupClose below.
@@ -292,7 +292,7 @@ namespace DorlaRia.API
 			loaderService.Push(SceneState.InfoPopup, config);
 		}
 
-		public static void ShowInfoPopup(string title, string textBody, MetaStateTrackingData metaStateTrackingData, InfoPopupHeader header = InfoPopupHeader.None, NodeModel node = null)
+		public static void ShowInfoPopup(string title, string textBody, MetaStateTrackingData metaStateTrackingData = null, InfoPopupHeader header = InfoPopupHeader.None, NodeModel node = null)
 		{
 			InfoPopupConfig config;
 

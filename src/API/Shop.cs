@@ -178,7 +178,7 @@ namespace DorlaRia.API
             {
                 // The save is deferred (syncImmediately false), so it is stored locally without
                 // forcing a server sync mid-level.
-                ServiceLocator.Get<IPlayerStateService>().SaveState(syncImmediately: false);
+                ServiceLocator.Get<IPlayerStateService>().SaveState(sync: false);
                 ServiceLocator.Get<IObjectivesService>().AddMoreMoves(50);
                 ServiceLocator.Get<ITrackingService>().TrackSpendingOnMoves(demandedResources);
             }

@@ -126,7 +126,7 @@ namespace DorlaRia.API
             }
         }
 
-        public static void UpdateMapHUD(bool animate, Action onUpdateFinished = null)
+        public static void UpdateMapHUD(bool animate = true, Action onUpdateFinished = null)
         {
             Option<BasicView> mapViewOption = ServiceLocator.Get<ISceneLoadService>().FindView(SceneState.MetaGameUI);
             // When the map view is not updated, onUpdateFinished is also called directly here. The

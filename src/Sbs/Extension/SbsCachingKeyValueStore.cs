@@ -3,7 +3,7 @@ using Alsanor.Services.Core;
 using Alsanor.Services.Core.Data;
 using Alsanor.Services.Core.Storage;
 using Alsanor.Services.KeyValueStore;
-using Alsanor.ThreadSafe.Unity3D;
+using static Alsanor.ThreadSafe.Unity3D;
 using Alsanor.Tracking.Tools.Migration;
 using UnityEngine;
 using Promises;

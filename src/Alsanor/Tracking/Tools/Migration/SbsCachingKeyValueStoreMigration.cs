@@ -1,6 +1,6 @@
 using System;
 using DorlaRia;
-using Alsanor.ThreadSafe.Unity3D;
+using static Alsanor.ThreadSafe.Unity3D;
 using IO = System.IO;
 
 namespace Alsanor.Tracking.Tools.Migration

@@ -1,0 +1,9 @@
+namespace DorlaRia
+{
+    public enum AuthState
+    {
+        NotAuthenticated,
+        Authenticating,
+        Authenticated
+    }
+}

@@ -1,0 +1,10 @@
+namespace DorlaRia
+{
+    public enum BoostInputStatus
+    {
+        InProgress,
+        Targeted,
+        Triggered,
+        Cancelled
+    }
+}

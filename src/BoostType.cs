@@ -1,0 +1,10 @@
+namespace DorlaRia
+{
+    public enum BoostType
+    {
+        None,
+        Swap,
+        Grow,
+        Meteor
+    }
+}

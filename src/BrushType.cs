@@ -1,0 +1,7 @@
+namespace DorlaRia
+{
+    public enum BrushType
+    {
+        None
+    }
+}

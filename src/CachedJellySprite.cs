@@ -1,0 +1,10 @@
+namespace DorlaRia
+{
+    public enum CachedJellySprite
+    {
+        Default,
+        PreparedForExplosion,
+        Spirit,
+        Touched
+    }
+}

@@ -1,0 +1,9 @@
+namespace DorlaRia
+{
+    public enum ChurnPreventionMode
+    {
+        None,
+        SingleFatJellyDrop,
+        MultipleSmallJelliesDrop
+    }
+}

@@ -1,0 +1,11 @@
+namespace DorlaRia
+{
+    public enum CollectionReason
+    {
+        None,
+        Matched,
+        Hit,
+        Popped,
+        GotMergedInto
+    }
+}

@@ -1,0 +1,9 @@
+namespace DorlaRia
+{
+    public enum CollectionSizeType
+    {
+        Normal,
+        Medium,
+        Fat
+    }
+}

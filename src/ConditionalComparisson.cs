@@ -1,0 +1,11 @@
+namespace DorlaRia
+{
+    public enum ConditionalComparisson
+    {
+        Equals,
+        GreaterOrEqual,
+        GreaterThan,
+        LessOrEqual,
+        LessThan
+    }
+}

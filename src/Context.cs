@@ -1,0 +1,8 @@
+namespace DorlaRia
+{
+    public enum Context
+    {
+        MetaGame,
+        InGame
+    }
+}

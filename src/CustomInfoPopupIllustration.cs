@@ -1,0 +1,11 @@
+namespace DorlaRia
+{
+    public enum CustomInfoPopupIllustration
+    {
+        None,
+        Update,
+        PurchaseMade,
+        PurchaseFailed,
+        PostUpdateInfoStarSystemSwitch
+    }
+}

@@ -1,0 +1,9 @@
+namespace DorlaRia
+{
+    public enum DisplayType
+    {
+        Jelly,
+        KeyJelly,
+        Face
+    }
+}

@@ -1,0 +1,13 @@
+namespace DorlaRia
+{
+    public enum InfoPopupHeader
+    {
+        None,
+        Intro,
+        Outro,
+        Slime,
+        Jellies,
+        BouncamonSign,
+        BouncamonCastleSign
+    }
+}

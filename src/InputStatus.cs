@@ -1,0 +1,9 @@
+namespace DorlaRia
+{
+    public enum InputStatus
+    {
+        InProgress,
+        ReadyToResolve,
+        MoveWasCancelled
+    }
+}

@@ -1,0 +1,9 @@
+namespace DorlaRia
+{
+    public enum InteractionState
+    {
+        Unavailable,
+        Locked,
+        Unlocked
+    }
+}

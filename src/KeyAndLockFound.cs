@@ -1,0 +1,12 @@
+namespace DorlaRia
+{
+    public enum KeyAndLockFound
+    {
+        BothOrNeither,
+        OnlyLock,
+        OnlyKeyAndCannotMove,
+        OnlyKeyAndCanMove,
+        Possible,
+        KeyBlocked
+    }
+}

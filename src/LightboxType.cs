@@ -1,0 +1,10 @@
+namespace DorlaRia
+{
+    public enum LightboxType
+    {
+        WaitForTapAnywhere,
+        WaitForTapOnOKButton,
+        WaitForTapOnCloseButton,
+        Continue
+    }
+}

@@ -1,0 +1,9 @@
+namespace DorlaRia
+{
+    public enum LoadingBackground
+    {
+        Default,
+        MetaGame,
+        Ingame
+    }
+}

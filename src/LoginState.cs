@@ -1,0 +1,10 @@
+namespace DorlaRia
+{
+    public enum LoginState
+    {
+        None,
+        LoggedOut,
+        LoggingIn,
+        LoggedIn
+    }
+}

@@ -1,0 +1,12 @@
+namespace DorlaRia
+{
+    public enum MapNodeType
+    {
+        None,
+        Level,
+        Monument,
+        Factory,
+        Boost,
+        ResourceCard
+    }
+}

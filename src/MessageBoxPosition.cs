@@ -1,0 +1,11 @@
+namespace DorlaRia
+{
+    public enum MessageBoxPosition
+    {
+        Top,
+        Middle,
+        Bottom,
+        Dynamic,
+        Intro
+    }
+}

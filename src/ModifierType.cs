@@ -1,0 +1,29 @@
+namespace DorlaRia
+{
+    public enum ModifierType
+    {
+        None,
+        Jelly,
+        Tutorial,
+        Key,
+        NonDestroyableFixed,
+        NonDestroyable,
+        Lock,
+        Fluidable,
+        DestroyOnLastHit,
+        HoldHighlight,
+        BadJelly,
+        TutorialUIElement,
+        Cloner,
+        Blocker,
+        SwapBoost,
+        Spawn,
+        Mover,
+        MeteorBoost,
+        MergeHighlight,
+        GrowingBlock,
+        GrowBoost,
+        FluidVolume,
+        Fixed
+    }
+}

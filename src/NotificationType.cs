@@ -1,0 +1,10 @@
+namespace DorlaRia
+{
+    public enum NotificationType
+    {
+        FactoryFull,
+        LivesFull,
+        SevenDays,
+        FourteenDays
+    }
+}

@@ -1,0 +1,9 @@
+namespace DorlaRia
+{
+    public enum OfferType
+    {
+        Coins,
+        Bundle,
+        TimeLimitedBundle
+    }
+}

@@ -1,0 +1,8 @@
+namespace DorlaRia
+{
+    public enum PayerType
+    {
+        Payer,
+        NonPayer
+    }
+}

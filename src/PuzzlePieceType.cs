@@ -1,0 +1,11 @@
+namespace DorlaRia
+{
+    public enum PuzzlePieceType
+    {
+        Jelly,
+        JellyObstacle,
+        BlockerSmall,
+        BlockerMedium,
+        BlockerHard
+    }
+}

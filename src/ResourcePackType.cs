@@ -1,0 +1,8 @@
+namespace DorlaRia
+{
+    public enum ResourcePackType
+    {
+        Single,
+        Tutorial
+    }
+}

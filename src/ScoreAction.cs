@@ -1,0 +1,11 @@
+namespace DorlaRia
+{
+    public enum ScoreAction
+    {
+        Match,
+        Pop,
+        PopCollect,
+        Hit,
+        Destroy
+    }
+}

@@ -1,0 +1,11 @@
+namespace DorlaRia
+{
+    public enum TestableDisplayAction
+    {
+        Hilight,
+        Touch,
+        Blink,
+        Explode,
+        Merge
+    }
+}

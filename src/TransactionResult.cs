@@ -1,0 +1,9 @@
+namespace DorlaRia
+{
+    public enum TransactionResult
+    {
+        Success,
+        InsufficientResources,
+        UnknownError
+    }
+}

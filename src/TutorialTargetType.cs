@@ -1,0 +1,9 @@
+namespace DorlaRia
+{
+    public enum TutorialTargetType
+    {
+        MapNode,
+        Ui,
+        Position
+    }
+}

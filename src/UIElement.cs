@@ -1,0 +1,12 @@
+namespace DorlaRia
+{
+    public enum UIElement
+    {
+        None,
+        MeteorBoostButton,
+        GrowBoostButton,
+        SwapBoostButton,
+        MeteorBoostTarget1,
+        GrowBoostTarget1
+    }
+}

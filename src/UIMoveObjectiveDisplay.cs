@@ -1,0 +1,60 @@
+using DG.Tweening;
+using TMPro;
+using UnityEngine;
+
+namespace DorlaRia
+{
+    /// <summary>
+    /// HUD moves counter: the moves left, from the move limit and the moves objective's updates.
+    /// </summary>
+    public class UIMoveObjectiveDisplay : MonoBehaviour
+    {
+        public const float PUNCH_DURATION = 0.3f;
+        public static readonly Vector3 PUNCH = new Vector3(0.3f, 0.3f, 0f);
+
+        public TextMeshProUGUI Text;
+
+        private Tweener _punch;
+
+        /// <summary>
+        /// Shows the move limit (0 for a level without one) and follows the moves objective.
+        /// Unregistering first keeps a single listener when Init runs for every level.
+        /// </summary>
+        public void Init()
+        {
+            IObjectivesService objectivesService = ServiceLocator.Get<IObjectivesService>();
+            objectivesService.UnregisterForUpdates<MovesObjective>(HandleMovesUpdate);
+            objectivesService.RegisterForUpdates<MovesObjective>(HandleMovesUpdate);
+
+            UpdateText(objectivesService.MoveLimit.ValueOrDefault, false);
+        }
+
+        void HandleMovesUpdate(ObjectiveStatus status)
+        {
+            UpdateText(status.TargetAmount - status.CurrentAmount, true);
+        }
+
+        public void UpdateText(int moves, bool animated)
+        {
+            Text.text = moves.ToString();
+
+            if (animated)
+            {
+                // A running punch is completed first, so the scale always returns to its rest size.
+                if (_punch != null)
+                {
+                    _punch.Kill(true);
+                }
+                _punch = Text.transform.DOPunchScale(PUNCH, PUNCH_DURATION, 10, 1f);
+            }
+        }
+
+        void OnDestroy()
+        {
+            if (ServiceLocator.Has<IObjectivesService>())
+            {
+                ServiceLocator.Get<IObjectivesService>().UnregisterForUpdates<MovesObjective>(HandleMovesUpdate);
+            }
+        }
+    }
+}

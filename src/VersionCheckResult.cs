@@ -1,0 +1,9 @@
+namespace DorlaRia
+{
+    public enum VersionCheckResult
+    {
+        None,
+        SoftUpdatePossible,
+        ForcedUpdateNeeded
+    }
+}

@@ -1,0 +1,34 @@
+// DOTween stand-in: how a value tweener is built from a getter and a setter.
+using System;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+	internal static class Values
+	{
+		internal static Tweener Make<T>(object target, DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration,
+			Func<T, T, float, T> lerp, Func<T, T, T> add)
+		{
+			Tweener tw = null;
+			tw = new Tweener(target, duration, from =>
+			{
+				T a = getter();
+				T b = tw.isRelative ? add(a, endValue) : endValue;
+				if (from)
+				{
+					T swap = a;
+					a = b;
+					b = swap;
+				}
+				return p => setter(lerp(a, b, p));
+			});
+			return tw;
+		}
+
+		// Unclamped, so eases that overshoot (Back, Elastic) pass the end value.
+		internal static float Lerp(float a, float b, float p) { return a + (b - a) * p; }
+		internal static Vector2 Lerp(Vector2 a, Vector2 b, float p) { return new Vector2(Lerp(a.x, b.x, p), Lerp(a.y, b.y, p)); }
+		internal static Vector3 Lerp(Vector3 a, Vector3 b, float p) { return new Vector3(Lerp(a.x, b.x, p), Lerp(a.y, b.y, p), Lerp(a.z, b.z, p)); }
+		internal static Color Lerp(Color a, Color b, float p) { return new Color(Lerp(a.r, b.r, p), Lerp(a.g, b.g, p), Lerp(a.b, b.b, p), Lerp(a.a, b.a, p)); }
+	}
+}

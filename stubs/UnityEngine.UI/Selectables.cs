@@ -1,0 +1,332 @@
+// Unity engine stand-in: uGUI selectables (Selectable, Button, Toggle, ToggleGroup, Slider, Dropdown).
+// Their events are real UnityEvents; a click or a value change fires them as in Unity.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	[Serializable]
+	public struct ColorBlock
+	{
+		public Color normalColor { get; set; }
+		public Color highlightedColor { get; set; }
+		public Color pressedColor { get; set; }
+		public Color selectedColor { get; set; }
+		public Color disabledColor { get; set; }
+		public float colorMultiplier { get; set; }
+		public float fadeDuration { get; set; }
+
+		public static ColorBlock defaultColorBlock
+		{
+			get
+			{
+				return new ColorBlock
+				{
+					normalColor = new Color(1f, 1f, 1f, 1f),
+					highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
+					pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f),
+					selectedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
+					disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
+					colorMultiplier = 1f,
+					fadeDuration = 0.1f
+				};
+			}
+		}
+	}
+
+	[Serializable]
+	public class AnimationTriggers
+	{
+		public string normalTrigger { get; set; } = "Normal";
+		public string highlightedTrigger { get; set; } = "Highlighted";
+		public string pressedTrigger { get; set; } = "Pressed";
+		public string selectedTrigger { get; set; } = "Selected";
+		public string disabledTrigger { get; set; } = "Disabled";
+	}
+
+	public class Selectable : UIBehaviour
+	{
+		public enum Transition { None, ColorTint, SpriteSwap, Animation }
+
+		[SerializeField] bool m_Interactable = true;
+		[SerializeField] Transition m_Transition = Transition.ColorTint;
+		[SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
+		[SerializeField] AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
+		Graphic m_TargetGraphic;
+
+		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+		public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
+		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
+		public AnimationTriggers animationTriggers { get { return m_AnimationTriggers; } set { m_AnimationTriggers = value; } }
+
+		// As in the editor, the target graphic defaults to the graphic on the same object.
+		public Graphic targetGraphic
+		{
+			get
+			{
+				if (m_TargetGraphic == null)
+					m_TargetGraphic = GetComponent<Graphic>();
+				return m_TargetGraphic;
+			}
+			set { m_TargetGraphic = value; }
+		}
+
+		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
+
+		public virtual bool IsInteractable() { return m_Interactable; }
+
+		public virtual void Select()
+		{
+			if (EventSystem.current != null)
+				EventSystem.current.SetSelectedGameObject(gameObject);
+		}
+	}
+
+	public class Button : Selectable, IPointerClickHandler
+	{
+		[Serializable]
+		public class ButtonClickedEvent : UnityEvent { }
+
+		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (IsActive() && IsInteractable())
+				m_OnClick.Invoke();
+		}
+	}
+
+	public class Toggle : Selectable, IPointerClickHandler
+	{
+		[Serializable]
+		public class ToggleEvent : UnityEvent<bool> { }
+
+		[SerializeField] bool m_IsOn;
+		[SerializeField] ToggleEvent m_OnValueChanged = new ToggleEvent();
+		ToggleGroup m_Group;
+
+		public Graphic graphic { get; set; }
+		public ToggleEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+		public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
+
+		public ToggleGroup group
+		{
+			get { return m_Group; }
+			set
+			{
+				if (m_Group != null)
+					m_Group.UnregisterToggle(this);
+				m_Group = value;
+				if (m_Group != null)
+				{
+					m_Group.RegisterToggle(this);
+					if (m_IsOn)
+						m_Group.NotifyToggleOn(this);
+				}
+			}
+		}
+
+		public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
+
+		void Set(bool value, bool notify)
+		{
+			if (m_IsOn == value)
+				return;
+			if (m_Group != null && !value && !m_Group.allowSwitchOff && !m_Group.AnyOtherOn(this))
+				return;
+			m_IsOn = value;
+			if (m_Group != null && value)
+				m_Group.NotifyToggleOn(this, notify);
+			if (notify)
+				m_OnValueChanged.Invoke(value);
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (IsActive() && IsInteractable())
+				isOn = !isOn;
+		}
+	}
+
+	public class ToggleGroup : UIBehaviour
+	{
+		[SerializeField] bool m_AllowSwitchOff;
+		readonly List<Toggle> m_Toggles = new List<Toggle>();
+
+		public bool allowSwitchOff { get { return m_AllowSwitchOff; } set { m_AllowSwitchOff = value; } }
+
+		public void RegisterToggle(Toggle toggle)
+		{
+			if (!m_Toggles.Contains(toggle))
+				m_Toggles.Add(toggle);
+		}
+
+		public void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
+
+		public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+		{
+			foreach (Toggle other in m_Toggles.ToArray())
+			{
+				if (other == toggle)
+					continue;
+				if (sendCallback)
+					other.isOn = false;
+				else
+					other.SetIsOnWithoutNotify(false);
+			}
+		}
+
+		internal bool AnyOtherOn(Toggle toggle)
+		{
+			foreach (Toggle other in m_Toggles)
+				if (other != toggle && other.isOn)
+					return true;
+			return false;
+		}
+
+		public bool AnyTogglesOn()
+		{
+			foreach (Toggle toggle in m_Toggles)
+				if (toggle.isOn)
+					return true;
+			return false;
+		}
+
+		public IEnumerable<Toggle> ActiveToggles()
+		{
+			return m_Toggles.FindAll(t => t.isOn);
+		}
+
+		public void SetAllTogglesOff(bool sendCallback = true)
+		{
+			bool oldAllowSwitchOff = m_AllowSwitchOff;
+			m_AllowSwitchOff = true;
+			foreach (Toggle toggle in m_Toggles.ToArray())
+			{
+				if (sendCallback)
+					toggle.isOn = false;
+				else
+					toggle.SetIsOnWithoutNotify(false);
+			}
+			m_AllowSwitchOff = oldAllowSwitchOff;
+		}
+	}
+
+	public class Slider : Selectable
+	{
+		[Serializable]
+		public class SliderEvent : UnityEvent<float> { }
+
+		[SerializeField] float m_MinValue;
+		[SerializeField] float m_MaxValue = 1f;
+		[SerializeField] bool m_WholeNumbers;
+		[SerializeField] float m_Value;
+		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
+
+		public RectTransform fillRect { get; set; }
+		public RectTransform handleRect { get; set; }
+		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
+		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
+		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
+		public virtual float value { get { return m_Value; } set { Set(value, true); } }
+
+		public float normalizedValue
+		{
+			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value); }
+			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
+		}
+
+		public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
+
+		void Set(float input, bool notify)
+		{
+			float newValue = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
+			if (m_WholeNumbers)
+				newValue = Mathf.Round(newValue);
+			if (m_Value == newValue)
+				return;
+			m_Value = newValue;
+			if (notify)
+				m_OnValueChanged.Invoke(newValue);
+		}
+	}
+
+	public class Dropdown : Selectable
+	{
+		[Serializable]
+		public class OptionData
+		{
+			public OptionData() { }
+			public OptionData(string text) { this.text = text; }
+			public OptionData(Sprite image) { this.image = image; }
+			public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
+
+			public string text { get; set; }
+			public Sprite image { get; set; }
+		}
+
+		[Serializable]
+		public class DropdownEvent : UnityEvent<int> { }
+
+		[SerializeField] int m_Value;
+		[SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
+		List<OptionData> m_Options = new List<OptionData>();
+
+		public Text captionText { get; set; }
+		public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
+		public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+		public int value { get { return m_Value; } set { Set(value, true); } }
+
+		public void SetValueWithoutNotify(int input) { Set(input, false); }
+
+		void Set(int input, bool notify)
+		{
+			int newValue = Mathf.Clamp(input, 0, m_Options.Count - 1);
+			if (m_Value == newValue)
+				return;
+			m_Value = newValue;
+			RefreshShownValue();
+			if (notify)
+				m_OnValueChanged.Invoke(m_Value);
+		}
+
+		public void RefreshShownValue()
+		{
+			if (captionText != null)
+				captionText.text = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text ?? string.Empty : string.Empty;
+		}
+
+		public void AddOptions(List<OptionData> options)
+		{
+			m_Options.AddRange(options);
+			RefreshShownValue();
+		}
+
+		public void AddOptions(List<string> options)
+		{
+			foreach (string text in options)
+				m_Options.Add(new OptionData(text));
+			RefreshShownValue();
+		}
+
+		public void AddOptions(List<Sprite> options)
+		{
+			foreach (Sprite image in options)
+				m_Options.Add(new OptionData(image));
+			RefreshShownValue();
+		}
+
+		public void ClearOptions()
+		{
+			m_Options.Clear();
+			m_Value = 0;
+			RefreshShownValue();
+		}
+	}
+}

@@ -1,0 +1,137 @@
+// Unity engine stand-in: UnityEngine.Object (names, ids, Unity's fake-null, Destroy, Find, Instantiate).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	[Flags]
+	public enum HideFlags
+	{
+		None = 0,
+		HideInHierarchy = 1,
+		HideInInspector = 2,
+		DontSaveInEditor = 4,
+		NotEditable = 8,
+		DontSaveInBuild = 16,
+		DontUnloadUnusedAsset = 32,
+		DontSave = 52,
+		HideAndDontSave = 61
+	}
+
+	public class Object
+	{
+		static int s_NextId;
+
+		internal int m_InstanceID = ++s_NextId;
+		internal bool m_Destroyed;
+		string m_Name = "";
+
+		public string name
+		{
+			get { return GetNameInternal(); }
+			set { SetNameInternal(value); }
+		}
+
+		internal virtual string GetNameInternal() { return m_Name; }
+		internal virtual void SetNameInternal(string value) { m_Name = value; }
+
+		public HideFlags hideFlags { get; set; }
+
+		public int GetInstanceID() { return m_InstanceID; }
+
+		internal static int NextId() { return ++s_NextId; }
+
+		internal Object ShallowCopy()
+		{
+			Object copy = (Object)MemberwiseClone();
+			return copy;
+		}
+
+		public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && m_Destroyed); }
+		public override int GetHashCode() { return m_InstanceID; }
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+		static bool IsNull(Object o) { return (object)o == null || o.m_Destroyed; }
+
+		public static bool operator ==(Object x, Object y)
+		{
+			bool xn = (object)x == null, yn = (object)y == null;
+			if (xn && yn) return true;
+			if (yn) return x.m_Destroyed;
+			if (xn) return y.m_Destroyed;
+			return ReferenceEquals(x, y);
+		}
+
+		public static bool operator !=(Object x, Object y) { return !(x == y); }
+
+		public static implicit operator bool(Object exists) { return !IsNull(exists); }
+
+		public static void Destroy(Object obj) { Destroy(obj, 0f); }
+
+		public static void Destroy(Object obj, float t)
+		{
+			if (IsNull(obj)) return;
+			Engine.ScheduleDestroy(obj, t);
+		}
+
+		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
+
+		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		{
+			if (IsNull(obj)) return;
+			Engine.DestroyNow(obj);
+		}
+
+		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+
+		public static void DontDestroyOnLoad(Object target)
+		{
+			if (IsNull(target)) return;
+			GameObject go = target as GameObject ?? (target is Component c ? c.gameObject : null);
+			if (go == null) return;
+			Engine.MoveToDontDestroyOnLoad(go);
+		}
+
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+
+		public static Object FindObjectOfType(Type type)
+		{
+			foreach (Object o in Engine.FindLive(type)) return o;
+			return null;
+		}
+
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			List<T> list = new List<T>();
+			foreach (Object o in Engine.FindLive(typeof(T))) list.Add((T)o);
+			return list.ToArray();
+		}
+
+		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindLive(type)).ToArray(); }
+
+		public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, false, null, null); }
+
+		public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, parent, false); }
+
+		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+		{
+			return Engine.Instantiate(original, parent, instantiateInWorldSpace, null, null);
+		}
+
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		{
+			return Engine.Instantiate(original, null, true, position, rotation);
+		}
+
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
+		{
+			return Engine.Instantiate(original, parent, true, position, rotation);
+		}
+
+		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, false); }
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
+	}
+}

@@ -1,0 +1,391 @@
+// Unity engine stand-in: scenes (UnityEngine.SceneManagement) built by builders that the host registers, and AsyncOperation.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	internal sealed class SceneData
+	{
+		public string name;
+		public int buildIndex;
+		public int handle;
+		public bool isLoaded;
+	}
+
+	public class AsyncOperation : YieldInstruction
+	{
+		internal float m_Progress;
+		internal bool m_Done;
+		Action<AsyncOperation> m_Completed;
+
+		public bool isDone { get { return m_Done; } }
+		public float progress { get { return m_Progress; } }
+		public bool allowSceneActivation { get; set; } = true;
+		public int priority { get; set; }
+
+		public event Action<AsyncOperation> completed
+		{
+			add
+			{
+				if (m_Done) Invoke(value);
+				else m_Completed += value;
+			}
+			remove { m_Completed -= value; }
+		}
+
+		internal void Complete()
+		{
+			m_Progress = 1f;
+			m_Done = true;
+			Action<AsyncOperation> h = m_Completed;
+			m_Completed = null;
+			if (h != null) Invoke(h);
+		}
+
+		void Invoke(Action<AsyncOperation> h)
+		{
+			try { h(this); }
+			catch (Exception e) { Debug.LogException(e); }
+		}
+	}
+}
+
+namespace UnityEngine.SceneManagement
+{
+	public enum LoadSceneMode
+	{
+		Single = 0,
+		Additive = 1
+	}
+
+	public struct Scene
+	{
+		internal readonly SceneData m_Data;
+
+		internal Scene(SceneData data) { m_Data = data; }
+
+		public string name { get { return m_Data == null ? null : m_Data.name; } }
+		public string path { get { return m_Data == null ? "" : "Assets/Scenes/" + m_Data.name + ".unity"; } }
+		public int buildIndex { get { return m_Data == null ? -1 : m_Data.buildIndex; } }
+		public int handle { get { return m_Data == null ? 0 : m_Data.handle; } }
+		public bool isLoaded { get { return m_Data != null && m_Data.isLoaded; } }
+		public bool isDirty { get { return false; } }
+		public int rootCount { get { return GetRootGameObjects().Length; } }
+
+		public bool IsValid() { return m_Data != null; }
+
+		public GameObject[] GetRootGameObjects()
+		{
+			List<GameObject> list = new List<GameObject>();
+			GetRootGameObjects(list);
+			return list.ToArray();
+		}
+
+		public void GetRootGameObjects(List<GameObject> rootGameObjects)
+		{
+			rootGameObjects.Clear();
+			if (m_Data == null) return;
+			foreach (GameObject go in Engine.s_GameObjects)
+				if (!go.m_Destroyed && go.m_Transform.m_Parent == null && go.m_Scene == m_Data) rootGameObjects.Add(go);
+		}
+
+		public static bool operator ==(Scene a, Scene b) { return a.m_Data == b.m_Data; }
+		public static bool operator !=(Scene a, Scene b) { return a.m_Data != b.m_Data; }
+		public override bool Equals(object other) { return other is Scene && ((Scene)other).m_Data == m_Data; }
+		public override int GetHashCode() { return handle; }
+	}
+
+	public static class SceneManager
+	{
+		sealed class Load
+		{
+			public string Name;
+			public LoadSceneMode Mode;
+			public AsyncOperation Op;
+		}
+
+		static readonly Dictionary<string, Action<Scene>> s_Builders = new Dictionary<string, Action<Scene>>();
+		static readonly Dictionary<string, int> s_BuildIndex = new Dictionary<string, int>();
+		static readonly List<SceneData> s_Loaded = new List<SceneData>();
+		static readonly List<Load> s_SyncLoads = new List<Load>();
+		static readonly List<Load> s_AsyncLoads = new List<Load>();
+		static readonly List<KeyValuePair<SceneData, AsyncOperation>> s_Unloads = new List<KeyValuePair<SceneData, AsyncOperation>>();
+		static SceneData s_Active, s_Building, s_DontDestroy;
+		static int s_Handles;
+
+		public static event Action<Scene, LoadSceneMode> sceneLoaded;
+		public static event Action<Scene> sceneUnloaded;
+		public static event Action<Scene, Scene> activeSceneChanged;
+
+		internal static SceneData DontDestroyScene
+		{
+			get { return s_DontDestroy ?? (s_DontDestroy = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1, handle = ++s_Handles, isLoaded = true }); }
+		}
+
+		internal static SceneData SceneForNewObject()
+		{
+			if (s_Building != null) return s_Building;
+			if (s_Active == null)
+			{
+				s_Active = new SceneData { name = "Untitled", buildIndex = -1, handle = ++s_Handles, isLoaded = true };
+				s_Loaded.Add(s_Active);
+			}
+			return s_Active;
+		}
+
+		internal static void Register(string name, Action<Scene> build) { s_Builders[name] = build; }
+
+		public static int sceneCount { get { return s_Loaded.Count; } }
+		public static int sceneCountInBuildSettings { get { return s_Builders.Count; } }
+
+		public static Scene GetActiveScene() { return new Scene(s_Active); }
+
+		public static bool SetActiveScene(Scene scene)
+		{
+			if (scene.m_Data == null || !scene.m_Data.isLoaded || !s_Loaded.Contains(scene.m_Data)) return false;
+			SetActive(scene.m_Data);
+			return true;
+		}
+
+		static void SetActive(SceneData sd)
+		{
+			SceneData old = s_Active;
+			s_Active = sd;
+			if (old == sd) return;
+			Action<Scene, Scene> h = activeSceneChanged;
+			if (h != null)
+			{
+				try { h(new Scene(old), new Scene(sd)); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
+		}
+
+		public static Scene GetSceneAt(int index)
+		{
+			if (index < 0 || index >= s_Loaded.Count) throw new ArgumentException("Invalid scene index " + index);
+			return new Scene(s_Loaded[index]);
+		}
+
+		public static Scene GetSceneByName(string name)
+		{
+			foreach (SceneData sd in s_Loaded)
+				if (sd.name == name) return new Scene(sd);
+			return new Scene(null);
+		}
+
+		public static Scene GetSceneByBuildIndex(int buildIndex)
+		{
+			foreach (SceneData sd in s_Loaded)
+				if (sd.buildIndex == buildIndex) return new Scene(sd);
+			return new Scene(null);
+		}
+
+		public static Scene CreateScene(string sceneName)
+		{
+			SceneData sd = new SceneData { name = sceneName, buildIndex = -1, handle = ++s_Handles, isLoaded = true };
+			s_Loaded.Add(sd);
+			return new Scene(sd);
+		}
+
+		static bool Known(string sceneName)
+		{
+			if (sceneName != null && s_Builders.ContainsKey(sceneName)) return true;
+			Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.\nTo add a scene to the build settings use the menu File->Build Settings...");
+			return false;
+		}
+
+		static string NameOf(int buildIndex)
+		{
+			foreach (KeyValuePair<string, int> p in s_BuildIndex)
+				if (p.Value == buildIndex) return p.Key;
+			return "#" + buildIndex;
+		}
+
+		// as in Unity, the load completes at the start of the next frame
+		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+
+		public static void LoadScene(string sceneName, LoadSceneMode mode)
+		{
+			if (!Known(sceneName)) return;
+			s_SyncLoads.Add(new Load { Name = sceneName, Mode = mode });
+		}
+
+		public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
+		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(NameOf(sceneBuildIndex), mode); }
+
+		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+
+		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+		{
+			if (!Known(sceneName)) return null;
+			Load l = new Load { Name = sceneName, Mode = mode, Op = new AsyncOperation() };
+			s_AsyncLoads.Add(l);
+			return l.Op;
+		}
+
+		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
+		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(NameOf(sceneBuildIndex), mode); }
+
+		static SceneData Find(string name)
+		{
+			foreach (SceneData sd in s_Loaded)
+				if (sd.name == name) return sd;
+			return null;
+		}
+
+		public static bool UnloadScene(string sceneName) { return Unload(Find(sceneName)); }
+		public static bool UnloadScene(Scene scene) { return Unload(scene.m_Data); }
+		public static bool UnloadScene(int sceneBuildIndex) { return Unload(GetSceneByBuildIndex(sceneBuildIndex).m_Data); }
+
+		public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadAsync(Find(sceneName)); }
+		public static AsyncOperation UnloadSceneAsync(Scene scene) { return UnloadAsync(scene.m_Data); }
+		public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadAsync(GetSceneByBuildIndex(sceneBuildIndex).m_Data); }
+
+		static AsyncOperation UnloadAsync(SceneData sd)
+		{
+			if (sd == null || !s_Loaded.Contains(sd)) return null;
+			AsyncOperation op = new AsyncOperation();
+			s_Unloads.Add(new KeyValuePair<SceneData, AsyncOperation>(sd, op));
+			return op;
+		}
+
+		static bool Unload(SceneData sd)
+		{
+			if (sd == null || !s_Loaded.Contains(sd)) return false;
+			if (s_Loaded.Count == 1)
+			{
+				Debug.LogError("Unloading the last loaded scene " + new Scene(sd).path + "(build index: " + sd.buildIndex + "), is not supported. Please use SceneManager.LoadScene()/EditorSceneManager.OpenScene() to switch to another scene.");
+				return false;
+			}
+			DestroyObjectsOf(sd);
+			s_Loaded.Remove(sd);
+			sd.isLoaded = false;
+			if (s_Active == sd) SetActive(s_Loaded.Count > 0 ? s_Loaded[0] : null);
+			Action<Scene> h = sceneUnloaded;
+			if (h != null)
+			{
+				try { h(new Scene(sd)); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
+			return true;
+		}
+
+		static void DestroyObjectsOf(SceneData sd)
+		{
+			foreach (GameObject go in Engine.s_GameObjects.ToArray())
+				if (!go.m_Destroyed && go.m_Transform.m_Parent == null && go.m_Scene == sd) Engine.DestroyNow(go);
+		}
+
+		public static void MoveGameObjectToScene(GameObject go, Scene scene)
+		{
+			if (go == null || scene.m_Data == null || !scene.m_Data.isLoaded)
+			{
+				Debug.LogError("MoveGameObjectToScene: the scene is not valid or not loaded.");
+				return;
+			}
+			if (go.m_Transform.m_Parent != null)
+			{
+				Debug.LogError("Gameobject is not a root in a scene");
+				return;
+			}
+			go.m_Scene = scene.m_Data;
+		}
+
+		public static void MergeScenes(Scene sourceScene, Scene destinationScene)
+		{
+			foreach (GameObject go in sourceScene.GetRootGameObjects()) go.m_Scene = destinationScene.m_Data;
+			Unload(sourceScene.m_Data);
+		}
+
+		// builds a registered scene: its objects get Awake/OnEnable after the builder returns
+		static void Build(string name, LoadSceneMode mode)
+		{
+			if (mode == LoadSceneMode.Single)
+			{
+				foreach (SceneData old in s_Loaded.ToArray())
+				{
+					DestroyObjectsOf(old);
+					old.isLoaded = false;
+					s_Loaded.Remove(old);
+					Action<Scene> uh = sceneUnloaded;
+					if (uh != null)
+					{
+						try { uh(new Scene(old)); }
+						catch (Exception e) { Debug.LogException(e); }
+					}
+				}
+				s_Active = null;
+			}
+			int index;
+			if (!s_BuildIndex.TryGetValue(name, out index))
+			{
+				index = s_BuildIndex.Count;
+				s_BuildIndex[name] = index;
+			}
+			SceneData sd = new SceneData { name = name, buildIndex = index, handle = ++s_Handles };
+			s_Loaded.Add(sd);
+			int first = Engine.s_GameObjects.Count;
+			SceneData prev = s_Building;
+			s_Building = sd;
+			Engine.s_Suspend++;
+			try { s_Builders[name](new Scene(sd)); }
+			catch (Exception e) { Debug.LogException(e); }
+			finally
+			{
+				Engine.s_Suspend--;
+				s_Building = prev;
+			}
+			sd.isLoaded = true;
+			if (mode == LoadSceneMode.Single || s_Active == null) SetActive(sd);
+			if (mode == LoadSceneMode.Single) Time.s_LevelLoadTime = Time.s_Time;
+			List<GameObject> created = Engine.s_GameObjects.GetRange(first, Engine.s_GameObjects.Count - first);
+			foreach (GameObject go in created)
+				if (!go.m_Destroyed) Engine.RefreshObject(go);
+			Action<Scene, LoadSceneMode> h = sceneLoaded;
+			if (h != null)
+			{
+				try { h(new Scene(sd), mode); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
+		}
+
+		// once a frame, from the frame loop
+		internal static void ProcessLoads()
+		{
+			while (s_SyncLoads.Count > 0)
+			{
+				Load l = s_SyncLoads[0];
+				s_SyncLoads.RemoveAt(0);
+				Build(l.Name, l.Mode);
+			}
+			foreach (KeyValuePair<SceneData, AsyncOperation> u in s_Unloads.ToArray())
+			{
+				s_Unloads.Remove(u);
+				Unload(u.Key);
+				u.Value.Complete();
+			}
+			if (s_AsyncLoads.Count > 0)
+			{
+				Load head = s_AsyncLoads[0];
+				if (head.Op.m_Progress < 0.9f) head.Op.m_Progress = Math.Min(0.9f, head.Op.m_Progress + 0.45f);
+				else if (head.Op.allowSceneActivation)
+				{
+					s_AsyncLoads.RemoveAt(0);
+					Build(head.Name, head.Mode);
+					head.Op.Complete();
+				}
+			}
+		}
+
+		internal static void Reset()
+		{
+			s_Builders.Clear();
+			s_BuildIndex.Clear();
+			s_Loaded.Clear();
+			s_SyncLoads.Clear();
+			s_AsyncLoads.Clear();
+			s_Unloads.Clear();
+			s_Active = s_Building = s_DontDestroy = null;
+		}
+	}
+}

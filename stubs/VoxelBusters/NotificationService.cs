@@ -1,0 +1,46 @@
+// Voxel Busters Cross Platform Native Plugins stand-in: NPBinding and its NotificationService. A scheduled
+// local notification is kept in a list (by id) that can be read back and cancelled; nothing is shown.
+using System.Collections.Generic;
+
+namespace VoxelBusters.NativePlugins
+{
+	public static class NPBinding
+	{
+		private static readonly NotificationService _notificationService = new NotificationService();
+
+		public static NotificationService NotificationService
+		{
+			get { return _notificationService; }
+		}
+	}
+
+	public class NotificationService
+	{
+		private int _nextId;
+		private readonly Dictionary<string, CrossPlatformNotification> _scheduled = new Dictionary<string, CrossPlatformNotification>();
+
+		/// <summary>The notifications scheduled and not cancelled, by the id that scheduling returned.</summary>
+		public IReadOnlyDictionary<string, CrossPlatformNotification> ScheduledLocalNotifications
+		{
+			get { return _scheduled; }
+		}
+
+		public string ScheduleLocalNotification(CrossPlatformNotification notification)
+		{
+			_nextId++;
+			string id = _nextId.ToString();
+			_scheduled.Add(id, notification);
+			return id;
+		}
+
+		public void CancelLocalNotification(string notificationID)
+		{
+			_scheduled.Remove(notificationID);
+		}
+
+		public void CancelAllLocalNotification()
+		{
+			_scheduled.Clear();
+		}
+	}
+}
