@@ -3,7 +3,6 @@ using System.Collections;
 using AssetBundles;
 using JetBrains.Annotations;
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace DorlaRia
 {

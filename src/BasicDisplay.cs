@@ -7,6 +7,7 @@ namespace DorlaRia
     /// observes its piece, and keeps its sprite's sorting order at the piece's offset. Dimming
     /// tints the sprite with _dimColor; the dim power fades that tint in and out.
     /// </summary>
+    [RequireComponent(typeof(SpriteRenderer))]
     public abstract class BasicDisplay : MonoBehaviour
     {
         public const string TUTORIAL_SORTING_LAYER = "Tutorial";

@@ -56,7 +56,7 @@ namespace DorlaRia
             return Option.None;
         }
 
-        [Pure]
+        [System.Diagnostics.Contracts.Pure]
         public bool IsAnyFactoryBuilt
         {
             get

@@ -144,9 +144,7 @@ namespace PathologicalGames
 			Transform prefab;
 			if (!prefabs.TryGetValue(prefabName, out prefab) || prefab == null)
 			{
-				GameObject loaded = Resources.Load<GameObject>(prefabName);
-				loaded.name = prefabName;
-				prefabs[prefabName] = prefab = loaded.transform;
+				prefabs[prefabName] = prefab = Resources.Load<GameObject>(prefabName).transform;
 			}
 			return prefab;
 		}

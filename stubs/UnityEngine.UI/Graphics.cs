@@ -4,6 +4,8 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+	[DisallowMultipleComponent]
+	[RequireComponent(typeof(RectTransform))]
 	public abstract class Graphic : UIBehaviour
 	{
 		[SerializeField] Color m_Color = Color.white;
@@ -87,6 +89,7 @@ namespace UnityEngine.UI
 		public bool supportRichText { get { return m_RichText; } set { m_RichText = value; } }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class Mask : UIBehaviour
 	{
 		[SerializeField] bool m_ShowMaskGraphic = true;
@@ -94,6 +97,7 @@ namespace UnityEngine.UI
 		public bool showMaskGraphic { get { return m_ShowMaskGraphic; } set { m_ShowMaskGraphic = value; } }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class RectMask2D : UIBehaviour
 	{
 	}

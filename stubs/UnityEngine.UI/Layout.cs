@@ -5,6 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+	[RequireComponent(typeof(RectTransform))]
 	public abstract class LayoutGroup : UIBehaviour
 	{
 		[SerializeField] protected RectOffset m_Padding = new RectOffset();
@@ -117,6 +118,7 @@ namespace UnityEngine.UI
 		public override void SetLayoutVertical() { }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class ContentSizeFitter : UIBehaviour
 	{
 		public enum FitMode { Unconstrained, MinSize, PreferredSize }
@@ -131,6 +133,7 @@ namespace UnityEngine.UI
 		public virtual void SetLayoutVertical() { }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class LayoutElement : UIBehaviour
 	{
 		[SerializeField] bool m_IgnoreLayout;

@@ -84,6 +84,9 @@ namespace UnityEngine.UI
 		}
 	}
 
+	// A button object always carries its Image here (Unity's menu makes them together), so a
+	// placeholder button has the target graphic that callers read.
+	[RequireComponent(typeof(Image))]
 	public class Button : Selectable, IPointerClickHandler
 	{
 		[Serializable]

@@ -8,7 +8,7 @@ namespace UnityEngine
 	{
 		internal GameObject m_GameObject;
 
-		public Component() { m_GameObject = Engine.s_ConstructingFor; }
+		public Component() { m_GameObject = EngineCore.s_ConstructingFor; }
 
 		internal override string GetNameInternal() { return m_GameObject != null ? m_GameObject.name : ""; }
 		internal override void SetNameInternal(string value) { if (m_GameObject != null) m_GameObject.name = value; }
@@ -67,7 +67,7 @@ namespace UnityEngine
 			{
 				if (m_Enabled == value) return;
 				m_Enabled = value;
-				if (this is MonoBehaviour mb) Engine.Refresh(mb);
+				if (this is MonoBehaviour mb) EngineCore.Refresh(mb);
 			}
 		}
 

@@ -48,26 +48,26 @@ namespace UnityEngine
 			RunStarts();
 			RunFixedUpdates(d);
 			Broadcast("Update");
-			Scheduler.RunInvokes();
-			Scheduler.RunCoroutines();
+			CoroutineScheduler.RunInvokes();
+			CoroutineScheduler.RunCoroutines();
 			RunStarts();
 			Broadcast("LateUpdate");
-			Scheduler.RunEndOfFrame();
-			Engine.ProcessDestroys();
-			Engine.Compact();
+			CoroutineScheduler.RunEndOfFrame();
+			EngineCore.ProcessDestroys();
+			EngineCore.Compact();
 		}
 
 		static void RunStarts()
 		{
-			for (int pass = 0; pass < 8 && Engine.s_PendingStart.Count > 0; pass++)
+			for (int pass = 0; pass < 8 && EngineCore.s_PendingStart.Count > 0; pass++)
 			{
-				MonoBehaviour[] list = Engine.s_PendingStart.ToArray();
-				Engine.s_PendingStart.Clear();
+				MonoBehaviour[] list = EngineCore.s_PendingStart.ToArray();
+				EngineCore.s_PendingStart.Clear();
 				foreach (MonoBehaviour b in list)
 				{
 					if (b.m_Destroyed || b.m_Started || !b.m_On) continue;
 					b.m_Started = true;
-					Engine.Call(b, "Start");
+					EngineCore.Call(b, "Start");
 				}
 			}
 		}
@@ -89,14 +89,14 @@ namespace UnityEngine
 
 		static void Broadcast(string message)
 		{
-			foreach (MonoBehaviour b in Engine.s_Behaviours.ToArray())
-				if (b.m_On && b.m_Started && !b.m_Destroyed) Engine.Call(b, message);
+			foreach (MonoBehaviour b in EngineCore.s_Behaviours.ToArray())
+				if (b.m_On && b.m_Started && !b.m_Destroyed) EngineCore.Call(b, message);
 		}
 
 		static void SendToLive(string message, object[] args)
 		{
-			foreach (MonoBehaviour b in Engine.s_Behaviours.ToArray())
-				if (!b.m_Destroyed && b.m_Awoken && b.m_GameObject.IsLive && b.m_GameObject.activeInHierarchy) Engine.Call(b, message, args);
+			foreach (MonoBehaviour b in EngineCore.s_Behaviours.ToArray())
+				if (!b.m_Destroyed && b.m_Awoken && b.m_GameObject.IsLive && b.m_GameObject.activeInHierarchy) EngineCore.Call(b, message, args);
 		}
 
 		public static void SetPointer(Vector2 screenPosition, bool pressed) { Input.SetPointer(screenPosition, pressed); }
@@ -115,8 +115,8 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			Engine.Reset();
-			Scheduler.Reset();
+			EngineCore.Reset();
+			CoroutineScheduler.Reset();
 			SceneManagement.SceneManager.Reset();
 			Time.Reset();
 			Input.Reset();

@@ -37,8 +37,8 @@ namespace UnityEngine
 		public GameObject(string name, params Type[] components)
 		{
 			m_Name = name;
-			Engine.RegisterGameObject(this);
-			Engine.AttachTransform(this, typeof(Transform));
+			EngineCore.RegisterGameObject(this);
+			EngineCore.AttachTransform(this, typeof(Transform));
 			if (components != null)
 				foreach (Type t in components) AddComponent(t);
 		}
@@ -91,14 +91,14 @@ namespace UnityEngine
 		{
 			if (m_ActiveSelf == value) return;
 			m_ActiveSelf = value;
-			Engine.RefreshHierarchy(this);
+			EngineCore.RefreshHierarchy(this);
 		}
 
 		public bool CompareTag(string tag) { return m_Tag == tag; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-		public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType, 0); }
+		public Component AddComponent(Type componentType) { return EngineCore.AddComponent(this, componentType, 0); }
 
 		public T GetComponent<T>()
 		{
@@ -153,7 +153,7 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
-			foreach (GameObject go in Engine.Hierarchy(this))
+			foreach (GameObject go in EngineCore.Hierarchy(this))
 			{
 				if (!includeInactive && !go.activeInHierarchy) continue;
 				T t = go.GetComponent<T>();
@@ -166,7 +166,7 @@ namespace UnityEngine
 
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
-			foreach (GameObject go in Engine.Hierarchy(this))
+			foreach (GameObject go in EngineCore.Hierarchy(this))
 			{
 				if (!includeInactive && !go.activeInHierarchy) continue;
 				Component c = go.GetComponent(type);
@@ -189,7 +189,7 @@ namespace UnityEngine
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
 		{
 			results.Clear();
-			foreach (GameObject go in Engine.Hierarchy(this))
+			foreach (GameObject go in EngineCore.Hierarchy(this))
 			{
 				if (!includeInactive && !go.activeInHierarchy) continue;
 				foreach (Component c in go.m_Components)
@@ -200,7 +200,7 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
 		{
 			List<Component> list = new List<Component>();
-			foreach (GameObject go in Engine.Hierarchy(this))
+			foreach (GameObject go in EngineCore.Hierarchy(this))
 			{
 				if (!includeInactive && !go.activeInHierarchy) continue;
 				list.AddRange(go.GetComponents(type));
@@ -249,7 +249,7 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
-			Engine.SendMessage(new[] { this }, methodName, value, options);
+			EngineCore.SendMessage(new[] { this }, methodName, value, options);
 		}
 
 		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -259,16 +259,16 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
 			List<GameObject> targets = new List<GameObject>();
-			foreach (GameObject go in Engine.Hierarchy(this))
+			foreach (GameObject go in EngineCore.Hierarchy(this))
 				if (go.activeInHierarchy) targets.Add(go);
-			Engine.SendMessage(targets, methodName, parameter, options);
+			EngineCore.SendMessage(targets, methodName, parameter, options);
 		}
 
 		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			List<GameObject> targets = new List<GameObject>();
 			for (Transform t = m_Transform; t != null; t = t.m_Parent) targets.Add(t.m_GameObject);
-			Engine.SendMessage(targets, methodName, value, options);
+			EngineCore.SendMessage(targets, methodName, value, options);
 		}
 
 		public static GameObject Find(string name)
@@ -278,7 +278,7 @@ namespace UnityEngine
 				string path = name.TrimStart('/');
 				int slash = path.IndexOf('/');
 				string rootName = slash < 0 ? path : path.Substring(0, slash);
-				foreach (GameObject go in Engine.LiveGameObjects())
+				foreach (GameObject go in EngineCore.LiveGameObjects())
 				{
 					if (go.m_Transform.m_Parent != null || go.m_Name != rootName || !go.activeInHierarchy) continue;
 					if (slash < 0) return go;
@@ -287,7 +287,7 @@ namespace UnityEngine
 				}
 				return null;
 			}
-			foreach (GameObject go in Engine.LiveGameObjects())
+			foreach (GameObject go in EngineCore.LiveGameObjects())
 				if (go.m_Name == name && go.activeInHierarchy) return go;
 			return null;
 		}
@@ -296,7 +296,7 @@ namespace UnityEngine
 
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
-			foreach (GameObject go in Engine.LiveGameObjects())
+			foreach (GameObject go in EngineCore.LiveGameObjects())
 				if (go.m_Tag == tag && go.activeInHierarchy) return go;
 			return null;
 		}
@@ -304,7 +304,7 @@ namespace UnityEngine
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in Engine.LiveGameObjects())
+			foreach (GameObject go in EngineCore.LiveGameObjects())
 				if (go.m_Tag == tag && go.activeInHierarchy) list.Add(go);
 			return list.ToArray();
 		}

@@ -83,43 +83,43 @@ namespace UnityEngine
 
 		public bool useGUILayout { get; set; }
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Scheduler.Start(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return CoroutineScheduler.Start(this, routine, null); }
 
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			object r = Engine.CallByName(this, methodName, value);
+			object r = EngineCore.CallByName(this, methodName, value);
 			IEnumerator e = r as IEnumerator;
 			if (e == null)
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			return Scheduler.Start(this, e, methodName);
+			return CoroutineScheduler.Start(this, e, methodName);
 		}
 
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
-		public void StopCoroutine(Coroutine routine) { Scheduler.Stop(this, routine); }
+		public void StopCoroutine(Coroutine routine) { CoroutineScheduler.Stop(this, routine); }
 
-		public void StopCoroutine(IEnumerator routine) { Scheduler.Stop(this, routine); }
+		public void StopCoroutine(IEnumerator routine) { CoroutineScheduler.Stop(this, routine); }
 
-		public void StopCoroutine(string methodName) { Scheduler.Stop(this, methodName); }
+		public void StopCoroutine(string methodName) { CoroutineScheduler.Stop(this, methodName); }
 
-		public void StopAllCoroutines() { Scheduler.StopAll(this); }
+		public void StopAllCoroutines() { CoroutineScheduler.StopAll(this); }
 
-		public void Invoke(string methodName, float time) { Scheduler.Invoke(this, methodName, time, -1f); }
+		public void Invoke(string methodName, float time) { CoroutineScheduler.Invoke(this, methodName, time, -1f); }
 
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Scheduler.Invoke(this, methodName, time, repeatRate); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate) { CoroutineScheduler.Invoke(this, methodName, time, repeatRate); }
 
-		public void CancelInvoke() { Scheduler.CancelInvoke(this, null); }
+		public void CancelInvoke() { CoroutineScheduler.CancelInvoke(this, null); }
 
-		public void CancelInvoke(string methodName) { Scheduler.CancelInvoke(this, methodName); }
+		public void CancelInvoke(string methodName) { CoroutineScheduler.CancelInvoke(this, methodName); }
 
-		public bool IsInvoking() { return Scheduler.IsInvoking(this, null); }
+		public bool IsInvoking() { return CoroutineScheduler.IsInvoking(this, null); }
 
-		public bool IsInvoking(string methodName) { return Scheduler.IsInvoking(this, methodName); }
+		public bool IsInvoking(string methodName) { return CoroutineScheduler.IsInvoking(this, methodName); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

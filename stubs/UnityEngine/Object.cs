@@ -71,7 +71,7 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t)
 		{
 			if (IsNull(obj)) return;
-			Engine.ScheduleDestroy(obj, t);
+			EngineCore.ScheduleDestroy(obj, t);
 		}
 
 		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
@@ -79,7 +79,7 @@ namespace UnityEngine
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
 		{
 			if (IsNull(obj)) return;
-			Engine.DestroyNow(obj);
+			EngineCore.DestroyNow(obj);
 		}
 
 		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
@@ -89,43 +89,43 @@ namespace UnityEngine
 			if (IsNull(target)) return;
 			GameObject go = target as GameObject ?? (target is Component c ? c.gameObject : null);
 			if (go == null) return;
-			Engine.MoveToDontDestroyOnLoad(go);
+			EngineCore.MoveToDontDestroyOnLoad(go);
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
 		public static Object FindObjectOfType(Type type)
 		{
-			foreach (Object o in Engine.FindLive(type)) return o;
+			foreach (Object o in EngineCore.FindLive(type)) return o;
 			return null;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			List<T> list = new List<T>();
-			foreach (Object o in Engine.FindLive(typeof(T))) list.Add((T)o);
+			foreach (Object o in EngineCore.FindLive(typeof(T))) list.Add((T)o);
 			return list.ToArray();
 		}
 
-		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindLive(type)).ToArray(); }
+		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(EngineCore.FindLive(type)).ToArray(); }
 
-		public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, false, null, null); }
+		public static Object Instantiate(Object original) { return EngineCore.Instantiate(original, null, false, null, null); }
 
 		public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, parent, false); }
 
 		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
 		{
-			return Engine.Instantiate(original, parent, instantiateInWorldSpace, null, null);
+			return EngineCore.Instantiate(original, parent, instantiateInWorldSpace, null, null);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			return Engine.Instantiate(original, null, true, position, rotation);
+			return EngineCore.Instantiate(original, null, true, position, rotation);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
 		{
-			return Engine.Instantiate(original, parent, true, position, rotation);
+			return EngineCore.Instantiate(original, parent, true, position, rotation);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }

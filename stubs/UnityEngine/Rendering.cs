@@ -327,7 +327,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (GameObject go in Engine.LiveGameObjects())
+				foreach (GameObject go in EngineCore.LiveGameObjects())
 				{
 					if (go.tag != "MainCamera" || !go.activeInHierarchy) continue;
 					Camera c = go.GetComponent<Camera>();
@@ -344,7 +344,7 @@ namespace UnityEngine
 			get
 			{
 				List<Camera> list = new List<Camera>();
-				foreach (Object o in Engine.FindLive(typeof(Camera)))
+				foreach (Object o in EngineCore.FindLive(typeof(Camera)))
 					if (((Camera)o).enabled) list.Add((Camera)o);
 				return list.ToArray();
 			}

@@ -52,7 +52,7 @@ namespace UnityEngine
 			string key = type.FullName + ":" + path;
 			Object o;
 			if (!s_Placeholders.TryGetValue(key, out o) || o == null)
-				s_Placeholders[key] = o = Engine.CreateAsset(type, Path.GetFileName(path));
+				s_Placeholders[key] = o = EngineCore.CreateAsset(type, Path.GetFileName(path));
 			return o;
 		}
 
@@ -61,7 +61,7 @@ namespace UnityEngine
 			ScriptableObject so = ScriptableObject.CreateBlank(type);
 			JsonConvert.PopulateObject(File.ReadAllText(file), so);
 			so.name = Path.GetFileName(path);
-			Engine.CallAssetMessage(so, "OnEnable");
+			EngineCore.CallAssetMessage(so, "OnEnable");
 			return so;
 		}
 
@@ -74,9 +74,9 @@ namespace UnityEngine
 			if (s_Placeholders.TryGetValue(key, out o) && o != null) go = (GameObject)o;
 			else
 			{
-				Engine.s_AssetDepth++;
+				EngineCore.s_AssetDepth++;
 				try { go = new GameObject(Path.GetFileName(path)); }
-				finally { Engine.s_AssetDepth--; }
+				finally { EngineCore.s_AssetDepth--; }
 				s_Placeholders[key] = go;
 			}
 			if (type == typeof(GameObject) || type == typeof(Object)) return go;

@@ -85,7 +85,7 @@ namespace UnityEngine.SceneManagement
 		{
 			rootGameObjects.Clear();
 			if (m_Data == null) return;
-			foreach (GameObject go in Engine.s_GameObjects)
+			foreach (GameObject go in EngineCore.s_GameObjects)
 				if (!go.m_Destroyed && go.m_Transform.m_Parent == null && go.m_Scene == m_Data) rootGameObjects.Add(go);
 		}
 
@@ -272,8 +272,8 @@ namespace UnityEngine.SceneManagement
 
 		static void DestroyObjectsOf(SceneData sd)
 		{
-			foreach (GameObject go in Engine.s_GameObjects.ToArray())
-				if (!go.m_Destroyed && go.m_Transform.m_Parent == null && go.m_Scene == sd) Engine.DestroyNow(go);
+			foreach (GameObject go in EngineCore.s_GameObjects.ToArray())
+				if (!go.m_Destroyed && go.m_Transform.m_Parent == null && go.m_Scene == sd) EngineCore.DestroyNow(go);
 		}
 
 		public static void MoveGameObjectToScene(GameObject go, Scene scene)
@@ -324,23 +324,23 @@ namespace UnityEngine.SceneManagement
 			}
 			SceneData sd = new SceneData { name = name, buildIndex = index, handle = ++s_Handles };
 			s_Loaded.Add(sd);
-			int first = Engine.s_GameObjects.Count;
+			int first = EngineCore.s_GameObjects.Count;
 			SceneData prev = s_Building;
 			s_Building = sd;
-			Engine.s_Suspend++;
+			EngineCore.s_Suspend++;
 			try { s_Builders[name](new Scene(sd)); }
 			catch (Exception e) { Debug.LogException(e); }
 			finally
 			{
-				Engine.s_Suspend--;
+				EngineCore.s_Suspend--;
 				s_Building = prev;
 			}
 			sd.isLoaded = true;
 			if (mode == LoadSceneMode.Single || s_Active == null) SetActive(sd);
 			if (mode == LoadSceneMode.Single) Time.s_LevelLoadTime = Time.s_Time;
-			List<GameObject> created = Engine.s_GameObjects.GetRange(first, Engine.s_GameObjects.Count - first);
+			List<GameObject> created = EngineCore.s_GameObjects.GetRange(first, EngineCore.s_GameObjects.Count - first);
 			foreach (GameObject go in created)
-				if (!go.m_Destroyed) Engine.RefreshObject(go);
+				if (!go.m_Destroyed) EngineCore.RefreshObject(go);
 			Action<Scene, LoadSceneMode> h = sceneLoaded;
 			if (h != null)
 			{

@@ -121,7 +121,7 @@ namespace UnityEngine
 				m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			}
 			hasChanged = true;
-			Engine.RefreshHierarchy(m_GameObject);
+			EngineCore.RefreshHierarchy(m_GameObject);
 		}
 
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }

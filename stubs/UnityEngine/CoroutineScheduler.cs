@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	internal static class Scheduler
+	internal static class CoroutineScheduler
 	{
 		sealed class InvokeEntry
 		{
@@ -186,7 +186,7 @@ namespace UnityEngine
 					e.Frame = Time.frameCount;
 				}
 				else e.Removed = true;
-				object r = Engine.CallByName(e.Owner, e.Method, null);
+				object r = EngineCore.CallByName(e.Owner, e.Method, null);
 				if (r is IEnumerator en) e.Owner.StartCoroutine(en);
 			}
 			s_Invokes.RemoveAll(e => e.Removed);

@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	internal static class Engine
+	internal static class EngineCore
 	{
 		const int MaxPlaceholderDepth = 3;
 		const BindingFlags AllInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -321,7 +321,7 @@ namespace UnityEngine
 				b.m_On = false;
 				Call(b, "OnDisable");
 			}
-			if (!active) Scheduler.StopAll(b);
+			if (!active) CoroutineScheduler.StopAll(b);
 		}
 
 		internal static void RefreshObject(GameObject go)
@@ -377,7 +377,7 @@ namespace UnityEngine
 					foreach (Component c in g.m_Components)
 					{
 						c.m_Destroyed = true;
-						if (c is MonoBehaviour mb) { Scheduler.StopAll(mb); Scheduler.CancelInvoke(mb, null); }
+						if (c is MonoBehaviour mb) { CoroutineScheduler.StopAll(mb); CoroutineScheduler.CancelInvoke(mb, null); }
 					}
 					g.m_Destroyed = true;
 				}
@@ -394,8 +394,8 @@ namespace UnityEngine
 				{
 					if (mb.m_On) { mb.m_On = false; Call(mb, "OnDisable"); }
 					if (mb.m_Awoken) Call(mb, "OnDestroy");
-					Scheduler.StopAll(mb);
-					Scheduler.CancelInvoke(mb, null);
+					CoroutineScheduler.StopAll(mb);
+					CoroutineScheduler.CancelInvoke(mb, null);
 				}
 				comp.m_Destroyed = true;
 				if (comp.m_GameObject != null) comp.m_GameObject.m_Components.Remove(comp);

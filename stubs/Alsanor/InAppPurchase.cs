@@ -1,0 +1,84 @@
+// Alsanor framework stand-in: in-app purchase through the platform store. The store initialises and
+// is reachable, but a purchase ends unpaid (the failure callback, reason Unknown), unless a test has
+// called StoreStandIn.PayNextPurchaseForTest() just before.
+using System;
+using System.Collections.Generic;
+using Alsanor.Services.InAppPurchase;
+
+namespace Alsanor.Services.InAppPurchase
+{
+	public class Transaction
+	{
+		public string productId;
+		public string transactionId;
+	}
+
+	public enum PurchaseFailureReason
+	{
+		Unknown,
+		UserCancelled,
+		ProductUnavailable
+	}
+}
+
+namespace Alsanor.Services.IAPServiceUnifier
+{
+	/// <summary>
+	/// One interface over the platform stores.
+	/// </summary>
+	public static class IAPServiceUnifier
+	{
+		private static readonly HashSet<string> _products = new HashSet<string>();
+
+		public static bool IsInitialized { get; private set; }
+
+		/// <summary>
+		/// Registers the products the game sells; onDone(true) once the store is reached.
+		/// </summary>
+		public static void Initialize(IEnumerable<string> productIds, Action<bool> onDone)
+		{
+			_products.UnionWith(productIds);
+			IsInitialized = true;
+			onDone(true);
+		}
+
+		/// <summary>
+		/// A product that was not registered is unavailable.
+		/// </summary>
+		public static void Purchase(string productId, Action<Transaction> onPurchased, Action<PurchaseFailureReason> onFailed)
+		{
+			if (!IsInitialized || !_products.Contains(productId))
+			{
+				onFailed(PurchaseFailureReason.ProductUnavailable);
+				return;
+			}
+			if (!StoreStandIn.TakePayment())
+			{
+				UnityEngine.Debug.Log("Store: purchase of " + productId + " not paid");
+				onFailed(PurchaseFailureReason.Unknown);
+				return;
+			}
+			onPurchased(new Transaction { productId = productId, transactionId = Guid.NewGuid().ToString("N") });
+		}
+	}
+
+	/// <summary>
+	/// The only way to make a purchase pay: a test's own call, good for the next purchase only.
+	/// </summary>
+	public static class StoreStandIn
+	{
+		private static bool _payNext;
+
+		public static void PayNextPurchaseForTest()
+		{
+			_payNext = true;
+		}
+
+		internal static bool TakePayment()
+		{
+			bool paid = _payNext;
+			_payNext = false;
+			return paid;
+		}
+	}
+}
