@@ -4,12 +4,13 @@ using System.Collections.Generic;
 namespace DorlaRia
 {
     /// <summary>
-    /// Scenes that were pushed but are not on the view stack yet, in push order, each with the
-    /// param and callback for its push.
+    /// Scenes that were pushed but are not on the view stack yet, one expectation a scene, with
+    /// the param and callbacks of its pushes: a scene expected again (a group load's top view that
+    /// a view then pushes) takes the later param and keeps both callbacks.
     /// </summary>
     public class ExpectedScenes
     {
-        private readonly List<KeyValuePair<string, SceneInfo>> _scenes = new List<KeyValuePair<string, SceneInfo>>();
+        private readonly Dictionary<string, SceneInfo> _scenes = new Dictionary<string, SceneInfo>();
 
         public bool IsEmpty
         {
@@ -18,26 +19,25 @@ namespace DorlaRia
 
         public void Add(string name, object param, Action onPushFinish)
         {
-            _scenes.Add(new KeyValuePair<string, SceneInfo>(name, new SceneInfo(param, onPushFinish)));
+            SceneInfo expected;
+            _scenes[name] = _scenes.TryGetValue(name, out expected)
+                ? new SceneInfo(param, expected.OnPushComplete + onPushFinish)
+                : new SceneInfo(param, onPushFinish);
         }
 
         public bool Has(string name)
         {
-            return _scenes.Exists(scene => scene.Key == name);
+            return _scenes.ContainsKey(name);
         }
 
-        /// <summary>
-        /// Removes the first expected scene of that name and returns its info.
-        /// </summary>
         public Option<SceneInfo> PopSceneInfoFor(string name)
         {
-            int index = _scenes.FindIndex(scene => scene.Key == name);
-            if (index < 0)
+            SceneInfo info;
+            if (!_scenes.TryGetValue(name, out info))
             {
                 return Option.None;
             }
-            SceneInfo info = _scenes[index].Value;
-            _scenes.RemoveAt(index);
+            _scenes.Remove(name);
             return info;
         }
 
@@ -48,7 +48,7 @@ namespace DorlaRia
 
         public override string ToString()
         {
-            return string.Join(", ", _scenes.ConvertAll(scene => scene.Key).ToArray());
+            return string.Join(", ", _scenes.Keys);
         }
     }
 }

@@ -1,6 +1,7 @@
 // Alsanor framework stand-in: namespaces that the game imports but calls nothing from. Each holds
 // one empty internal type, only so that the namespace exists. Server parts among them stand for:
 // experiments (none run), offers from the server (none come), lambda calls (offline, none made).
+namespace Alsanor.Broker { internal static class BrokerNamespace { } }
 namespace Alsanor.AsyncOperations { internal static class AsyncOperationsNamespace { } }
 namespace Alsanor.Coroutines { internal static class CoroutinesNamespace { } }
 namespace Alsanor.Lambda.Network { internal static class LambdaNetworkNamespace { } }

@@ -15,6 +15,9 @@ namespace DG.Tweening
 		{
 			if (runner == null)
 			{
+				// A runner that was destroyed means the world was reset: its tweens go with it.
+				if (!ReferenceEquals(runner, null))
+					tweens.Clear();
 				GameObject go = new GameObject("[DOTween]");
 				UnityEngine.Object.DontDestroyOnLoad(go);
 				runner = go.AddComponent<DOTweenComponent>();

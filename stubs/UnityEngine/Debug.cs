@@ -19,7 +19,7 @@ namespace UnityEngine
 		internal static void Write(LogType type, string message, string stackTrace)
 		{
 			string tag = type == LogType.Log ? "Info" : type == LogType.Warning ? "Warning" : type == LogType.Exception ? "Exception" : "Error";
-			Console.Out.WriteLine("[" + tag + "] " + message);
+			Console.Out.WriteLine("[" + tag + "] " + message.Replace("\r", "").Replace("\n", " "));
 			Application.RaiseLog(message, stackTrace ?? "", type);
 		}
 

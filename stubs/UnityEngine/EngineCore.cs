@@ -200,6 +200,13 @@ namespace UnityEngine
 			if (el != null)
 			{
 				if (!IsSerializableType(el)) return null;
+				if (ft.IsArray && el == typeof(Sprite))
+				{
+					// missing art: one blank frame
+					Array frames = Array.CreateInstance(el, 1);
+					frames.SetValue(CreateAsset(el, name), 0);
+					return frames;
+				}
 				return ft.IsArray ? (object)Array.CreateInstance(el, 0) : Activator.CreateInstance(ft);
 			}
 			if (ft.IsClass && IsSerializableType(ft) && depth + 1 < MaxPlaceholderDepth && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
@@ -213,8 +220,10 @@ namespace UnityEngine
 
 		static GameObject PlaceholderChild(GameObject parent, string name)
 		{
-			GameObject child = new GameObject(name);
-			child.m_Scene = null;
+			GameObject child;
+			s_AssetDepth++;
+			try { child = new GameObject(name); }
+			finally { s_AssetDepth--; }
 			if (parent.m_Transform is RectTransform) AttachTransform(child, typeof(RectTransform));
 			child.m_Transform.SetParent(parent.m_Transform, false);
 			return child;
@@ -424,8 +433,14 @@ namespace UnityEngine
 			GameObject srcGo = original as GameObject ?? (original as Component)?.m_GameObject;
 			if (srcGo == null)
 			{
-				Object copy = original.ShallowCopy();
-				copy.m_InstanceID = Object.NextId();
+				Object copy;
+				if (original is Material mat) copy = new Material(mat);
+				else
+				{
+					copy = original.ShallowCopy();
+					copy.m_InstanceID = Object.NextId();
+					CopyFieldsOf(original, copy, original.GetType(), new Dictionary<Object, Object>(), 0);
+				}
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}

@@ -7,6 +7,7 @@ namespace UnityEngine
 	{
 		static float s_FixedAccumulator;
 		static bool s_Quitting;
+		internal static bool s_InFrame;
 
 		public static float FrameDelta { get; set; } = 1f / 30f;
 
@@ -34,6 +35,13 @@ namespace UnityEngine
 
 		static void RunFrame()
 		{
+			s_InFrame = true;
+			try { RunFrameParts(); }
+			finally { s_InFrame = false; }
+		}
+
+		static void RunFrameParts()
+		{
 			float dt = FrameDelta;
 			Time.s_FrameCount++;
 			Time.s_UnscaledDeltaTime = dt;
@@ -50,7 +58,6 @@ namespace UnityEngine
 			Broadcast("Update");
 			CoroutineScheduler.RunInvokes();
 			CoroutineScheduler.RunCoroutines();
-			RunStarts();
 			Broadcast("LateUpdate");
 			CoroutineScheduler.RunEndOfFrame();
 			EngineCore.ProcessDestroys();

@@ -59,8 +59,9 @@ namespace UnityEngine
 		static Object LoadScriptable(string file, Type type, string path)
 		{
 			ScriptableObject so = ScriptableObject.CreateBlank(type);
-			JsonConvert.PopulateObject(File.ReadAllText(file), so);
+			JsonConvert.PopulateObject(File.ReadAllText(file), so, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
 			so.name = Path.GetFileName(path);
+			EngineCore.CallAssetMessage(so, "Awake");
 			EngineCore.CallAssetMessage(so, "OnEnable");
 			return so;
 		}

@@ -201,13 +201,15 @@ namespace UnityEngine.SceneManagement
 			return "#" + buildIndex;
 		}
 
-		// as in Unity, the load completes at the start of the next frame
+		// called during a frame (by the game), the load completes at the start of the next frame, as in
+		// Unity; called between frames (by the host or a test), it completes at once
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 
 		public static void LoadScene(string sceneName, LoadSceneMode mode)
 		{
 			if (!Known(sceneName)) return;
-			s_SyncLoads.Add(new Load { Name = sceneName, Mode = mode });
+			if (EngineHost.s_InFrame || s_Building != null) s_SyncLoads.Add(new Load { Name = sceneName, Mode = mode });
+			else Build(sceneName, mode);
 		}
 
 		public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
@@ -366,9 +368,11 @@ namespace UnityEngine.SceneManagement
 			}
 			if (s_AsyncLoads.Count > 0)
 			{
+				// every queued load reads in the background; they activate one a frame, in order
 				Load head = s_AsyncLoads[0];
-				if (head.Op.m_Progress < 0.9f) head.Op.m_Progress = Math.Min(0.9f, head.Op.m_Progress + 0.45f);
-				else if (head.Op.allowSceneActivation)
+				bool ready = head.Op.m_Progress >= 0.9f;
+				foreach (Load l in s_AsyncLoads) l.Op.m_Progress = Math.Min(0.9f, l.Op.m_Progress + 0.45f);
+				if (ready && head.Op.allowSceneActivation)
 				{
 					s_AsyncLoads.RemoveAt(0);
 					Build(head.Name, head.Mode);
