@@ -54,7 +54,7 @@ namespace DorlaRiaHost
 			{ "IdentityConflictPopupUI", new[] { "IdentityConflictPopupUIView" } },
 			{ "ReloadWarningPopupUI", new[] { "ReloadWarningPopupUIView" } },
 			{ "WorldHubUI", new[] { "WorldHubUIView" } },
-			{ GameScene, new[] { "GameSceneView,GameSceneInitializer", "Background:SpriteRenderer", "Boundary:",
+			{ GameScene, new[] { "GameSceneInitializer,GameSceneView", "Background:SpriteRenderer", "Boundary:",
 				"PuzzlePieces:SpawnPool", "Displays:SpawnPool", "Particles:SpawnPool" } },
 			{ "World_1", new[] { "MapUIView", "MapPool:SpawnPool", "MapNodeContainer:MapNodeContainerScript", "UIBuildingIconContainer" } },
 		};

@@ -5,10 +5,10 @@ namespace DorlaRia
 {
     /// <summary>
     /// One map node at run time: where it sits (world, area, subarea, branch and index), its config
-    /// and its state. The state's sub-states are shared with the player state, so they are changed
-    /// in place and saved with it. A change the map animates passes the sub-state through the
-    /// state's Update method first, which takes the snapshot. Resources are never given or taken
-    /// here; the callers do that.
+    /// and its state. The state comes from the player state, and PlayerStateService.SaveState
+    /// merges it back there. A change the map animates passes the sub-state through the state's
+    /// Update method first, which takes the snapshot. Resources are given and taken by the callers,
+    /// except a monument's build price, which BuildMonument takes.
     /// </summary>
     public class NodeModel
     {
@@ -104,8 +104,13 @@ namespace DorlaRia
 
         #region Monument
 
+        /// <summary>
+        /// Building pays the monument's build price; nobody else takes it. Payment is all or
+        /// nothing, so a build the player can't pay (only a cheat gets here) is free.
+        /// </summary>
         public void BuildMonument()
         {
+            ServiceLocator.Get<IPlayerStateService>().TakePlayerResources(NodeConfig.monumentNode.BuildPrice);
             State.UpdateMonumentState(State.MonumentState ?? new MonumentNodeState());
             State.MonumentState.IsBuilt = true;
         }

@@ -562,6 +562,7 @@ namespace DorlaRia
         public void Merge(ResourceCardNodeState their, MergeByTimestamp mergeByTimeStamp)
         {
             WasUsed = WasUsed || their.WasUsed;
+            LastBought = LastBought > their.LastBought || double.IsNaN(their.LastBought) ? LastBought : their.LastBought;
         }
 
         /// <summary>
