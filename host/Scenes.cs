@@ -24,16 +24,18 @@ namespace DorlaRiaHost
 		/// </summary>
 		static readonly Dictionary<string, string[]> Table = new Dictionary<string, string[]>
 		{
-			{ StartingScene, new[] { "ServiceInitializer", "PersistentMonoBehaviours:Timer,AudioController,UIInteractionBlocker",
+			{ StartingScene, new[] { "ServiceInitializer", "PersistentMonoBehaviours:Timer,AudioController",
 				"PersistentMonoBehaviours/SFX:AudioSource,MainAudioSource", "PersistentMonoBehaviours/PitchedSFX:AudioSource,MainAudioSource",
-				"PersistentMonoBehaviours/Music:AudioSource,MainAudioSource", "Main Camera:Camera,CameraShakeVFX" } },
+				"PersistentMonoBehaviours/Music:AudioSource,MainAudioSource", "Main Camera:Camera,CameraShakeVFX",
+				// the map's resource tokens also fly in a level (quit heart, splash-time rewards), so their pool outlives World_1
+				"PersistentMonoBehaviours/MapPool:SpawnPool" } },
 			{ "LoadingUI", new[] { "LoadingUIView" } },
 			{ "InitialUI", new[] { "InitialUIView" } },
-			{ "MetaGameUI", new[] { "MetaGameUIView" } },
+			{ "MetaGameUI", new[] { "MetaGameUIView", "InteractionBlocker:UIInteractionBlocker" } },
 			{ "MissionsUI", new[] { "MissionsUIView", "MissionsUI:SpawnPool" } },
 			{ "PreGameUI", new[] { "PreGameUIView" } },
 			{ "LevelResultUI", new[] { "LevelResultUIView" } },
-			{ "InGameUI", new[] { "UIGameHud", "CheatPanel:UICheats", "MergeCounter:UIMergeCounter" } },
+			{ "InGameUI", new[] { "UIGameHud", "CheatPanel:UICheats", "MergeCounter:UIMergeCounter", "InteractionBlocker:UIInteractionBlocker" } },
 			{ "PauseUIAnimated", new[] { "PauseUIView" } },
 			{ "OutcomeBadgeUI", new[] { "OutcomeBadgeView" } },
 			{ "SplashTimeUI", new[] { "SplashTimeUIView" } },
@@ -56,15 +58,31 @@ namespace DorlaRiaHost
 			{ "WorldHubUI", new[] { "WorldHubUIView" } },
 			{ GameScene, new[] { "GameSceneInitializer,GameSceneView", "Background:SpriteRenderer", "Boundary:",
 				"PuzzlePieces:SpawnPool", "Displays:SpawnPool", "Particles:SpawnPool" } },
-			{ "World_1", new[] { "MapUIView", "MapPool:SpawnPool", "MapNodeContainer:MapNodeContainerScript", "UIBuildingIconContainer" } },
+			{ "World_1", new[] { "MapUIView", "CityView/Area_1:AreaView", "CityView/Area_1/LevelBtnLocked:Image",
+				"CityView/Area_1/LevelBtnUnlocked:Image", "CityView/Area_1/LevelBtnMastered:Image",
+				"CityView/Area_1/FactoryBtn:Animator,TesterSpriteSwitch,AnimatedBeehiveNodePrefabScript", "CityView/Area_1/FactoryBtn/spriteRenderer:SetUV2ForSprite",
+				"CityView/Area_1/ResCardBtn:Animator,TesterSpriteSwitch,AnimatedResourceCardNodePrefabScript", "CityView/Area_1/ResCardBtn/spriteRenderer:SetUV2ForSprite",
+				"CityView/Area_1/ResCardBtn/spriteRendererCard:SetUV2ForSprite", "CityView/Area_1/BoostBtn:Animator,TesterSpriteSwitch,AnimatedBoostNodePrefabScript",
+				"CityView/Area_1/BoostBtn/spriteRenderer:SetUV2ForSprite", "CityView/Area_1/Monument_1:Animator,AnimatedMonumentNodePrefabScript",
+				"CityView/Area_1/Monument_2:Animator,AnimatedMonumentNodePrefabScript", "MapNodeContainer:MapNodeContainerScript", "UIBuildingIconContainer" } },
 		};
 
 		/// <summary>
-		/// Pool: its prefabs, "Name:Component,Component", each an inactive object below the pool.
+		/// Resources path of a prefab that the code loads without naming a component: its components,
+		/// then "Object:Component,Component" for each object below it.
+		/// </summary>
+		static readonly Dictionary<string, string[]> ResourcePrefabs = new Dictionary<string, string[]>
+		{
+			{ "Prefabs/Map/MapNodeLevel", new[] { "MapNodePrefabScript,Image,Button", "GameObjectContainer:", "Label:TextMeshProUGUI" } },
+			{ "Prefabs/Map/prefab_map_node", new[] { "MapNodePrefabScript,Image,Button", "GameObjectContainer:", "Label:TextMeshProUGUI" } },
+		};
+
+		/// <summary>
+		/// Pool: its prefabs, "Name:Component,Component[:Layer]", each an inactive object below the pool.
 		/// </summary>
 		static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
 		{
-			{ "PuzzlePieces", Array.ConvertAll(Enum.GetNames(typeof(DorlaRia.PuzzlePieceType)), n => n + ":PuzzlePiece,Rigidbody2D,CircleCollider2D") },
+			{ "PuzzlePieces", Array.ConvertAll(Enum.GetNames(typeof(DorlaRia.PuzzlePieceType)), n => n + ":PuzzlePiece,Rigidbody2D,CircleCollider2D" + (n.StartsWith("Jelly") ? ":Jelly" : "")) },
 			{ "Displays", new[] { "JellyDisplay:JellyDisplay", "FaceDisplay:AnimatedDisplay", "BadFaceDisplay:AnimatedDisplay",
 				"GrowBoostDisplay:AnimatedDisplay", "MeteorBoostDisplay:AnimatedDisplay", "SwapBoostDisplay:AnimatedDisplay",
 				"BadJellyDisplay:AnimatedDisplay", "BadJellyClonerHitDisplay:AnimatedDisplay", "BadJellyMoverHitDisplay:AnimatedDisplay",
@@ -84,6 +102,7 @@ namespace DorlaRiaHost
 		static readonly Dictionary<string, string> AnimationEvents = new Dictionary<string, string>
 		{
 			{ "LoadingUIView.Show", "OnShowAnimationFinished" },
+			{ "JellyDisplay.jelly_body_collect_matched3", "OnSpriteAnimFinished" },
 		};
 
 		/// <summary>
@@ -99,22 +118,123 @@ namespace DorlaRiaHost
 				string name = scene.Key;
 				EngineHost.RegisterScene(name, s => Build(name, objects));
 			}
+			foreach (KeyValuePair<string, string[]> prefab in ResourcePrefabs)
+			{
+				Fill((GameObject)Resources.Load(prefab.Key, typeof(GameObject)), prefab.Value);
+			}
 			EngineHost.AnimationPlayed += OnAnimationPlayed;
 		}
 
 		static void Build(string sceneName, string[] objects)
 		{
 			GameObject root = new GameObject(sceneName);
+			Fill(root, objects);
+			if (sceneName == StartingScene)
+			{
+				FillStartingScene(root);
+			}
+			FillResourceViews(root);
+			FillCityView(root);
+			FillPreGame(root);
+			FillGameHud(root);
+			// a scene's canvases carry their scalers, as the editor makes them
+			foreach (Canvas canvas in root.GetComponentsInChildren<Canvas>(true))
+			{
+				if (canvas.GetComponent<UnityEngine.UI.CanvasScaler>() == null)
+				{
+					canvas.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>();
+				}
+			}
+			if (sceneName == "WorldHubUI")
+			{
+				// the page dots' template, one level below what the blank placeholders reach
+				PaginationDot dot = root.GetComponent<DorlaRia.WorldHubUIView>().Pagination.dots.dotPrefab;
+				dot.activeImage = Find(dot.gameObject, "activeImage").AddComponent<UnityEngine.UI.Image>();
+				dot.inactiveImage = Find(dot.gameObject, "inactiveImage").AddComponent<UnityEngine.UI.Image>();
+			}
+			if (sceneName == GameScene)
+			{
+				// the level a designer's GameScene holds for a run of that scene alone
+				root.GetComponent<DorlaRia.GameSceneInitializer>().LevelPath = "Levels/Definitions/Level_W1_001_T1";
+			}
+		}
+
+		static void Fill(GameObject root, string[] objects)
+		{
 			AddComponents(root, objects[0]);
 			for (int i = 1; i < objects.Length; i++)
 			{
 				string[] parts = objects[i].Split(':');
 				AddComponents(Find(root, parts[0]), parts.Length > 1 ? parts[1] : parts[0]);
 			}
-			if (sceneName == StartingScene)
+		}
+
+		/// <summary>
+		/// The world map: its area views in area order, each with its monument graphics, and the map
+		/// camera's clamp plane, one level below what the blank placeholders reach.
+		/// </summary>
+		static void FillCityView(GameObject root)
+		{
+			DorlaRia.CityView city = root.GetComponentInChildren<DorlaRia.CityView>();
+			if (city == null)
 			{
-				FillStartingScene(root);
+				return;
 			}
+			city._areaViews.AddRange(city.GetComponentsInChildren<DorlaRia.AreaView>());
+			foreach (DorlaRia.AreaView area in city._areaViews)
+			{
+				area.MonumentAnimation = Array.ConvertAll(area.GetComponentsInChildren<DorlaRia.AnimatedMonumentNodePrefabScript>(), m => m.gameObject);
+			}
+			DorlaRia.MapCamera camera = city.CameraControl.MapCamera;
+			camera.clampPlane = Find(camera.gameObject, "clampPlane").AddComponent<BoxCollider2D>();
+		}
+
+		/// <summary>
+		/// The level's HUD: its three objective rows, and one toggle per boost in the boost HUD's
+		/// toggle group.
+		/// </summary>
+		static void FillGameHud(GameObject root)
+		{
+			DorlaRia.UIGameHud hud = root.GetComponent<DorlaRia.UIGameHud>();
+			if (hud == null)
+			{
+				return;
+			}
+			for (int row = 1; row <= 3; row++)
+			{
+				hud.UIObjectives.Add(Find(root, "Objective" + row).AddComponent<DorlaRia.UIObjectiveDisplay>());
+			}
+			foreach (DorlaRia.BoostType type in new[] { DorlaRia.BoostType.Grow, DorlaRia.BoostType.Meteor, DorlaRia.BoostType.Swap })
+			{
+				GameObject go = Find(hud.BoostHUD.gameObject, type + "Boost");
+				go.AddComponent<Animator>();
+				go.AddComponent<UnityEngine.UI.Toggle>().group = hud.BoostHUD.GetComponent<UnityEngine.UI.ToggleGroup>();
+				DorlaRia.UIBoostHUDBoostView view = go.AddComponent<DorlaRia.UIBoostHUDBoostView>();
+				view.BoostType = type;
+				hud.BoostHUD.BoostViews.Add(view);
+			}
+		}
+
+		/// <summary>
+		/// The pre-level screen's rows, one level below what the blank placeholders reach: a button,
+		/// an objective slot and a reward panel for each of the three tiers, each tier's
+		/// hard-currency reward row and the four bars between the tiers.
+		/// </summary>
+		static void FillPreGame(GameObject root)
+		{
+			DorlaRia.PreGameUIView view = root.GetComponent<DorlaRia.PreGameUIView>();
+			if (view == null)
+			{
+				return;
+			}
+			DorlaRia.UIStartLevelRoot start = view.StartLevelRoot;
+			DorlaRia.PreGameUIRewardPanelsContainer rewards = start.RewardPanels;
+			int[] tiers = { 1, 2, 3 };
+			start.TierButtons.AddRange(Array.ConvertAll(tiers, i => Find(start.gameObject, "Tier" + i).AddComponent<UnityEngine.UI.Button>()));
+			start.ObjectivesPanel.ObjectivesDisplay.AddRange(Array.ConvertAll(tiers, i => Find(start.ObjectivesPanel.gameObject, "Objective" + i).AddComponent<DorlaRia.PregameObjectiveDisplay>()));
+			rewards.Panels = Array.ConvertAll(tiers, i => Find(rewards.gameObject, "Panel" + i).AddComponent<DorlaRia.PregameRewardsPanel>());
+			rewards.HCRewardContainer.CurrencyList = Array.ConvertAll(tiers, i => Find(rewards.HCRewardContainer.gameObject, "Tier" + i).AddComponent<DorlaRia.UIResourceList>());
+			rewards.FillBars = Array.ConvertAll(new[] { 1, 2, 3, 4 }, i => Find(rewards.gameObject, "FillBar" + i).AddComponent<UnityEngine.UI.Image>());
 		}
 
 		/// <summary>
@@ -138,7 +258,7 @@ namespace DorlaRiaHost
 		{
 			foreach (string typeName in typeNames.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
 			{
-				Type type = new[] { "DorlaRia.", "UnityEngine.", "PathologicalGames." }.SelectMany(n => new[] { n + typeName + ", DorlaRia", n + typeName + ", Stubs" })
+				Type type = new[] { "DorlaRia.", "UnityEngine.", "UnityEngine.UI.", "TMPro.", "PathologicalGames.", "" }.SelectMany(n => new[] { n + typeName + ", DorlaRia", n + typeName + ", Stubs" })
 					.Select(n => Type.GetType(n)).FirstOrDefault(t => t != null);
 				if (type == null)
 				{
@@ -157,6 +277,10 @@ namespace DorlaRiaHost
 						prefabObject.SetActive(false);
 						prefabObject.transform.SetParent(go.transform);
 						AddComponents(prefabObject, parts[1]);
+						if (parts.Length > 2)
+						{
+							prefabObject.layer = LayerMask.NameToLayer(parts[2]);
+						}
 						pool.prefabs[parts[0]] = prefabObject.transform;
 					}
 				}
@@ -196,6 +320,34 @@ namespace DorlaRiaHost
 				}
 			}
 			controller.GetType().GetField("AudioClipsByName").SetValue(controller, clips);
+		}
+
+		/// <summary>
+		/// The HUD's resource counters: the map's three jelly-bee counters and each coins view's
+		/// coin counter, each with its container and its anchor for the fly-in animations.
+		/// </summary>
+		static void FillResourceViews(GameObject root)
+		{
+			DorlaRia.MetaGameUIView map = root.GetComponent<DorlaRia.MetaGameUIView>();
+			if (map != null)
+			{
+				map.ResourceViews = Array.ConvertAll(new[] { DorlaRia.ResourceType.SoftCurrencyA, DorlaRia.ResourceType.SoftCurrencyB,
+					DorlaRia.ResourceType.SoftCurrencyC }, type => ResourceView(Find(root, "ResourceView" + type), type));
+			}
+			foreach (DorlaRia.UIHudCoinsView coins in root.GetComponentsInChildren<DorlaRia.UIHudCoinsView>(true))
+			{
+				coins.CoinContainer = ResourceView(Find(coins.gameObject, "CoinContainer"), DorlaRia.ResourceType.HardCurrency);
+			}
+		}
+
+		static DorlaRia.UIMapHUDResourceView ResourceView(GameObject go, DorlaRia.ResourceType type)
+		{
+			go.AddComponent<RectTransform>();
+			DorlaRia.UIMapHUDResourceView view = go.GetComponent<DorlaRia.UIMapHUDResourceView>() ?? go.AddComponent<DorlaRia.UIMapHUDResourceView>();
+			view.ResourceType = type;
+			view.ResourceContainer = Find(go, "ResourceContainer").AddComponent<DorlaRia.UIResourceContainer>();
+			go.AddComponent<DorlaRia.UIRegisterResourceType>().ResourceType = type;
+			return view;
 		}
 
 		static Component Named(GameObject go, string typeName)

@@ -16,6 +16,8 @@ public class AndroidBackButtonController : MonoBehaviour {
 				_showPopup = true;
 				var config = new SmallInfoPopupConfig("Quit Game?", "Do you want to quit the game?", "ui.losing.button.tryAgainAnswerYes", () => QuitGame(), "ui.losing.button.tryAgainAnswerNo", () => ClosePopup(), null, true);
 				config.ShowOnTopLayer = true;
+				// ClosePopup pops the prompt itself, so the popup must not pop before it as well.
+				config.PopBeforeCallback = false;
 				ServiceLocator.Get<ISceneLoadService>().Push(SceneState.SmallInfoPopup, config, null);
 			} else if(!ServiceLocator.Get<ISceneLoadService>().IsTopState(SceneState.Pause) && ServiceLocator.Get<ILevelPlayService>().IsPlaying) {
 				ServiceLocator.Get<IAudioService>().PlaySFX(AudioConfig.SFX_UI_BUTTON_QUIT, 1f, 0, false);

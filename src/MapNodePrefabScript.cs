@@ -470,8 +470,7 @@ namespace DorlaRia
         public void Subtract(int toSubstract, int timeStamp  = TIMESTAMP_NOW) {
             // With TIMESTAMP_NOW a pending refill is applied first. If the amount was full, the
             // cycle restarts now, so the next refill comes one full interval later. An explicit
-            // timestamp sets the cycle start without refilling. The value is added unchanged, so
-            // its sign decides the direction.
+            // timestamp sets the cycle start without refilling.
             if (timeStamp == TIMESTAMP_NOW) {
                 RenewTillLimit();
                 if (RenewLimitReached()) {
@@ -482,8 +481,8 @@ namespace DorlaRia
                 LastRenewCycleStart = timeStamp;
             }
 
-            amount += toSubstract;
-            _amountDelta += toSubstract;
+            amount -= toSubstract;
+            _amountDelta -= toSubstract;
         }
 
         public void Add(int toAdd) {

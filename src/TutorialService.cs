@@ -166,8 +166,9 @@ namespace DorlaRia
                 piece.PrepareForTutorialStep(Option.None);
             }
             OnTutorialFinished();
-            // A tutorial level starts without drops; a stuck tutorial finds them running already.
-            API.GamePlay.StartDrops();
+            // A tutorial level starts without drops, so its opening drop comes now, after the
+            // tutorial's moves; a stuck tutorial finds the drops running already.
+            MonoSingletons.Get<SimpleRandomSpawner>().StartDrops(true);
         }
 
         List<IPuzzlePiece> PiecesOnBoard()

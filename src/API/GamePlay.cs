@@ -18,6 +18,9 @@ namespace DorlaRia.API
 
 		public static void PrepareLevel(string levelDefinitionFullPath)
 		{
+			LevelDefinitionConfig definition = JsonWrapper.LoadJSON<LevelDefinitionConfig>(levelDefinitionFullPath);
+			LevelConfig levelConfig = ServiceLocator.Get<IConfigService>().LoadLevelForDefinition(definition, string.Empty, 0);
+			PrepareLevel(levelConfig, true, 1, new NodePath(string.Empty, 0));
 		}
 
 		public static void PrepareLevel(string levelDefinitionName, NodePath levelID, int selectedTier = 1)

@@ -43,9 +43,14 @@ namespace Alsanor.Services.IAPServiceUnifier
 		}
 
 		/// <summary>
-		/// A product that was not registered is unavailable.
+		/// A product that was not registered is unavailable. The store answers on a later frame.
 		/// </summary>
 		public static void Purchase(string productId, Action<Transaction> onPurchased, Action<PurchaseFailureReason> onFailed)
+		{
+			UnityEngine.EngineHost.NextFrame(() => Answer(productId, onPurchased, onFailed));
+		}
+
+		private static void Answer(string productId, Action<Transaction> onPurchased, Action<PurchaseFailureReason> onFailed)
 		{
 			if (!IsInitialized || !_products.Contains(productId))
 			{

@@ -191,6 +191,8 @@ namespace UnityEngine
 				if (ft == typeof(GameObject)) return PlaceholderChild(go, name);
 				if (typeof(Component).IsAssignableFrom(ft))
 				{
+					Component owner = typeof(MonoBehaviour).IsAssignableFrom(ft) ? Owner(go, ft) : null;
+					if (owner != null) return owner;
 					GameObject child = PlaceholderChild(go, name);
 					return AddComponent(child, ft, depth + 1);
 				}
@@ -215,6 +217,15 @@ namespace UnityEngine
 				FillFields(o, ft, go, depth + 1);
 				return o;
 			}
+			return null;
+		}
+
+		// a part's reference back to the behaviour that holds it, as a scene wires a view's part to its view
+		static Component Owner(GameObject go, Type ft)
+		{
+			for (Transform t = go.m_Transform.parent; t != null; t = t.parent)
+				foreach (Component c in t.gameObject.m_Components)
+					if (ft.IsInstanceOfType(c)) return c;
 			return null;
 		}
 

@@ -8,6 +8,7 @@ namespace UnityEngine
 		static float s_FixedAccumulator;
 		static bool s_Quitting;
 		internal static bool s_InFrame;
+		static readonly System.Collections.Generic.List<Action> s_NextFrame = new System.Collections.Generic.List<Action>();
 
 		public static float FrameDelta { get; set; } = 1f / 30f;
 
@@ -25,6 +26,9 @@ namespace UnityEngine
 			try { h(component, name); }
 			catch (Exception e) { Debug.LogException(e); }
 		}
+
+		// an outside service's answer that comes on a later frame, as a platform store's does
+		internal static void NextFrame(Action action) { s_NextFrame.Add(action); }
 
 		public static void RegisterScene(string name, Action<SceneManagement.Scene> build) { SceneManagement.SceneManager.Register(name, build); }
 
@@ -52,6 +56,13 @@ namespace UnityEngine
 			Time.s_Time += d;
 
 			SceneManagement.SceneManager.ProcessLoads();
+			Action[] due = s_NextFrame.ToArray();
+			s_NextFrame.Clear();
+			foreach (Action action in due)
+			{
+				try { action(); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
 			Input.BeginFrame();
 			RunStarts();
 			RunFixedUpdates(d);
@@ -130,6 +141,7 @@ namespace UnityEngine
 			PlayerPrefs.ResetCache();
 			Resources.ResetCache();
 			s_FixedAccumulator = 0f;
+			s_NextFrame.Clear();
 			s_Quitting = false;
 			FrameDelta = 1f / 30f;
 		}

@@ -24,6 +24,8 @@ namespace UnityEngine
 		// the file at path with any extension (or none)
 		static string FindFile(string path)
 		{
+			// a null path finds nothing, as in Unity
+			if (path == null) return null;
 			string full = Path.Combine(Root, path.Replace('\\', '/'));
 			string dir = Path.GetDirectoryName(full);
 			if (!Directory.Exists(dir)) return null;
