@@ -32,7 +32,7 @@ namespace DorlaRiaHost
 			{ "LoadingUI", new[] { "LoadingUIView" } },
 			{ "InitialUI", new[] { "InitialUIView" } },
 			{ "MetaGameUI", new[] { "MetaGameUIView", "InteractionBlocker:UIInteractionBlocker" } },
-			{ "MissionsUI", new[] { "MissionsUIView", "MissionsUI:SpawnPool" } },
+			{ "MissionsUI", new[] { "SpawnPool,MissionsUIView", "_listElementTemplate:MissionsUIListElement" } },
 			{ "PreGameUI", new[] { "PreGameUIView" } },
 			{ "LevelResultUI", new[] { "LevelResultUIView" } },
 			{ "InGameUI", new[] { "UIGameHud", "CheatPanel:UICheats", "MergeCounter:UIMergeCounter", "InteractionBlocker:UIInteractionBlocker" } },
@@ -51,8 +51,8 @@ namespace DorlaRiaHost
 			{ "ShopUI", new[] { "ShopUIView" } },
 			{ "PaymentPopupUI", new[] { "PaymentPopupUIView" } },
 			{ "StarterPackUI", new[] { "StarterPackUIView" } },
-			{ "LightboxUI", new[] { "LightboxUIView" } },
-			{ "SettingsUI", new[] { "SettingsUIView" } },
+			{ "LightboxUI", new[] { "LightboxUIView", "LightboxRoot/MessageBox:Button" } },
+			{ "SettingsUI", new[] { "SettingsUIView", "FacebookButton:UIFacebookButton" } },
 			{ "IdentityConflictPopupUI", new[] { "IdentityConflictPopupUIView" } },
 			{ "ReloadWarningPopupUI", new[] { "ReloadWarningPopupUIView" } },
 			{ "WorldHubUI", new[] { "WorldHubUIView" } },
@@ -122,6 +122,7 @@ namespace DorlaRiaHost
 			{
 				Fill((GameObject)Resources.Load(prefab.Key, typeof(GameObject)), prefab.Value);
 			}
+			EngineHost.AnimationPlayed -= OnAnimationPlayed;
 			EngineHost.AnimationPlayed += OnAnimationPlayed;
 		}
 
@@ -144,13 +145,6 @@ namespace DorlaRiaHost
 				{
 					canvas.gameObject.AddComponent<UnityEngine.UI.CanvasScaler>();
 				}
-			}
-			if (sceneName == "WorldHubUI")
-			{
-				// the page dots' template, one level below what the blank placeholders reach
-				PaginationDot dot = root.GetComponent<DorlaRia.WorldHubUIView>().Pagination.dots.dotPrefab;
-				dot.activeImage = Find(dot.gameObject, "activeImage").AddComponent<UnityEngine.UI.Image>();
-				dot.inactiveImage = Find(dot.gameObject, "inactiveImage").AddComponent<UnityEngine.UI.Image>();
 			}
 			if (sceneName == GameScene)
 			{
@@ -190,8 +184,8 @@ namespace DorlaRiaHost
 		}
 
 		/// <summary>
-		/// The level's HUD: its three objective rows, and one toggle per boost in the boost HUD's
-		/// toggle group.
+		/// The level's HUD: its three objective rows, the objective banner's animator and its three
+		/// rows, and one toggle per boost in the boost HUD's toggle group.
 		/// </summary>
 		static void FillGameHud(GameObject root)
 		{
@@ -203,7 +197,9 @@ namespace DorlaRiaHost
 			for (int row = 1; row <= 3; row++)
 			{
 				hud.UIObjectives.Add(Find(root, "Objective" + row).AddComponent<DorlaRia.UIObjectiveDisplay>());
+				hud.ObjectiveBanner.UIObjectives.ObjectivesDisplay.Add(Find(hud.ObjectiveBanner.UIObjectives.gameObject, "Objective" + row).AddComponent<DorlaRia.PregameObjectiveDisplay>());
 			}
+			hud.ObjectiveBanner.gameObject.AddComponent<Animator>();
 			foreach (DorlaRia.BoostType type in new[] { DorlaRia.BoostType.Grow, DorlaRia.BoostType.Meteor, DorlaRia.BoostType.Swap })
 			{
 				GameObject go = Find(hud.BoostHUD.gameObject, type + "Boost");
@@ -345,7 +341,7 @@ namespace DorlaRiaHost
 			go.AddComponent<RectTransform>();
 			DorlaRia.UIMapHUDResourceView view = go.GetComponent<DorlaRia.UIMapHUDResourceView>() ?? go.AddComponent<DorlaRia.UIMapHUDResourceView>();
 			view.ResourceType = type;
-			view.ResourceContainer = Find(go, "ResourceContainer").AddComponent<DorlaRia.UIResourceContainer>();
+			view.ResourceContainer = view.ResourceContainer ?? Find(go, "ResourceContainer").AddComponent<DorlaRia.UIResourceContainer>();
 			go.AddComponent<DorlaRia.UIRegisterResourceType>().ResourceType = type;
 			return view;
 		}

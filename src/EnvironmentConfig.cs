@@ -37,8 +37,7 @@ namespace DorlaRia
 
         public string CdnUrl
         {
-            // The base already ends in "/", so the URL contains a double slash before the game ID.
-            get { return CDN_BASE_URL + "/" + SBSGameId + "/"; }
+            get { return CDN_BASE_URL + SBSGameId + "/"; }
         }
     }
 }

@@ -28,11 +28,20 @@ namespace DorlaRia.Tests
 		/// </summary>
 		public static void Start(string expectedTop, bool gameSceneOnly = false)
 		{
+			string data = Path.Combine(Path.GetTempPath(), "dorlaria-tests-" + Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("DORLARIA_DATA", data);
+			Restart(expectedTop, gameSceneOnly);
+		}
+
+		/// <summary>
+		/// Quits and starts again on the data that the last run saved.
+		/// </summary>
+		public static void Restart(string expectedTop, bool gameSceneOnly = false)
+		{
+			EngineHost.Quit();
 			MonoSingletons.ForceCleanup(true);
 			ServiceLocator.Clear();
 			EngineHost.Reset();
-			string data = Path.Combine(Path.GetTempPath(), "dorlaria-tests-" + Guid.NewGuid().ToString("N"));
-			Environment.SetEnvironmentVariable("DORLARIA_DATA", data);
 			Log.Clear();
 			Program.Start(gameSceneOnly);
 			RunUntil(() => Top == expectedTop, "top view " + expectedTop);
