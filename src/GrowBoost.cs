@@ -44,9 +44,9 @@ namespace DorlaRia {
 		public override void ExecuteBoost( IPuzzlePiece piece ) {
 			int growValue = (int)Config.power;
 		    if (piece.Size <= 12) {
-		        piece.GrowToSize( piece.Size + growValue );
+		        piece.GrowToSize( piece.Size + growValue, true );
 		    } else {
-		        piece.GrowToSize((20 - piece.Size) / 2 + piece.Size);
+		        piece.GrowToSize((20 - piece.Size) / 2 + piece.Size, true);
 		    } 
 		}
 	}

@@ -28,6 +28,8 @@ namespace DorlaRia.Tests
 		/// </summary>
 		public static void Start(string expectedTop, bool gameSceneOnly = false)
 		{
+			// the last run saves into its own folder before the next one gets a fresh folder
+			EngineHost.Quit();
 			string data = Path.Combine(Path.GetTempPath(), "dorlaria-tests-" + Guid.NewGuid().ToString("N"));
 			Environment.SetEnvironmentVariable("DORLARIA_DATA", data);
 			Restart(expectedTop, gameSceneOnly);

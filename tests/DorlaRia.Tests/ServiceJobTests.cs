@@ -20,12 +20,6 @@ namespace DorlaRia.Tests
 			get { return ServiceLocator.Get<IPlayerStateService>(); }
 		}
 
-		static void Reload()
-		{
-			LifeCycle.ReloadGame();
-			Game.RunUntil(() => Game.Top == SceneState.Initial, "the start screen after the reload");
-		}
-
 		static void PressBack()
 		{
 			EngineHost.SetKey(KeyCode.Escape, true);
@@ -46,27 +40,50 @@ namespace DorlaRia.Tests
 			Game.Run("frames 60");
 		}
 
+		/// <summary>
+		/// A player past the first area: its three levels won with three stars, its monument built
+		/// and the map's intro seen; then onto the map.
+		/// </summary>
+		static void OpenTheMapAsAnAdvancedPlayer()
+		{
+			Game.Start(SceneState.Initial);
+			string state = "{'NodeStates': {'Levels': {'NodeStatesByBranch': {'Levels_0001': {'1': {'LastTierFinished': 3},"
+				+ " '2': {'LastTierFinished': 3}, '3': {'LastTierFinished': 3}}}}, 'Monuments': {'NodeStatesByBranch': {"
+				+ " 'Levels_0001': {'4': {'IsBuilt': true}}}}}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 99}}";
+			PlayerState.ReplacePlayerState(JsonWrapper.DeserializeObject<PlayerState>(state.Replace('\'', '"')));
+			Game.Restart(SceneState.Initial);
+			Game.Run("tap InitialUI.OnMapButtonPressed");
+			Game.RunUntil(() => ServiceLocator.Get<ISceneLoadService>().IsInMetaGame, "the map");
+			Game.Run("frames 30");
+		}
+
+		static MissionsUIListElement MissionRow(string id)
+		{
+			return Array.Find(UnityEngine.Object.FindObjectsOfType<MissionsUIListElement>(), row => row.MissionId == id);
+		}
+
 		static string SaveFile
 		{
 			get { return Path.Combine(Environment.GetEnvironmentVariable("DORLARIA_DATA"), "PlayerState.json"); }
 		}
 
 		[Fact]
-		public void TheSaveIsSignedAndReloadedAndATamperedSaveIsRefused()
+		public void TheSaveIsSignedAndReadOnTheNextStartAndATamperedSaveIsRefused()
 		{
 			Game.Start(SceneState.Initial);
 			PlayerState.GivePlayerResources(new List<Resource> { new Resource(ResourceType.HardCurrency, 7) });
-			PlayerState.SaveState(false);
+			// the app goes to the background: the state is saved
+			EngineHost.SendApplicationPause(true);
 			bool? synced = null;
 			PlayerState.SyncUser(ok => synced = ok);
 
-			Reload();
+			Game.Restart(SceneState.Initial);
 			Assert.Equal(7, PlayerState.GetCurrentResourceAmount(ResourceType.HardCurrency));
 
 			JObject file = JObject.Parse(File.ReadAllText(SaveFile));
 			file["data"] = ((string)file["data"]).Replace("\"amount\": 7", "\"amount\": 700");
 			File.WriteAllText(SaveFile, file.ToString());
-			Reload();
+			Game.Restart(SceneState.Initial);
 
 			Assert.Equal(0, PlayerState.GetCurrentResourceAmount(ResourceType.HardCurrency));
 			Assert.Contains(Game.Log, line => line.Contains("signature does not match"));
@@ -84,8 +101,7 @@ namespace DorlaRia.Tests
 				+ "'hardCurrency': {'type': 'hardCurrency', 'amount': 12}}}, 'TimeStamp': '2020-01-01T00:00:00Z'}";
 			new DataStore<JObject>("PlayerState", 2).WriteData(JObject.Parse(old));
 
-			LifeCycle.ReloadGame();
-			Game.RunUntil(() => Game.Top == SceneState.InfoPopup, "the after-update popup");
+			Game.Restart(SceneState.InfoPopup);
 
 			Assert.Equal(5, PlayerState.GetCurrentResourceAmount(ResourceType.SoftCurrencyA));
 			Assert.Equal(12, PlayerState.GetCurrentResourceAmount(ResourceType.HardCurrency));
@@ -141,13 +157,14 @@ namespace DorlaRia.Tests
 			Assert.Equal(AudioConfig.MUSIC_INGAME_SEA, sources.Find("Music").GetComponent<AudioSource>().clip.name);
 
 			Game.Run("tap InGameUI.OnPauseButton");
+			Game.RunUntil(() => Game.Top == SceneState.Pause, "the pause screen");
 			Game.Run("tap AudioSettings.OnMusicButtonPressed");
 			Game.Run("tap AudioSettings.OnSFXButtonPressed");
 			Assert.True(sources.Find("Music").GetComponent<AudioSource>().mute);
 			Assert.True(sources.Find("SFX").GetComponent<AudioSource>().mute);
 			Game.Run("tap PauseUIAnimated.OnCloseButton");
 			Game.Run("frames 30");
-			Reload();
+			Game.Restart(SceneState.Initial);
 
 			sources = GameObject.Find("PersistentMonoBehaviours").transform;
 			Assert.True(sources.Find("Music").GetComponent<AudioSource>().mute);
@@ -187,6 +204,7 @@ namespace DorlaRia.Tests
 			Game.Start(SceneState.Initial);
 			PlayFirstLevel();
 			Game.Run("tap InGameUI.OnPauseButton");
+			Game.RunUntil(() => Game.Top == SceneState.Pause, "the pause screen");
 
 			Assert.Equal(LocalizationConstants.Language.en, Localization.GetCurrentLanguage());
 			Assert.Equal("Paused", GameObject.Find("PauseUIAnimated").GetComponent<PauseUIView>().title.text);
@@ -224,10 +242,11 @@ namespace DorlaRia.Tests
 		public void EachFunnelStepIsTrackedOnceAcrossRestarts()
 		{
 			Game.Start(SceneState.Initial);
-			Reload();
+			Assert.Single(Game.Log, line => line.Contains("step_description=l000_load100"));
+			Game.Restart(SceneState.Initial);
 			Game.Run("tap InitialUI.OnMapButtonPressed");
 
-			Assert.Single(Game.Log, line => line.Contains("step_description=l000_load100"));
+			Assert.DoesNotContain(Game.Log, line => line.Contains("step_description=l000_load100"));
 			Assert.Single(Game.Log, line => line.Contains("step_description=l000_start_tap"));
 			Game.AssertNoException();
 		}
@@ -241,6 +260,109 @@ namespace DorlaRia.Tests
 			Assert.False(JPEnvironment.Config.CanCheat);
 			Assert.False(GameObject.Find("CheatPanel").GetComponent<UICheats>().CheatButton.gameObject.activeSelf);
 			Assert.False(GameObject.Find("InGameUI").GetComponent<UIGameHud>().LevelInfo.gameObject.activeSelf);
+			Game.AssertNoException();
+		}
+
+		[Fact]
+		public void ACompletedMissionsRewardIsClaimedOnceAndShowMeClosesTheList()
+		{
+			OpenTheMapAsAnAdvancedPlayer();
+			Assert.Equal(1, ServiceLocator.Get<IMissionService>().MissionsCompletedCount());
+
+			Game.Run("tap _missionsNotifier.ShowMissionsUI");
+			Assert.Equal(SceneState.MissionsUI, Game.Top);
+			MissionRow("MonumentBuild_Levels_0001_4").PressButton();
+			Game.Run("frames 60");
+
+			Assert.Equal(5, PlayerState.GetCurrentResourceAmount(ResourceType.HardCurrency));
+			Assert.Null(MissionRow("MonumentBuild_Levels_0001_4"));
+			MissionRow("LevelSubAreaWinTier3_Levels_0001_1").PressButton();
+			Game.Run("frames 30");
+			Assert.NotEqual(SceneState.MissionsUI, Game.Top);
+
+			Game.Restart(SceneState.Initial);
+			Assert.Equal(5, PlayerState.GetCurrentResourceAmount(ResourceType.HardCurrency));
+			Assert.Equal(0, ServiceLocator.Get<IMissionService>().MissionsCompletedCount());
+			Assert.False(API.Missions.TryClaimRewardsForMission("MonumentBuild_Levels_0001_4"));
+			Assert.Equal(5, PlayerState.GetCurrentResourceAmount(ResourceType.HardCurrency));
+			Game.AssertNoException();
+		}
+
+		[Fact]
+		public void TheSettingsScreenTogglesSoundAndHintsOpensHelpAndSavesOnClose()
+		{
+			OpenTheMapAsAnAdvancedPlayer();
+			Game.Run("tap MetaGameUI.OnSettingsButtonPressed");
+			Assert.Equal(SceneState.Settings, Game.Top);
+			Assert.Equal("Settings", GameObject.Find("SettingsUI").GetComponent<SettingsUIView>().title.text);
+
+			Game.Run("tap VisualSettings.OnMergeHintButtonPressed");
+			Game.Run("tap AudioSettings.OnMusicButtonPressed");
+			Assert.True(GameObject.Find("PersistentMonoBehaviours").transform.Find("Music").GetComponent<AudioSource>().mute);
+			Game.Run("tap SettingsUI.OnHelpButtonPressed");
+			Assert.Contains(Game.Log, line => line.Contains("Helpshift: would show the FAQs") && line.Contains("contact us after_viewing_faqs"));
+			Game.Run("tap SettingsUI.OnGameCenterButtonPressed");
+			Assert.Equal("Sign in", GameObject.Find("SettingsUI").GetComponent<SettingsUIView>().GCLoginText.text);
+			Game.Run("tap SettingsUI.OnCloseButton");
+			Game.Run("frames 30");
+
+			Assert.Contains("Log SettingsService: Save", Game.Log);
+			string prefs = File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("DORLARIA_DATA"), "playerprefs.json"));
+			Assert.Equal(0, (int)JObject.Parse(prefs)["ints"][SettingsService.PPREFS_KEY_MERGE_HINT]);
+			Assert.Equal(0, (int)JObject.Parse(prefs)["ints"][SettingsService.PPREFS_KEY_MUSIC]);
+			Game.AssertNoException();
+		}
+
+		[Fact]
+		public void ACancelledFacebookLoginAndAFailedGraphCallLeaveThePlayerSignedOut()
+		{
+			OpenTheMapAsAnAdvancedPlayer();
+			Game.Run("tap MetaGameUI.OnSettingsButtonPressed");
+			IFacebookService facebook = ServiceLocator.Get<IFacebookService>();
+			Assert.Equal(LoginState.LoggedOut, facebook.LoginState);
+
+			Game.Run("tap FacebookButton.OnFacebookButtonPressed");
+
+			Assert.Equal(LoginState.LoggedOut, facebook.LoginState);
+			Assert.Contains("Log FACEBOOK SERVICE : user cancelled login", Game.Log);
+			Assert.Equal("Sign in", GameObject.Find("FacebookButton").GetComponent<UIFacebookButton>().FBLoginText.text);
+			// the Graph call a login would make ends in an error: nothing is shown or stored
+			((FacebookService)facebook).FetchFriendsList();
+			Assert.Contains("Log FACEBOOK SERVICE: Failed to retrieve basic Facebook data", Game.Log);
+			Assert.Null(facebook.MainPlayer);
+			Game.AssertNoException();
+		}
+
+		[Fact]
+		public void OnTheMapTheBackButtonAsksBeforeQuitting()
+		{
+			OpenTheMapAsAnAdvancedPlayer();
+			string top = Game.Top;
+
+			PressBack();
+			Assert.Equal(SceneState.SmallInfoPopup, Game.Top);
+			Game.Run("tap _infoPopupRoot.OnSecondButtonTap");
+			Game.Run("frames 30");
+			Assert.Equal(top, Game.Top);
+
+			PressBack();
+			Game.Run("tap _infoPopupRoot.OnFirstButtonTap");
+			Assert.True(EngineHost.QuitRequested);
+			Game.AssertNoException();
+		}
+
+		[Fact]
+		public void AQuitRoundIsTrackedWithNoChurnGroupForANewPlayer()
+		{
+			Game.Start(SceneState.Initial);
+			PlayFirstLevel();
+			Game.Run("tap InGameUI.OnPauseButton");
+			Game.RunUntil(() => Game.Top == SceneState.Pause, "the pause screen");
+			Game.Run("tap PauseUIAnimated.OnMapButtonPressed");
+			Game.RunUntil(() => ServiceLocator.Get<ISceneLoadService>().IsInMetaGame, "the map");
+
+			Assert.Contains(Game.Log, line => line.StartsWith("Log Tracking round_end") && line.Contains("churn=Rule_Set_None"));
+			Assert.Equal(ChurnGroup.None, ServiceLocator.Get<IChurnPredictionService>().GetCurrentChurnGroup());
 			Game.AssertNoException();
 		}
 	}
