@@ -97,12 +97,14 @@ namespace DorlaRiaHost
 		};
 
 		/// <summary>
-		/// Component, trigger: the method that the animation clip's event calls when the clip ends.
+		/// Component, trigger (or "IntParameter=value" of the state it leads to): the method that the
+		/// animation clip's event calls when the clip ends.
 		/// </summary>
 		static readonly Dictionary<string, string> AnimationEvents = new Dictionary<string, string>
 		{
 			{ "LoadingUIView.Show", "OnShowAnimationFinished" },
 			{ "JellyDisplay.jelly_body_collect_matched3", "OnSpriteAnimFinished" },
+			{ "AnimatedMonumentNodePrefabScript.TargetAnimationState=4", "BuildMonumentComplete" },
 		};
 
 		/// <summary>
@@ -179,13 +181,19 @@ namespace DorlaRiaHost
 			{
 				area.MonumentAnimation = Array.ConvertAll(area.GetComponentsInChildren<DorlaRia.AnimatedMonumentNodePrefabScript>(), m => m.gameObject);
 			}
+			foreach (DorlaRia.AnimatedResourceCardNodePrefabScript card in city.GetComponentsInChildren<DorlaRia.AnimatedResourceCardNodePrefabScript>(true))
+			{
+				// the card's two bases: plain, and with the hourglass of its renew wait
+				card.SpriteStates = new[] { card.SpriteStates[0], Sprite.Create(null, new Rect(0f, 0f, 4f, 4f), Vector2.zero) };
+			}
 			DorlaRia.MapCamera camera = city.CameraControl.MapCamera;
 			camera.clampPlane = Find(camera.gameObject, "clampPlane").AddComponent<BoxCollider2D>();
 		}
 
 		/// <summary>
-		/// The level's HUD: its three objective rows, the objective banner's animator and its three
-		/// rows, and one toggle per boost in the boost HUD's toggle group.
+		/// The level's HUD: its three objective rows (UI objects, whose rect transforms pieces fly
+		/// to), the objective banner's animator and its three rows, and one toggle per boost in the
+		/// boost HUD's toggle group.
 		/// </summary>
 		static void FillGameHud(GameObject root)
 		{
@@ -196,7 +204,9 @@ namespace DorlaRiaHost
 			}
 			for (int row = 1; row <= 3; row++)
 			{
-				hud.UIObjectives.Add(Find(root, "Objective" + row).AddComponent<DorlaRia.UIObjectiveDisplay>());
+				GameObject rowObject = Find(root, "Objective" + row);
+				rowObject.AddComponent<RectTransform>();
+				hud.UIObjectives.Add(rowObject.AddComponent<DorlaRia.UIObjectiveDisplay>());
 				hud.ObjectiveBanner.UIObjectives.ObjectivesDisplay.Add(Find(hud.ObjectiveBanner.UIObjectives.gameObject, "Objective" + row).AddComponent<DorlaRia.PregameObjectiveDisplay>());
 			}
 			hud.ObjectiveBanner.gameObject.AddComponent<Animator>();

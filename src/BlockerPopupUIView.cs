@@ -85,14 +85,14 @@ namespace DorlaRia
         }
 
         /// <summary>
-        /// After a successful build the map is updated with animation: the monument's build
-        /// animation ends in Monuments.BuildMonumentComplete.
+        /// After a successful build the map's nodes are set up again, so the monument plays its
+        /// build animation, which ends in Monuments.BuildMonumentComplete.
         /// </summary>
         private void BuildMonument()
         {
             if (API.Monuments.BuildSelectedMonument() == TransactionResult.Success)
             {
-                API.UIUpdates.UpdateMetaGameScene(true);
+                ServiceLocator.Get<IMapService>().RefreshView();
             }
         }
 

@@ -44,8 +44,11 @@ namespace DorlaRia
             _config = config;
             _stepIndex = NO_STEP;
             _played = false;
+            // A level already decided (won, lost, out of moves) takes no tutorial: a stuck tip
+            // that comes with the last move would lock the board under the outcome.
             IsActive = config != null && config.Steps != null && config.Steps.Count > 0
-                       && !ServiceLocator.Get<IPlayerStateService>().IsTutorialFinished(config.Name);
+                       && !ServiceLocator.Get<IPlayerStateService>().IsTutorialFinished(config.Name)
+                       && ServiceLocator.Get<IObjectivesService>().CurrentObjectiveStatus == LevelPlayOutcome.None;
         }
 
         /// <summary>

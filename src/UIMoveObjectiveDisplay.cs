@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
@@ -17,16 +18,17 @@ namespace DorlaRia
         private Tweener _punch;
 
         /// <summary>
-        /// Shows the move limit (0 for a level without one) and follows the moves objective.
-        /// Unregistering first keeps a single listener when Init runs for every level.
+        /// Shows the moves left (0 for a level without a move limit) and follows the moves
+        /// objective. The HUD runs Init again when it comes back over a level in play, after the
+        /// pause screen or bought moves. Unregistering first keeps a single listener.
         /// </summary>
         public void Init()
         {
             IObjectivesService objectivesService = ServiceLocator.Get<IObjectivesService>();
             objectivesService.UnregisterForUpdates<MovesObjective>(HandleMovesUpdate);
-            objectivesService.RegisterForUpdates<MovesObjective>(HandleMovesUpdate);
+            Option<List<ObjectiveStatus>> statuses = objectivesService.RegisterForUpdates<MovesObjective>(HandleMovesUpdate);
 
-            UpdateText(objectivesService.MoveLimit.ValueOrDefault, false);
+            UpdateText(statuses.HasValue ? statuses.Value[0].TargetAmount - statuses.Value[0].CurrentAmount : 0, false);
         }
 
         void HandleMovesUpdate(ObjectiveStatus status)

@@ -1,4 +1,4 @@
-// Unity engine stand-in: Animator and Animation hold parameters and states; a clip plays in no time (EngineHost.AnimationPlayed reports each play).
+// Unity engine stand-in: Animator and Animation hold parameters and states; a clip plays in no time (EngineHost.AnimationPlayed reports each play, and each change of an integer parameter as "name=value").
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -115,7 +115,13 @@ namespace UnityEngine
 		public void SetBool(int id, bool value) { SetBool(NameOf(id), value); }
 		public bool GetBool(string name) { return m_Triggers.Contains(name) || Get<bool>(name); }
 		public bool GetBool(int id) { return GetBool(NameOf(id)); }
-		public void SetInteger(string name, int value) { m_Params[name] = value; }
+		public void SetInteger(string name, int value)
+		{
+			bool changed = !m_Params.ContainsKey(name) || GetInteger(name) != value;
+			m_Params[name] = value;
+			// the state that the new value leads to starts playing, reported as "name=value"
+			if (changed) EngineHost.RaiseAnimationPlayed(this, name + "=" + value);
+		}
 		public void SetInteger(int id, int value) { SetInteger(NameOf(id), value); }
 		public int GetInteger(string name) { return Get<int>(name); }
 		public int GetInteger(int id) { return GetInteger(NameOf(id)); }

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	internal static class EngineCore
 	{
-		const int MaxPlaceholderDepth = 8;
+		const int MaxPlaceholderDepth = 7;
 		const BindingFlags AllInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		internal static GameObject s_ConstructingFor;

@@ -1,0 +1,375 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace DorlaRia.Tests
+{
+	/// <summary>
+	/// Playing a level with the host's touch, drag and release: level 1 with its tutorial, then
+	/// level 2 (blockers, boost jellies) through the map once level 1 is won.
+	/// </summary>
+	public class PlayTests
+	{
+		static LevelPlayStats Stats { get { return ServiceLocator.Get<ILevelPlayService>().GetCurrentLevelStats(); } }
+		static PieceMonitor Board { get { return MonoSingletons.Get<PieceMonitor>(); } }
+		static UIGameHud Hud { get { return GameObject.Find(SceneState.InGameUI).GetComponent<UIGameHud>(); } }
+		static string Step { get { return ServiceLocator.Get<ITutorialService>().CurrentTutorialStep().Select(s => s.PointerAction).FirstOrDefault(); } }
+
+		static string At(IPuzzlePiece piece)
+		{
+			Vector3 p = piece.CachedTransform.position;
+			return p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// Touches the first point, drags over the others and releases on the last, then lets the
+		/// move play out.
+		/// </summary>
+		static void Drag(params string[] points)
+		{
+			Touch(points);
+			Game.Run("frames 60");
+		}
+
+		static void Touch(IEnumerable<string> points)
+		{
+			Game.Run("touch " + points.First());
+			foreach (string point in points.Skip(1))
+			{
+				Game.Run("drag " + point);
+			}
+			Game.Run("release");
+		}
+
+		static void AssertNoExceptionSince(int logLine)
+		{
+			Assert.DoesNotContain(Game.Log.Skip(logLine), line => line.StartsWith("Exception"));
+		}
+
+		/// <summary>
+		/// A group of touching jellies of one colour, as the player sees them on the board.
+		/// </summary>
+		static List<IPuzzlePiece> Group(Func<List<IPuzzlePiece>, bool> wanted)
+		{
+			LevelPlayModel model = ((LevelPlayService)ServiceLocator.Get<ILevelPlayService>()).LevelPlayModel;
+			return Board.LivingJelliesOnBoard.ToList()
+				.Select(p => model.ConnectPieces(p, q => q.Radius + 0.2f, (a, b) => b.IsMergeableInto(a) && a.IsMergeableInto(b)))
+				.FirstOrDefault(wanted);
+		}
+
+		/// <summary>
+		/// One move with the given group, or else any group of three (or more); a "player is
+		/// stuck" tip is tapped away first.
+		/// </summary>
+		static void Move(Func<List<IPuzzlePiece>, bool> wanted = null)
+		{
+			TapTipAway();
+			Drag(((wanted == null ? null : Group(wanted)) ?? Group(g => g.Count == 3) ?? Group(g => g.Count > 3)).Select(At).ToArray());
+		}
+
+		static void TapTipAway()
+		{
+			if (ServiceLocator.Get<ITutorialService>().IsActive)
+			{
+				Game.Run("frames 40");
+				Game.Run("tap GameTutorial.OnWholeScreenTap");
+				Game.Run("frames 20");
+			}
+		}
+
+		/// <summary>
+		/// The boost's toggle in the HUD, switched on.
+		/// </summary>
+		static void SelectBoost(BoostType type)
+		{
+			UnityEngine.UI.Toggle toggle = GameObject.Find(type + "Boost").GetComponent<UnityEngine.UI.Toggle>();
+			toggle.isOn = true;
+			Hud.BoostHUD.SelectBoost(toggle.gameObject);
+		}
+
+		static void StartFirstLevel()
+		{
+			Game.Start(SceneState.Initial);
+			UnityEngine.Random.InitState(7);
+			Game.Run("tap InitialUI.OnMapButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.InGameUI && Step == "match" && MonoSingletons.Get<TouchController>().IsActive, "level 1's first tutorial step");
+		}
+
+		/// <summary>
+		/// Level 1's tutorial board: a match of three, a merge of four, a pop; then the tap on the
+		/// tutorial's last step.
+		/// </summary>
+		static void PlayTutorial()
+		{
+			Drag("-1 -1", "-0.5 -1", "0 -1");
+			Drag("-1 0.5", "-0.5 0.5", "0 0.5", "0.5 0.5");
+			Drag("0.5 0.5");
+			Game.Run("frames 40");
+			Game.Run("tap GameTutorial.OnWholeScreenTap");
+			Game.Run("frames 30");
+		}
+
+		static void WinFirstLevel()
+		{
+			StartFirstLevel();
+			PlayTutorial();
+			Move();
+			Game.RunUntil(() => Game.Top == SceneState.LevelResult, "the prize screen");
+		}
+
+		static void StartSecondLevel()
+		{
+			WinFirstLevel();
+			Game.Run("tap LevelResultUI.OnButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.InfoPopup, "the map's welcome banner");
+			Game.Run("tap InfoPopupUI.OnCloseButton");
+			Game.RunUntil(() => Game.Top == SceneState.Lightbox, "the spotlight on level 2");
+			MonoSingletons.Get<MapNodeMonitor>().Get("Levels_0001", 2).Value.OnButtonClick();
+			Game.RunUntil(() => Game.Top == SceneState.PreGame, "level 2's pre-level screen");
+			Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.InGameUI && MonoSingletons.Get<TouchController>().IsActive, "level 2 in play");
+		}
+
+		[Fact]
+		public void DraggingThreeJelliesCollectsThemFourMergeIntoAFatOneAndTappingItPopsItsNeighbour()
+		{
+			StartFirstLevel();
+
+			Drag("-1 -1", "-0.5 -1", "0 -1");
+			Assert.Equal(8, Board.LivingJellyCount);
+
+			Drag("-1 0.5", "-0.5 0.5", "0 0.5", "0.5 0.5");
+			IPuzzlePiece fat = Board.LivingJelliesOnBoard.Single(p => p.Size == 4);
+			Assert.Equal("0.5 0.5", At(fat));
+			Assert.Equal(5, Board.LivingJellyCount);
+
+			Drag("0.5 0.5");
+			// the explosion took the jelly beside it
+			Assert.Equal(new[] { "1.2 -1", "1.7 -1", "1.7 0.5" }, Board.LivingJelliesOnBoard.Select(At).OrderBy(s => s, StringComparer.Ordinal));
+			Assert.Equal(3, Stats.MovesFinished);
+			Assert.Equal(2, Stats.MatchCount);
+			Assert.Equal(1, Stats.PopCount);
+			Assert.Equal("12", Hud.MoveCounter.Text.text);
+			Game.AssertNoException();
+
+			// after the first move a life is flagged as lost until the level ends: killing the app costs it
+			Game.Restart(SceneState.Initial);
+			Assert.Equal(4, ServiceLocator.Get<IPlayerStateService>().GetLivesAmount());
+		}
+
+		[Fact]
+		public void MatchesMergesPopsAndExplosionsScoreAndTheHudShowsIt()
+		{
+			StartFirstLevel();
+			IScoreService score = ServiceLocator.Get<IScoreService>();
+
+			Drag("-1 -1", "-0.5 -1", "0 -1");
+			Assert.Equal(135, score.CurrentScore);
+			Drag("-1 0.5", "-0.5 0.5", "0 0.5", "0.5 0.5");
+			Assert.Equal(135 + 360, score.CurrentScore);
+			Drag("0.5 0.5");
+			// the pop of a size 4 and the jelly its explosion collected
+			Assert.Equal(135 + 360 + 60 + 30, score.CurrentScore);
+			Assert.Equal("585", Hud.ScoreCounter.Text.text);
+			Game.AssertNoException();
+		}
+
+		[Fact]
+		public void ReachingTheScoreWinsThenSplashTimeSpendsTheMovesLeftOnBonusAndTheHighScoreIsKept()
+		{
+			StartFirstLevel();
+			PlayTutorial();
+			IScoreService score = ServiceLocator.Get<IScoreService>();
+
+			Touch(Group(g => g.Count >= 3).Select(At));
+			Game.RunUntil(() => Game.Top == SceneState.SplashTime, "splash time");
+			Assert.Contains("Log Showing scene: " + SceneState.OutcomeBadge, Game.Log);
+			Assert.Equal(LevelPlayOutcome.Win, ServiceLocator.Get<IObjectivesService>().CurrentObjectiveStatus);
+			int scoreBeforeBonus = score.CurrentScore;
+			Assert.True(scoreBeforeBonus >= 600);
+			Game.RunUntil(() => int.Parse(Hud.MoveCounter.Text.text) < 11, "spirits taking the moves left");
+			Game.RunUntil(() => Game.Top == SceneState.LevelResult, "the prize screen");
+
+			Assert.True(score.BonusScore > 0);
+			Assert.Equal(scoreBeforeBonus + score.BonusScore, score.CurrentScore);
+			Assert.Equal(1f, Time.timeScale);
+			LevelNodeState level = ServiceLocator.Get<IMapService>().TryGetLastWonLevel().Value.State.LevelState;
+			Assert.Equal(score.CurrentScore, level.HighScore);
+			Assert.Equal(1, level.LastTierFinished);
+		}
+
+		[Fact]
+		public void TheFirstLevelTeachesMatchMergeAndPopAndLaterMovesWithoutAPopBringATip()
+		{
+			StartFirstLevel();
+			// only the step's own jellies answer
+			Drag("1.2 -1", "1.2 0.5");
+			Assert.Equal(0, Stats.MovesStarted);
+
+			Drag("-1 -1", "-0.5 -1", "0 -1");
+			Assert.Equal("merge", Step);
+			Drag("-1 0.5", "-0.5 0.5", "0 0.5", "0.5 0.5");
+			Assert.Equal("pop", Step);
+			Drag("0.5 0.5");
+			Assert.Equal("wait", Step);
+			Assert.False(MonoSingletons.Get<TouchController>().IsActive);
+			Assert.Equal(3, Board.LivingJellyCount);
+
+			Game.Run("frames 40");
+			Game.Run("tap GameTutorial.OnWholeScreenTap");
+			Game.Run("frames 30");
+			Assert.False(ServiceLocator.Get<ITutorialService>().IsActive);
+			Assert.True(MonoSingletons.Get<TouchController>().IsActive);
+			// the drops come once the tutorial is over
+			Assert.True(Board.LivingJellyCount >= 18);
+
+			Move();
+			Game.RunUntil(() => Game.Top == SceneState.LevelResult, "the prize screen");
+			Assert.True(ServiceLocator.Get<IPlayerStateService>().IsTutorialFinished("TutorialBasicV3"));
+		}
+
+		[Fact]
+		public void AfterSevenMovesWithoutAPopTheStuckTipShowsAndATapCarriesOn()
+		{
+			StartSecondLevel();
+			int logLine = Game.Log.Count;
+			// merges rather than matches of three, which would bring the other tip
+			for (int i = 0; i < 6; i++)
+			{
+				Move(g => g.Count > 3);
+			}
+			Assert.Equal(6, Stats.NoPopJelliesMoves);
+			Assert.False(ServiceLocator.Get<ITutorialService>().IsActive);
+
+			Move(g => g.Count > 3);
+			Assert.Equal("tutorial.ingame.tutorialbasicstuckpop.step1.description",
+				ServiceLocator.Get<ITutorialService>().CurrentTutorialStep().Value.DescriptionTextKey);
+			Assert.Equal(0, Stats.NoPopJelliesMoves);
+			Game.Run("frames 40");
+			Game.Run("tap GameTutorial.OnWholeScreenTap");
+			Game.Run("frames 30");
+			Assert.False(ServiceLocator.Get<ITutorialService>().IsActive);
+			Assert.True(MonoSingletons.Get<TouchController>().IsActive);
+			AssertNoExceptionSince(logLine);
+		}
+
+		[Fact]
+		public void OutOfMovesOffersMovesThatTakeCoinsAndGivingUpCostsALifeAndOffersARetry()
+		{
+			StartSecondLevel();
+			int logLine = Game.Log.Count;
+			IPlayerStateService player = ServiceLocator.Get<IPlayerStateService>();
+			for (int i = 0; i < 25 && Game.Top == SceneState.InGameUI; i++)
+			{
+				Move();
+			}
+			Assert.Equal(SceneState.OutcomeBadge, Game.Top);
+			Assert.Equal(LevelPlayOutcome.OutOfMoves, ServiceLocator.Get<IObjectivesService>().CurrentObjectiveStatus);
+			Assert.Equal(20, Stats.MovesFinished);
+
+			// five coins buy more moves; the player has none, so the shop opens instead
+			Game.Run("tap OutOfMovesPanel.BuyMoreMoves");
+			Game.RunUntil(() => Game.Top == SceneState.Shop, "the coin shop");
+			Assert.Equal(20, ServiceLocator.Get<IObjectivesService>().MoveLimit.Value);
+			Assert.Equal(0, player.GetCurrentResourceAmount(ResourceType.HardCurrency));
+			Game.Run("tap ShopUI.OnCloseButton");
+			Game.RunUntil(() => Game.Top == SceneState.OutcomeBadge, "the badge again");
+
+			Game.Run("tap OutOfMovesPanel.LoseALifeAndContinue");
+			Game.RunUntil(() => Game.Top == SceneState.LevelRetry, "the retry screen");
+			Assert.Equal(4, player.GetLivesAmount());
+			AssertNoExceptionSince(logLine);
+		}
+
+		[Fact]
+		public void AMatchedBoostJellyGrowsTheJelliesAroundAndTheFatOnesPopInACascadeOfOneMove()
+		{
+			StartSecondLevel();
+			int logLine = Game.Log.Count;
+			// the level drops a grow-boost jelly now and then; a match with it charges the boost
+			for (int i = 0; i < 18 && !Stats.BoostsUsed.ContainsKey(BoostType.Grow); i++)
+			{
+				Move(g => g.Count >= 3 && g.Any(p => p.HasModifier(ModifierType.GrowBoost)));
+			}
+			Assert.Equal(1, Stats.BoostsUsed[BoostType.Grow]);
+			Assert.Equal(Stats.MovesStarted, Stats.MovesFinished);
+			TapTipAway();
+
+			LevelPlayModel model = ((LevelPlayService)ServiceLocator.Get<ILevelPlayService>()).LevelPlayModel;
+			List<IPuzzlePiece> chain = Board.LivingJelliesOnBoard.Where(p => p.CanHandlePop()).ToList()
+				.Select(p => model.ConnectPieces(p, q => q.GetPopRadius(), (a, b) => b.CanHandlePop()))
+				.First(c => c.Count > 3);
+			int moves = Stats.MovesFinished;
+			int pops = Stats.PopCount;
+			Touch(new[] { At(chain[0]) });
+			Game.RunUntil(() => Stats.MovesFinished == moves + 1, "the move's end");
+
+			// two pops per step, the rest after a drop each
+			Assert.True(Stats.PopCount - pops >= chain.Count);
+			Assert.True(Stats.MostCascadesInSingleMove >= (chain.Count - 1) / 2);
+			Assert.Equal(Stats.MovesStarted, Stats.MovesFinished);
+			Assert.DoesNotContain(chain, p => p.IsAlive && p.Size >= 4);
+			AssertNoExceptionSince(logLine);
+		}
+
+		[Fact]
+		public void WithNoBoostsTheBoostButtonOffersAPackThatTooFewCoinsCannotBuy()
+		{
+			StartFirstLevel();
+			PlayTutorial();
+			IPlayerStateService player = ServiceLocator.Get<IPlayerStateService>();
+
+			SelectBoost(BoostType.Grow);
+			Game.RunUntil(() => Game.Top == SceneState.BuyBoostPopup, "the boost pack offer");
+			Game.Run("tap BuyBoostPopupRoot.OnBuyButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.Shop, "the coin shop");
+
+			Assert.Equal(0, player.GetBoostAmount(BoostType.Grow));
+			Assert.Equal(0, player.GetCurrentResourceAmount(ResourceType.HardCurrency));
+			Game.AssertNoException();
+		}
+
+		[Fact]
+		public void MeteorsFromTheBoostBarKnockBlockersDownHitByHitAndBreakingTheLastOneWinsTheLevel()
+		{
+			Game.Start(SceneState.Initial);
+			// a player who has won level 1 and owns four meteors
+			ServiceLocator.Get<IPlayerStateService>().ReplacePlayerState(JsonWrapper.DeserializeObject<PlayerState>((
+				"{'NodeStates': {'Levels': {'NodeStatesByBranch': {'Levels_0001': {'1': {'LastTierFinished': 1}}}}}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 99},"
+				+ " 'Inventory': {'ResByType': {'meteorBoost': {'type': 'meteorBoost', 'amount': 4}}}}").Replace('\'', '"')));
+			Game.Restart(SceneState.Initial);
+			Game.Run("tap InitialUI.OnMapButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
+			MonoSingletons.Get<MapNodeMonitor>().Get("Levels_0001", 2).Value.OnButtonClick();
+			Game.RunUntil(() => Game.Top == SceneState.PreGame, "level 2's pre-level screen");
+			Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.InGameUI && MonoSingletons.Get<TouchController>().IsActive, "level 2 in play");
+			IPlayerStateService player = ServiceLocator.Get<IPlayerStateService>();
+			Assert.Equal("4", Hud.UIObjectives[0].Text.text);
+
+			for (int meteors = 3; meteors >= 0; meteors--)
+			{
+				SelectBoost(BoostType.Meteor);
+				Game.Run("frames 15");
+				// a meteor strikes the blockers around the one aimed at, after a short countdown
+				Touch(new[] { At(Board.NonJellyPiecesOnBoard.First()) });
+				Game.RunUntil(() => player.GetBoostAmount(BoostType.Meteor) == meteors, "the meteor's strike");
+				Game.Run("frames 30");
+				if (meteors == 3)
+				{
+					// the blocker aimed at and the one beside it; each takes two hits
+					Assert.Equal(new[] { 1, 1, 2, 2 }, Board.NonJellyPiecesOnBoard.Select(p => p.HitpointsRemaing()).OrderBy(h => h));
+				}
+			}
+			Assert.Empty(Board.NonJellyPiecesOnBoard);
+			Assert.Equal(4, Stats.GetCollectedCount(PuzzlePieceType.BlockerSmall));
+			Assert.Equal(0, Stats.MovesFinished);
+			Assert.Equal(LevelPlayOutcome.Win, ServiceLocator.Get<IObjectivesService>().CurrentObjectiveStatus);
+			Game.RunUntil(() => Game.Top == SceneState.SplashTime, "splash time");
+			Game.AssertNoException();
+		}
+	}
+}
