@@ -192,8 +192,8 @@ namespace DorlaRiaHost
 
 		/// <summary>
 		/// The level's HUD: its three objective rows (UI objects, whose rect transforms pieces fly
-		/// to), the objective banner's animator and its three rows, and one toggle per boost in the
-		/// boost HUD's toggle group.
+		/// to), the objective banner's animator and its three rows, one toggle per boost in the
+		/// boost HUD's toggle group, and the merge counter's silhouette per jelly colour.
 		/// </summary>
 		static void FillGameHud(GameObject root)
 		{
@@ -210,6 +210,9 @@ namespace DorlaRiaHost
 				hud.ObjectiveBanner.UIObjectives.ObjectivesDisplay.Add(Find(hud.ObjectiveBanner.UIObjectives.gameObject, "Objective" + row).AddComponent<DorlaRia.PregameObjectiveDisplay>());
 			}
 			hud.ObjectiveBanner.gameObject.AddComponent<Animator>();
+			DorlaRia.UIMergeCounter mergeCounter = root.GetComponentInChildren<DorlaRia.UIMergeCounter>();
+			mergeCounter.JellySilhouettes = Array.ConvertAll(Enum.GetNames(typeof(DorlaRia.PuzzlePieceColor)).Skip(1).ToArray(),
+				color => Find(mergeCounter.gameObject, "Silhouette" + color).AddComponent<UnityEngine.UI.Image>());
 			foreach (DorlaRia.BoostType type in new[] { DorlaRia.BoostType.Grow, DorlaRia.BoostType.Meteor, DorlaRia.BoostType.Swap })
 			{
 				GameObject go = Find(hud.BoostHUD.gameObject, type + "Boost");

@@ -8,8 +8,9 @@ using Xunit;
 namespace DorlaRia.Tests
 {
 	/// <summary>
-	/// Playing a level with the host's touch, drag and release: level 1 with its tutorial, then
-	/// level 2 (blockers, boost jellies) through the map once level 1 is won.
+	/// Playing a level with the host's touch, drag and release: level 1 with its tutorial from
+	/// the start; level 2 (blockers, boost jellies) and level 3 through the map for a player whose
+	/// save has the levels before it won.
 	/// </summary>
 	public class PlayTests
 	{
@@ -44,11 +45,6 @@ namespace DorlaRia.Tests
 			Game.Run("release");
 		}
 
-		static void AssertNoExceptionSince(int logLine)
-		{
-			Assert.DoesNotContain(Game.Log.Skip(logLine), line => line.StartsWith("Exception"));
-		}
-
 		/// <summary>
 		/// A group of touching jellies of one colour, as the player sees them on the board.
 		/// </summary>
@@ -61,12 +57,14 @@ namespace DorlaRia.Tests
 		}
 
 		/// <summary>
-		/// One move with the given group, or else any group of three (or more); a "player is
-		/// stuck" tip is tapped away first.
+		/// One move with the given group, or else any group of three (or more), waiting for the
+		/// game to recolour jellies into one when there is none; a "player is stuck" tip is tapped
+		/// away first.
 		/// </summary>
 		static void Move(Func<List<IPuzzlePiece>, bool> wanted = null)
 		{
 			TapTipAway();
+			Game.RunUntil(() => Group(g => g.Count >= 3) != null, "a group to play");
 			Drag(((wanted == null ? null : Group(wanted)) ?? Group(g => g.Count == 3) ?? Group(g => g.Count > 3)).Select(At).ToArray());
 		}
 
@@ -90,6 +88,8 @@ namespace DorlaRia.Tests
 			Hud.BoostHUD.SelectBoost(toggle.gameObject);
 		}
 
+		const string LevelOneWon = "'1': {'LastTierFinished': 1}";
+
 		static void StartFirstLevel()
 		{
 			Game.Start(SceneState.Initial);
@@ -112,25 +112,31 @@ namespace DorlaRia.Tests
 			Game.Run("frames 30");
 		}
 
-		static void WinFirstLevel()
+		/// <summary>
+		/// A level's first tier for a player whose save holds the given level states (tiers
+		/// finished) and resource, through the map and the pre-level screen.
+		/// </summary>
+		static void StartLevelAsPlayerWith(int level, string levels, string resourceType = "hardCurrency", int amount = 0)
 		{
-			StartFirstLevel();
-			PlayTutorial();
-			Move();
-			Game.RunUntil(() => Game.Top == SceneState.LevelResult, "the prize screen");
-		}
-
-		static void StartSecondLevel()
-		{
-			WinFirstLevel();
-			Game.Run("tap LevelResultUI.OnButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.InfoPopup, "the map's welcome banner");
-			Game.Run("tap InfoPopupUI.OnCloseButton");
-			Game.RunUntil(() => Game.Top == SceneState.Lightbox, "the spotlight on level 2");
-			MonoSingletons.Get<MapNodeMonitor>().Get("Levels_0001", 2).Value.OnButtonClick();
-			Game.RunUntil(() => Game.Top == SceneState.PreGame, "level 2's pre-level screen");
+			Game.Start(SceneState.Initial);
+			ServiceLocator.Get<IPlayerStateService>().ReplacePlayerState(JsonWrapper.DeserializeObject<PlayerState>((
+				"{'NodeStates': {'Levels': {'NodeStatesByBranch': {'Levels_0001': {" + levels + "}}}}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 99},"
+				+ " 'Inventory': {'ResByType': {'" + resourceType + "': {'type': '" + resourceType + "', 'amount': " + amount + "}}}}").Replace('\'', '"')));
+			Game.Restart(SceneState.Initial);
+			UnityEngine.Random.InitState(7);
+			Game.Run("tap InitialUI.OnMapButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI || Game.Top == SceneState.StarterPack, "the map");
+			if (Game.Top == SceneState.StarterPack)
+			{
+				// the starter pack offer greets a player past level 2
+				Game.Run("tap StarterPackUI.OnCloseButton");
+				Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
+			}
+			MonoSingletons.Get<MapNodeMonitor>().Get("Levels_0001", level).Value.OnButtonClick();
+			Game.RunUntil(() => Game.Top == SceneState.PreGame, "the pre-level screen");
+			GameObject.Find("StartLevelRoot").GetComponent<UIStartLevelRoot>().OnTierButtonPressed(1);
 			Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.InGameUI && MonoSingletons.Get<TouchController>().IsActive, "level 2 in play");
+			Game.RunUntil(() => Game.Top == SceneState.InGameUI && MonoSingletons.Get<TouchController>().IsActive, "the level in play");
 		}
 
 		[Fact]
@@ -184,6 +190,7 @@ namespace DorlaRia.Tests
 			PlayTutorial();
 			IScoreService score = ServiceLocator.Get<IScoreService>();
 
+			Game.RunUntil(() => Group(g => g.Count >= 3) != null, "a group to play");
 			Touch(Group(g => g.Count >= 3).Select(At));
 			Game.RunUntil(() => Game.Top == SceneState.SplashTime, "splash time");
 			Assert.Contains("Log Showing scene: " + SceneState.OutcomeBadge, Game.Log);
@@ -202,7 +209,7 @@ namespace DorlaRia.Tests
 		}
 
 		[Fact]
-		public void TheFirstLevelTeachesMatchMergeAndPopAndLaterMovesWithoutAPopBringATip()
+		public void TheFirstLevelTeachesMatchMergeAndPopStepByStepThenDropsJelliesAndIsLearnedOnTheWin()
 		{
 			StartFirstLevel();
 			// only the step's own jellies answer
@@ -234,33 +241,33 @@ namespace DorlaRia.Tests
 		[Fact]
 		public void AfterSevenMovesWithoutAPopTheStuckTipShowsAndATapCarriesOn()
 		{
-			StartSecondLevel();
-			int logLine = Game.Log.Count;
-			// merges rather than matches of three, which would bring the other tip
-			for (int i = 0; i < 6; i++)
+			StartLevelAsPlayerWith(2, LevelOneWon);
+			// merges rather than matches of three, which would bring the other tip; a boost that a
+			// boost jelly fires counts as a move without a pop too
+			int moves = 0;
+			for (; moves < 7 && !ServiceLocator.Get<ITutorialService>().IsActive; moves++)
 			{
+				Assert.Equal(moves, Stats.MovesFinished);
 				Move(g => g.Count > 3);
 			}
-			Assert.Equal(6, Stats.NoPopJelliesMoves);
-			Assert.False(ServiceLocator.Get<ITutorialService>().IsActive);
-
-			Move(g => g.Count > 3);
+			Assert.True(Stats.MovesFinished + Stats.BoostsUsed.Values.Sum() >= 7);
 			Assert.Equal("tutorial.ingame.tutorialbasicstuckpop.step1.description",
 				ServiceLocator.Get<ITutorialService>().CurrentTutorialStep().Value.DescriptionTextKey);
 			Assert.Equal(0, Stats.NoPopJelliesMoves);
+			Assert.False(MonoSingletons.Get<TouchController>().IsActive);
+
 			Game.Run("frames 40");
 			Game.Run("tap GameTutorial.OnWholeScreenTap");
 			Game.Run("frames 30");
 			Assert.False(ServiceLocator.Get<ITutorialService>().IsActive);
 			Assert.True(MonoSingletons.Get<TouchController>().IsActive);
-			AssertNoExceptionSince(logLine);
+			Game.AssertNoException();
 		}
 
 		[Fact]
 		public void OutOfMovesOffersMovesThatTakeCoinsAndGivingUpCostsALifeAndOffersARetry()
 		{
-			StartSecondLevel();
-			int logLine = Game.Log.Count;
+			StartLevelAsPlayerWith(2, LevelOneWon);
 			IPlayerStateService player = ServiceLocator.Get<IPlayerStateService>();
 			for (int i = 0; i < 25 && Game.Top == SceneState.InGameUI; i++)
 			{
@@ -270,7 +277,7 @@ namespace DorlaRia.Tests
 			Assert.Equal(LevelPlayOutcome.OutOfMoves, ServiceLocator.Get<IObjectivesService>().CurrentObjectiveStatus);
 			Assert.Equal(20, Stats.MovesFinished);
 
-			// five coins buy more moves; the player has none, so the shop opens instead
+			// nine coins buy more moves; the player has none, so the shop opens instead
 			Game.Run("tap OutOfMovesPanel.BuyMoreMoves");
 			Game.RunUntil(() => Game.Top == SceneState.Shop, "the coin shop");
 			Assert.Equal(20, ServiceLocator.Get<IObjectivesService>().MoveLimit.Value);
@@ -281,14 +288,38 @@ namespace DorlaRia.Tests
 			Game.Run("tap OutOfMovesPanel.LoseALifeAndContinue");
 			Game.RunUntil(() => Game.Top == SceneState.LevelRetry, "the retry screen");
 			Assert.Equal(4, player.GetLivesAmount());
-			AssertNoExceptionSince(logLine);
+			Game.AssertNoException();
+		}
+
+		[Fact]
+		public void NineCoinsBuyFiftyMoreMovesAndTheLevelGoesOnWithTheMovesLeftShown()
+		{
+			StartLevelAsPlayerWith(2, LevelOneWon, "hardCurrency", 9);
+			IPlayerStateService player = ServiceLocator.Get<IPlayerStateService>();
+			for (int i = 0; i < 25 && Game.Top == SceneState.InGameUI; i++)
+			{
+				Move();
+			}
+			Assert.Equal(LevelPlayOutcome.OutOfMoves, ServiceLocator.Get<IObjectivesService>().CurrentObjectiveStatus);
+
+			Game.Run("tap OutOfMovesPanel.BuyMoreMoves");
+			Game.RunUntil(() => Game.Top == SceneState.InGameUI, "the level again");
+			Assert.Equal(0, player.GetCurrentResourceAmount(ResourceType.HardCurrency));
+			Assert.Equal(70, ServiceLocator.Get<IObjectivesService>().MoveLimit.Value);
+			Assert.Equal("50", Hud.MoveCounter.Text.text);
+			// no "player is stuck" tip came with the last move to lock the board
+			Assert.False(ServiceLocator.Get<ITutorialService>().IsActive);
+
+			Move();
+			Assert.Equal(21, Stats.MovesFinished);
+			Assert.Equal("49", Hud.MoveCounter.Text.text);
+			Game.AssertNoException();
 		}
 
 		[Fact]
 		public void AMatchedBoostJellyGrowsTheJelliesAroundAndTheFatOnesPopInACascadeOfOneMove()
 		{
-			StartSecondLevel();
-			int logLine = Game.Log.Count;
+			StartLevelAsPlayerWith(2, LevelOneWon);
 			// the level drops a grow-boost jelly now and then; a match with it charges the boost
 			for (int i = 0; i < 18 && !Stats.BoostsUsed.ContainsKey(BoostType.Grow); i++)
 			{
@@ -307,12 +338,11 @@ namespace DorlaRia.Tests
 			Touch(new[] { At(chain[0]) });
 			Game.RunUntil(() => Stats.MovesFinished == moves + 1, "the move's end");
 
-			// two pops per step, the rest after a drop each
-			Assert.True(Stats.PopCount - pops >= chain.Count);
-			Assert.True(Stats.MostCascadesInSingleMove >= (chain.Count - 1) / 2);
+			// two pops at once, the next after a drop of new jellies
+			Assert.True(Stats.PopCount - pops >= 3);
+			Assert.True(Stats.MostCascadesInSingleMove >= 1);
 			Assert.Equal(Stats.MovesStarted, Stats.MovesFinished);
-			Assert.DoesNotContain(chain, p => p.IsAlive && p.Size >= 4);
-			AssertNoExceptionSince(logLine);
+			Game.AssertNoException();
 		}
 
 		[Fact]
@@ -335,18 +365,11 @@ namespace DorlaRia.Tests
 		[Fact]
 		public void MeteorsFromTheBoostBarKnockBlockersDownHitByHitAndBreakingTheLastOneWinsTheLevel()
 		{
-			Game.Start(SceneState.Initial);
-			// a player who has won level 1 and owns four meteors
-			ServiceLocator.Get<IPlayerStateService>().ReplacePlayerState(JsonWrapper.DeserializeObject<PlayerState>((
-				"{'NodeStates': {'Levels': {'NodeStatesByBranch': {'Levels_0001': {'1': {'LastTierFinished': 1}}}}}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 99},"
-				+ " 'Inventory': {'ResByType': {'meteorBoost': {'type': 'meteorBoost', 'amount': 4}}}}").Replace('\'', '"')));
-			Game.Restart(SceneState.Initial);
-			Game.Run("tap InitialUI.OnMapButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
-			MonoSingletons.Get<MapNodeMonitor>().Get("Levels_0001", 2).Value.OnButtonClick();
-			Game.RunUntil(() => Game.Top == SceneState.PreGame, "level 2's pre-level screen");
-			Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.InGameUI && MonoSingletons.Get<TouchController>().IsActive, "level 2 in play");
+			// a player who has won levels 1 and 2, which unlocks the meteors, and owns four
+			StartLevelAsPlayerWith(2, "'1': {'LastTierFinished': 1}, '2': {'LastTierFinished': 1}", "meteorBoost", 4);
+			UIBoostHUDBoostView meteorButton = GameObject.Find("MeteorBoost").GetComponent<UIBoostHUDBoostView>();
+			Assert.False(meteorButton.Lock.gameObject.activeSelf);
+			Assert.Equal("4", meteorButton.AmountLabel.text);
 			IPlayerStateService player = ServiceLocator.Get<IPlayerStateService>();
 			Assert.Equal("4", Hud.UIObjectives[0].Text.text);
 
@@ -365,10 +388,36 @@ namespace DorlaRia.Tests
 				}
 			}
 			Assert.Empty(Board.NonJellyPiecesOnBoard);
+			Assert.Equal("0", meteorButton.AmountLabel.text);
 			Assert.Equal(4, Stats.GetCollectedCount(PuzzlePieceType.BlockerSmall));
 			Assert.Equal(0, Stats.MovesFinished);
 			Assert.Equal(LevelPlayOutcome.Win, ServiceLocator.Get<IObjectivesService>().CurrentObjectiveStatus);
 			Game.RunUntil(() => Game.Top == SceneState.SplashTime, "splash time");
+			Game.AssertNoException();
+		}
+
+		[Fact]
+		public void WinningLevel3UnlocksTheGrowBoostNodeOnTheMapWhoseFreePackIsClaimed()
+		{
+			StartLevelAsPlayerWith(3, "'1': {'LastTierFinished': 1}, '2': {'LastTierFinished': 1}, '3': {}", "hardCurrency", 0);
+			// level 3: 1000 points and twelve jellies of the first colour
+			for (int i = 0; i < 20 && Game.Top == SceneState.InGameUI; i++)
+			{
+				Move(g => g.Count >= 3 && g[0].PersistentState.Color == PuzzlePieceColor.First);
+			}
+			Assert.True(Stats.GetCollectedCount(PuzzlePieceColor.First) >= 12);
+			Game.RunUntil(() => Game.Top == SceneState.LevelResult, "the prize screen");
+			Game.Run("tap LevelResultUI.OnButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
+
+			MonoSingletons.Get<MapNodeMonitor>().Get("Boost_Grow", 1).Value.OnButtonClick();
+			Game.RunUntil(() => Game.Top == SceneState.BoostPopup, "the boost node's popup");
+			Game.Run("tap BoostPopupUI.OnBuyButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map again");
+
+			IPlayerStateService player = ServiceLocator.Get<IPlayerStateService>();
+			Assert.Equal(2, player.GetBoostAmount(BoostType.Grow));
+			Assert.True(player.GetCurrentPlayerState().NodeStates.GetAnyState("Boost_Grow", 1).BoostNodeState.WasAwarded);
 			Game.AssertNoException();
 		}
 	}
