@@ -6,46 +6,32 @@ namespace DorlaRia.Tests
 {
 	public class MapAndLevelLoadTests
 	{
-		static MapNodePrefabScript Node(string branch, int index)
-		{
-			return MonoSingletons.Get<MapNodeMonitor>().Get(branch, index).Value;
-		}
-
-		static void QuitFirstLevelToMap()
-		{
-			Game.Start(SceneState.Initial);
-			Game.Run("tap InitialUI.OnMapButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.InGameUI, "the level's HUD");
-			Game.Run("tap InGameUI.OnPauseButton");
-			Game.RunUntil(() => Game.Top == SceneState.Pause, "the pause screen");
-			Game.Run("tap PauseUIAnimated.OnMapButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.InfoPopup, "the map's welcome banner");
-		}
-
 		/// <summary>
 		/// From the map with the tutorial's spotlight on level 2, through to level 1's pre-level screen.
 		/// </summary>
 		static void OpenFirstLevelFromTheMap()
 		{
-			QuitFirstLevelToMap();
+			Game.Start(SceneState.Initial);
+			Game.QuitFirstLevelToMap(SceneState.InfoPopup);
 			Game.Run("tap InfoPopupUI.OnCloseButton");
 			Game.RunUntil(() => Game.Top == SceneState.Lightbox, "the tutorial's spotlight");
-			Node("Levels_0001", 2).OnButtonClick();
+			Game.Node("Levels_0001", 2).OnButtonClick();
 			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map without the spotlight");
-			Node("Levels_0001", 1).OnButtonClick();
+			Game.Node("Levels_0001", 1).OnButtonClick();
 			Game.RunUntil(() => Game.Top == SceneState.PreGame, "the pre-level screen");
 		}
 
 		[Fact]
 		public void QuittingTheFirstLevelLoadsTheMapWithItsHudNodesAndMusic()
 		{
-			QuitFirstLevelToMap();
+			Game.Start(SceneState.Initial);
+			Game.QuitFirstLevelToMap(SceneState.InfoPopup);
 
 			ISceneLoadService scenes = ServiceLocator.Get<ISceneLoadService>();
 			Assert.True(scenes.FindView(SceneState.MetaGameUI).HasValue);
 			Assert.True(scenes.FindView("World_1").HasValue);
-			Assert.Equal(InteractionState.Unlocked, Node("Levels_0001", 1).InteractionState);
-			Assert.Equal(InteractionState.Locked, Node("Levels_0001", 2).InteractionState);
+			Assert.Equal(InteractionState.Unlocked, Game.Node("Levels_0001", 1).InteractionState);
+			Assert.Equal(InteractionState.Locked, Game.Node("Levels_0001", 2).InteractionState);
 			AudioSource music = GameObject.Find("PersistentMonoBehaviours").transform.Find("Music").GetComponent<AudioSource>();
 			Assert.Equal(AudioConfig.MUSIC_MAP_THEME, music.clip.name);
 			Game.AssertNoException();
@@ -54,21 +40,22 @@ namespace DorlaRia.Tests
 		[Fact]
 		public void UnderTheSpotlightOnlyItsNodeAnswersThenALockedBuildingSaysWhatUnlocksIt()
 		{
-			QuitFirstLevelToMap();
+			Game.Start(SceneState.Initial);
+			Game.QuitFirstLevelToMap(SceneState.InfoPopup);
 			Game.Run("tap InfoPopupUI.OnCloseButton");
 			Game.RunUntil(() => Game.Top == SceneState.Lightbox, "the tutorial's spotlight");
 
-			Node("Levels_0001", 1).OnButtonClick();
+			Game.Node("Levels_0001", 1).OnButtonClick();
 			Game.Run("frames 30");
 			Assert.Equal(SceneState.Lightbox, Game.Top);
 
 			// the spotlit level 2 is still locked: the spotlight goes, no screen opens
-			Node("Levels_0001", 2).OnButtonClick();
+			Game.Node("Levels_0001", 2).OnButtonClick();
 			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map without the spotlight");
 			Game.Run("frames 30");
 			Assert.Equal(SceneState.MetaGameUI, Game.Top);
 
-			Node("Factory_0001", 1).OnButtonClick();
+			Game.Node("Factory_0001", 1).OnButtonClick();
 			Game.RunUntil(() => Game.Top == SceneState.InfoPopup, "the locked building's popup");
 			Game.Run("frames 1");
 			UIInfoPopupRoot popup = ((InfoPopupUIView)ServiceLocator.Get<ISceneLoadService>().Peek().View).InfoPopupRoot;

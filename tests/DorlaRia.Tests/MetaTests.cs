@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -21,60 +20,9 @@ namespace DorlaRia.Tests
 			return (T)ServiceLocator.Get<ISceneLoadService>().Peek().View;
 		}
 
-		/// <summary>
-		/// From the start screen into the first level and out of it to the map, as a new player.
-		/// </summary>
-		static void QuitFirstLevelToMap(string expectedTop)
-		{
-			Game.Run("tap InitialUI.OnMapButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.InGameUI, "the level's HUD");
-			Game.Run("tap InGameUI.OnPauseButton");
-			Game.RunUntil(() => Game.Top == SceneState.Pause, "the pause screen");
-			Game.Run("tap PauseUIAnimated.OnMapButtonPressed");
-			Game.RunUntil(() => Game.Top == expectedTop, expectedTop);
-		}
-
-		static MapNodePrefabScript Node(string branch, int index)
-		{
-			return MonoSingletons.Get<MapNodeMonitor>().Get(branch, index).Value;
-		}
-
 		static int Amount(ResourceType type)
 		{
 			return PlayerState.GetCurrentResourceAmount(type);
-		}
-
-		static void Drag(params Vector3[] points)
-		{
-			foreach (Vector3 p in points)
-			{
-				Game.Run((p == points[0] ? "touch " : "drag ") + p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture));
-			}
-			Game.Run("release");
-			Game.Run("frames 60");
-		}
-
-		/// <summary>
-		/// A new player wins level 1: its tutorial's match, merge and pop, the tap that ends the
-		/// tutorial, then a group of three; up to the prize screen over the map.
-		/// </summary>
-		static void WinFirstLevel()
-		{
-			Game.Start(SceneState.Initial);
-			Random.InitState(7);
-			Game.Run("tap InitialUI.OnMapButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.InGameUI && MonoSingletons.Get<TouchController>().IsActive, "level 1 in play");
-			Drag(new Vector3(-1, -1), new Vector3(-0.5f, -1), new Vector3(0, -1));
-			Drag(new Vector3(-1, 0.5f), new Vector3(-0.5f, 0.5f), new Vector3(0, 0.5f), new Vector3(0.5f, 0.5f));
-			Drag(new Vector3(0.5f, 0.5f));
-			Game.Run("frames 40");
-			Game.Run("tap GameTutorial.OnWholeScreenTap");
-			Game.Run("frames 30");
-			LevelPlayModel model = ((LevelPlayService)ServiceLocator.Get<ILevelPlayService>()).LevelPlayModel;
-			Drag(MonoSingletons.Get<PieceMonitor>().LivingJelliesOnBoard.ToList()
-				.Select(p => model.ConnectPieces(p, q => q.Radius + 0.2f, (a, b) => b.IsMergeableInto(a) && a.IsMergeableInto(b)))
-				.First(g => g.Count >= 3).Select(p => p.CachedTransform.position).ToArray());
-			Game.RunUntil(() => Game.Top == SceneState.LevelResult, "the prize screen");
 		}
 
 		/// <summary>
@@ -83,15 +31,9 @@ namespace DorlaRia.Tests
 		/// </summary>
 		static void OpenMapWith(string nodeStates, int jellyBees, int coins)
 		{
-			Game.Start(SceneState.Initial);
-			string state = "{'NodeStates': {" + nodeStates + "}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 2}, 'Inventory': {'ResByType': {"
-				+ "'SoftCurrencyA': {'type': 'softCurrencyA', 'amount': " + jellyBees + "}, 'HardCurrency': {'type': 'hardCurrency', 'amount': " + coins + "}}}}";
-			PlayerState.ReplacePlayerState(JsonWrapper.DeserializeObject<PlayerState>(state.Replace('\'', '"')));
-			Game.Restart(SceneState.Initial);
-			Game.Run("tap InitialUI.OnMapButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.StarterPack, "the starter pack offer");
-			Game.Run("tap StarterPackUI.OnCloseButton");
-			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
+			Game.StartWith("{'NodeStates': {" + nodeStates + "}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 2}, 'Inventory': {'ResByType': {"
+				+ "'SoftCurrencyA': {'type': 'softCurrencyA', 'amount': " + jellyBees + "}, 'HardCurrency': {'type': 'hardCurrency', 'amount': " + coins + "}}}}");
+			Assert.True(Game.OpenMap(), "the starter pack offer");
 			Game.Run("frames 30");
 		}
 
@@ -103,13 +45,13 @@ namespace DorlaRia.Tests
 		public void TheMapsIntroSpotlightsTheNextLevelWithItsMessageAndArrowAndIsNotShownAgain()
 		{
 			Game.Start(SceneState.Initial);
-			QuitFirstLevelToMap(SceneState.InfoPopup);
+			Game.QuitFirstLevelToMap(SceneState.InfoPopup);
 			Game.Run("tap InfoPopupUI.OnCloseButton");
 			Game.RunUntil(() => Game.Top == SceneState.Lightbox, "the tutorial's spotlight");
 			Game.Run("frames 30");
 
 			UILightboxRoot lightbox = TopView<LightboxUIView>().LightboxRoot;
-			Assert.Equal(Node("Levels_0001", 2).transform.position, lightbox.LightboxController.Reticle.rectTransform.position);
+			Assert.Equal(Game.Node("Levels_0001", 2).transform.position, lightbox.LightboxController.Reticle.rectTransform.position);
 			Assert.Equal("Tap the next level to keep going.", lightbox.MessageBox.MessageText.text);
 			Assert.True(lightbox.Arrow.Mover.Hand.activeSelf);
 			Assert.True(MonoSingletons.Get<MapCameraControl>().DisableUserMovement);
@@ -120,7 +62,7 @@ namespace DorlaRia.Tests
 			Assert.False(MonoSingletons.Get<MapCameraControl>().DisableUserMovement);
 
 			Game.Restart(SceneState.Initial);
-			QuitFirstLevelToMap(SceneState.MetaGameUI);
+			Game.QuitFirstLevelToMap(SceneState.MetaGameUI);
 			Game.Run("frames 60");
 			Assert.Equal(SceneState.MetaGameUI, Game.Top);
 			Game.AssertNoException();
@@ -129,7 +71,7 @@ namespace DorlaRia.Tests
 		[Fact]
 		public void WinningLevelOneBuildsTheHiveWhichIsCollectedOncePerProductionTimeAndUpgradesOnlyWithEnough()
 		{
-			WinFirstLevel();
+			Game.WinFirstLevel();
 			Game.Run("tap LevelResultUI.OnButtonPressed");
 			Game.RunUntil(() => Game.Top == SceneState.InfoPopup, "the map's welcome banner");
 			Game.Run("tap InfoPopupUI.OnCloseButton");
@@ -140,15 +82,15 @@ namespace DorlaRia.Tests
 			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
 
 			// the level's mid-currency reward paid the hive's build cost, and a new hive starts full
-			AnimatedBeehiveNodePrefabScript hive = Node("Factory_0001", 1).GetComponentInChildren<AnimatedBeehiveNodePrefabScript>();
+			AnimatedBeehiveNodePrefabScript hive = Game.Node("Factory_0001", 1).GetComponentInChildren<AnimatedBeehiveNodePrefabScript>();
 			Assert.True(hive.CurrencyBubble.gameObject.activeSelf);
 			Assert.Equal(10, Amount(ResourceType.SoftCurrencyA));
-			Node("Factory_0001", 1).OnButtonClick();
+			Game.Node("Factory_0001", 1).OnButtonClick();
 			Game.Run("frames 60");
 			Assert.Equal(20, Amount(ResourceType.SoftCurrencyA));
 			Assert.False(hive.CurrencyBubble.gameObject.activeSelf);
 			// production restarts on the device clock: nothing to collect right away
-			Node("Factory_0001", 1).OnButtonClick();
+			Game.Node("Factory_0001", 1).OnButtonClick();
 			Game.Run("frames 60");
 			Assert.Equal(20, Amount(ResourceType.SoftCurrencyA));
 
@@ -165,7 +107,7 @@ namespace DorlaRia.Tests
 			Game.Run("tap FactoryPopupUI.OnInfoButtonPressed");
 			Game.RunUntil(() => Game.Top == SceneState.Lightbox, "the resource finder's spotlight");
 			Game.Run("frames 30");
-			Assert.Equal(Node("Levels_0001", 2).transform.position, TopView<LightboxUIView>().LightboxRoot.LightboxController.Reticle.rectTransform.position);
+			Assert.Equal(Game.Node("Levels_0001", 2).transform.position, TopView<LightboxUIView>().LightboxRoot.LightboxController.Reticle.rectTransform.position);
 			Game.AssertNoException();
 		}
 
@@ -173,12 +115,12 @@ namespace DorlaRia.Tests
 		public void ASlimedMonumentNeedsItsLevelAndItsFullPriceThenCleaningItPaysItAndCompletesTheWorld()
 		{
 			Game.Start(SceneState.Initial);
-			QuitFirstLevelToMap(SceneState.InfoPopup);
+			Game.QuitFirstLevelToMap(SceneState.InfoPopup);
 			Game.Run("tap InfoPopupUI.OnCloseButton");
 			Game.RunUntil(() => Game.Top == SceneState.Lightbox, "the tutorial's spotlight");
 			Game.Run("tap LightboxUI.OnCloseButton");
 			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
-			Node("Levels_0001", 4).OnButtonClick();
+			Game.Node("Levels_0001", 4).OnButtonClick();
 			Game.RunUntil(() => Game.Top == SceneState.BlockerPopup, "the monument's popup");
 			UIBlockerPopupRoot popup = TopView<BlockerPopupUIView>().BlockerPopupRoot;
 			Assert.True(popup.BlockedButton.gameObject.activeSelf);
@@ -187,7 +129,7 @@ namespace DorlaRia.Tests
 
 			OpenMapWith(FirstAreaWon, 20, 0);
 			Assert.False(GameObject.Find("MetaGameUI").transform.Find("WorldButtonGO").gameObject.activeSelf);
-			Node("Levels_0001", 4).OnButtonClick();
+			Game.Node("Levels_0001", 4).OnButtonClick();
 			Game.RunUntil(() => Game.Top == SceneState.BlockerPopup, "the monument's popup");
 			popup = TopView<BlockerPopupUIView>().BlockerPopupRoot;
 			Assert.True(popup.MainButton.gameObject.activeSelf);
@@ -199,9 +141,9 @@ namespace DorlaRia.Tests
 			Game.Run("tap BlockerPopupUI.OnCloseButton");
 			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
 
-			Node("Factory_0001", 1).OnButtonClick();
+			Game.Node("Factory_0001", 1).OnButtonClick();
 			Game.Run("frames 30");
-			Node("Levels_0001", 4).OnButtonClick();
+			Game.Node("Levels_0001", 4).OnButtonClick();
 			Game.RunUntil(() => Game.Top == SceneState.BlockerPopup, "the monument's popup");
 			Game.Run("tap BlockerPopupUI.OnBuildButtonPressed");
 			// the build animation ends on the built monument's sign
@@ -220,7 +162,7 @@ namespace DorlaRia.Tests
 			string cardOpen = "'Levels': {'NodeStatesByBranch': {'Levels_0001': {'1': {'LastTierFinished': 1}, '2': {'LastTierFinished': 1}}}},"
 				+ " 'ResourceCards': {'NodeStatesByBranch': {'ResourceCard_0001': {'1': {}}}}";
 			OpenMapWith(cardOpen, 20, 2);
-			Node("ResourceCard_0001", 1).OnButtonClick();
+			Game.Node("ResourceCard_0001", 1).OnButtonClick();
 			Game.RunUntil(() => Game.Top == SceneState.ResCardPopup, "the card");
 			UIResCardPopupRoot card = TopView<ResCardPopupUIView>().ResCardPopupRoot;
 			Assert.Equal("3", card.BuyButtonLabel.text);
@@ -231,7 +173,7 @@ namespace DorlaRia.Tests
 			Assert.Equal(20, Amount(ResourceType.SoftCurrencyA));
 
 			OpenMapWith(cardOpen, 20, 3);
-			Node("ResourceCard_0001", 1).OnButtonClick();
+			Game.Node("ResourceCard_0001", 1).OnButtonClick();
 			Game.RunUntil(() => Game.Top == SceneState.ResCardPopup, "the card");
 			Game.Run("tap ResCardPopupUI.OnBuyButtonPressed");
 			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map after the trade");
@@ -242,7 +184,7 @@ namespace DorlaRia.Tests
 			Game.Restart(SceneState.Initial);
 			Game.Run("tap InitialUI.OnMapButtonPressed");
 			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
-			Node("ResourceCard_0001", 1).OnButtonClick();
+			Game.Node("ResourceCard_0001", 1).OnButtonClick();
 			Game.RunUntil(() => Game.Top == SceneState.ResCardPopup, "the card");
 			card = TopView<ResCardPopupUIView>().ResCardPopupRoot;
 			Assert.False(card.BuyButton.gameObject.activeSelf);
@@ -275,7 +217,7 @@ namespace DorlaRia.Tests
 		[Fact]
 		public void TheHudCountsUpTheJellyBeesALevelWonAndShowsTheWorldsCurrenciesAndCoins()
 		{
-			WinFirstLevel();
+			Game.WinFirstLevel();
 			MetaGameUIView hud = (MetaGameUIView)ServiceLocator.Get<ISceneLoadService>().FindView(SceneState.MetaGameUI).Value;
 			Assert.Equal(new[] { ResourceType.SoftCurrencyA, ResourceType.SoftCurrencyB, ResourceType.SoftCurrencyC },
 				hud.ResourceViews.Select(v => v.ResourceContainer.Resource.type));

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -17,44 +16,6 @@ namespace DorlaRia.Tests
 		static LevelPlayStats Stats { get { return ServiceLocator.Get<ILevelPlayService>().GetCurrentLevelStats(); } }
 		static PieceMonitor Board { get { return MonoSingletons.Get<PieceMonitor>(); } }
 		static UIGameHud Hud { get { return GameObject.Find(SceneState.InGameUI).GetComponent<UIGameHud>(); } }
-		static string Step { get { return ServiceLocator.Get<ITutorialService>().CurrentTutorialStep().Select(s => s.PointerAction).FirstOrDefault(); } }
-
-		static string At(IPuzzlePiece piece)
-		{
-			Vector3 p = piece.CachedTransform.position;
-			return p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture);
-		}
-
-		/// <summary>
-		/// Touches the first point, drags over the others and releases on the last, then lets the
-		/// move play out.
-		/// </summary>
-		static void Drag(params string[] points)
-		{
-			Touch(points);
-			Game.Run("frames 60");
-		}
-
-		static void Touch(IEnumerable<string> points)
-		{
-			Game.Run("touch " + points.First());
-			foreach (string point in points.Skip(1))
-			{
-				Game.Run("drag " + point);
-			}
-			Game.Run("release");
-		}
-
-		/// <summary>
-		/// A group of touching jellies of one colour, as the player sees them on the board.
-		/// </summary>
-		static List<IPuzzlePiece> Group(Func<List<IPuzzlePiece>, bool> wanted)
-		{
-			LevelPlayModel model = ((LevelPlayService)ServiceLocator.Get<ILevelPlayService>()).LevelPlayModel;
-			return Board.LivingJelliesOnBoard.ToList()
-				.Select(p => model.ConnectPieces(p, q => q.Radius + 0.2f, (a, b) => b.IsMergeableInto(a) && a.IsMergeableInto(b)))
-				.FirstOrDefault(wanted);
-		}
 
 		/// <summary>
 		/// One move with the given group, or else any group of three (or more), waiting for the
@@ -64,8 +25,8 @@ namespace DorlaRia.Tests
 		static void Move(Func<List<IPuzzlePiece>, bool> wanted = null)
 		{
 			TapTipAway();
-			Game.RunUntil(() => Group(g => g.Count >= 3) != null, "a group to play");
-			Drag(((wanted == null ? null : Group(wanted)) ?? Group(g => g.Count == 3) ?? Group(g => g.Count > 3)).Select(At).ToArray());
+			Game.RunUntil(() => Game.Group(g => g.Count >= 3) != null, "a group to play");
+			Game.Drag(((wanted == null ? null : Game.Group(wanted)) ?? Game.Group(g => g.Count == 3) ?? Game.Group(g => g.Count > 3)).Select(Game.At).ToArray());
 		}
 
 		static void TapTipAway()
@@ -90,49 +51,18 @@ namespace DorlaRia.Tests
 
 		const string LevelOneWon = "'1': {'LastTierFinished': 1}";
 
-		static void StartFirstLevel()
-		{
-			Game.Start(SceneState.Initial);
-			UnityEngine.Random.InitState(7);
-			Game.Run("tap InitialUI.OnMapButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.InGameUI && Step == "match" && MonoSingletons.Get<TouchController>().IsActive, "level 1's first tutorial step");
-		}
-
-		/// <summary>
-		/// Level 1's tutorial board: a match of three, a merge of four, a pop; then the tap on the
-		/// tutorial's last step.
-		/// </summary>
-		static void PlayTutorial()
-		{
-			Drag("-1 -1", "-0.5 -1", "0 -1");
-			Drag("-1 0.5", "-0.5 0.5", "0 0.5", "0.5 0.5");
-			Drag("0.5 0.5");
-			Game.Run("frames 40");
-			Game.Run("tap GameTutorial.OnWholeScreenTap");
-			Game.Run("frames 30");
-		}
-
 		/// <summary>
 		/// A level's first tier for a player whose save holds the given level states (tiers
-		/// finished) and resource, through the map and the pre-level screen.
+		/// finished) and resource, through the map (past the starter pack offer that greets a player
+		/// past level 2) and the pre-level screen.
 		/// </summary>
 		static void StartLevelAsPlayerWith(int level, string levels, string resourceType = "hardCurrency", int amount = 0)
 		{
-			Game.Start(SceneState.Initial);
-			ServiceLocator.Get<IPlayerStateService>().ReplacePlayerState(JsonWrapper.DeserializeObject<PlayerState>((
-				"{'NodeStates': {'Levels': {'NodeStatesByBranch': {'Levels_0001': {" + levels + "}}}}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 99},"
-				+ " 'Inventory': {'ResByType': {'" + resourceType + "': {'type': '" + resourceType + "', 'amount': " + amount + "}}}}").Replace('\'', '"')));
-			Game.Restart(SceneState.Initial);
+			Game.StartWith("{'NodeStates': {'Levels': {'NodeStatesByBranch': {'Levels_0001': {" + levels + "}}}}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 99},"
+				+ " 'Inventory': {'ResByType': {'" + resourceType + "': {'type': '" + resourceType + "', 'amount': " + amount + "}}}}");
 			UnityEngine.Random.InitState(7);
-			Game.Run("tap InitialUI.OnMapButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI || Game.Top == SceneState.StarterPack, "the map");
-			if (Game.Top == SceneState.StarterPack)
-			{
-				// the starter pack offer greets a player past level 2
-				Game.Run("tap StarterPackUI.OnCloseButton");
-				Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
-			}
-			MonoSingletons.Get<MapNodeMonitor>().Get("Levels_0001", level).Value.OnButtonClick();
+			Game.OpenMap();
+			Game.Node("Levels_0001", level).OnButtonClick();
 			Game.RunUntil(() => Game.Top == SceneState.PreGame, "the pre-level screen");
 			GameObject.Find("StartLevelRoot").GetComponent<UIStartLevelRoot>().OnTierButtonPressed(1);
 			Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
@@ -142,19 +72,19 @@ namespace DorlaRia.Tests
 		[Fact]
 		public void DraggingThreeJelliesCollectsThemFourMergeIntoAFatOneAndTappingItPopsItsNeighbour()
 		{
-			StartFirstLevel();
+			Game.StartFirstLevel();
 
-			Drag("-1 -1", "-0.5 -1", "0 -1");
+			Game.Drag("-1 -1", "-0.5 -1", "0 -1");
 			Assert.Equal(8, Board.LivingJellyCount);
 
-			Drag("-1 0.5", "-0.5 0.5", "0 0.5", "0.5 0.5");
+			Game.Drag("-1 0.5", "-0.5 0.5", "0 0.5", "0.5 0.5");
 			IPuzzlePiece fat = Board.LivingJelliesOnBoard.Single(p => p.Size == 4);
-			Assert.Equal("0.5 0.5", At(fat));
+			Assert.Equal("0.5 0.5", Game.At(fat));
 			Assert.Equal(5, Board.LivingJellyCount);
 
-			Drag("0.5 0.5");
+			Game.Drag("0.5 0.5");
 			// the explosion took the jelly beside it
-			Assert.Equal(new[] { "1.2 -1", "1.7 -1", "1.7 0.5" }, Board.LivingJelliesOnBoard.Select(At).OrderBy(s => s, StringComparer.Ordinal));
+			Assert.Equal(new[] { "1.2 -1", "1.7 -1", "1.7 0.5" }, Board.LivingJelliesOnBoard.Select(Game.At).OrderBy(s => s, StringComparer.Ordinal));
 			Assert.Equal(3, Stats.MovesFinished);
 			Assert.Equal(2, Stats.MatchCount);
 			Assert.Equal(1, Stats.PopCount);
@@ -169,14 +99,14 @@ namespace DorlaRia.Tests
 		[Fact]
 		public void MatchesMergesPopsAndExplosionsScoreAndTheHudShowsIt()
 		{
-			StartFirstLevel();
+			Game.StartFirstLevel();
 			IScoreService score = ServiceLocator.Get<IScoreService>();
 
-			Drag("-1 -1", "-0.5 -1", "0 -1");
+			Game.Drag("-1 -1", "-0.5 -1", "0 -1");
 			Assert.Equal(135, score.CurrentScore);
-			Drag("-1 0.5", "-0.5 0.5", "0 0.5", "0.5 0.5");
+			Game.Drag("-1 0.5", "-0.5 0.5", "0 0.5", "0.5 0.5");
 			Assert.Equal(135 + 360, score.CurrentScore);
-			Drag("0.5 0.5");
+			Game.Drag("0.5 0.5");
 			// the pop of a size 4 and the jelly its explosion collected
 			Assert.Equal(135 + 360 + 60 + 30, score.CurrentScore);
 			Assert.Equal("585", Hud.ScoreCounter.Text.text);
@@ -186,12 +116,12 @@ namespace DorlaRia.Tests
 		[Fact]
 		public void ReachingTheScoreWinsThenSplashTimeSpendsTheMovesLeftOnBonusAndTheHighScoreIsKept()
 		{
-			StartFirstLevel();
-			PlayTutorial();
+			Game.StartFirstLevel();
+			Game.PlayTutorial();
 			IScoreService score = ServiceLocator.Get<IScoreService>();
 
-			Game.RunUntil(() => Group(g => g.Count >= 3) != null, "a group to play");
-			Touch(Group(g => g.Count >= 3).Select(At));
+			Game.RunUntil(() => Game.Group(g => g.Count >= 3) != null, "a group to play");
+			Game.Touch(Game.Group(g => g.Count >= 3).Select(Game.At).ToArray());
 			Game.RunUntil(() => Game.Top == SceneState.SplashTime, "splash time");
 			Assert.Contains("Log Showing scene: " + SceneState.OutcomeBadge, Game.Log);
 			Assert.Equal(LevelPlayOutcome.Win, ServiceLocator.Get<IObjectivesService>().CurrentObjectiveStatus);
@@ -211,17 +141,17 @@ namespace DorlaRia.Tests
 		[Fact]
 		public void TheFirstLevelTeachesMatchMergeAndPopStepByStepThenDropsJelliesAndIsLearnedOnTheWin()
 		{
-			StartFirstLevel();
+			Game.StartFirstLevel();
 			// only the step's own jellies answer
-			Drag("1.2 -1", "1.2 0.5");
+			Game.Drag("1.2 -1", "1.2 0.5");
 			Assert.Equal(0, Stats.MovesStarted);
 
-			Drag("-1 -1", "-0.5 -1", "0 -1");
-			Assert.Equal("merge", Step);
-			Drag("-1 0.5", "-0.5 0.5", "0 0.5", "0.5 0.5");
-			Assert.Equal("pop", Step);
-			Drag("0.5 0.5");
-			Assert.Equal("wait", Step);
+			Game.Drag("-1 -1", "-0.5 -1", "0 -1");
+			Assert.Equal("merge", Game.TutorialStep);
+			Game.Drag("-1 0.5", "-0.5 0.5", "0 0.5", "0.5 0.5");
+			Assert.Equal("pop", Game.TutorialStep);
+			Game.Drag("0.5 0.5");
+			Assert.Equal("wait", Game.TutorialStep);
 			Assert.False(MonoSingletons.Get<TouchController>().IsActive);
 			Assert.Equal(3, Board.LivingJellyCount);
 
@@ -335,7 +265,7 @@ namespace DorlaRia.Tests
 				.First(c => c.Count > 3);
 			int moves = Stats.MovesFinished;
 			int pops = Stats.PopCount;
-			Touch(new[] { At(chain[0]) });
+			Game.Touch(Game.At(chain[0]));
 			Game.RunUntil(() => Stats.MovesFinished == moves + 1, "the move's end");
 
 			// two pops at once, the next after a drop of new jellies
@@ -348,8 +278,8 @@ namespace DorlaRia.Tests
 		[Fact]
 		public void WithNoBoostsTheBoostButtonOffersAPackThatTooFewCoinsCannotBuy()
 		{
-			StartFirstLevel();
-			PlayTutorial();
+			Game.StartFirstLevel();
+			Game.PlayTutorial();
 			IPlayerStateService player = ServiceLocator.Get<IPlayerStateService>();
 
 			SelectBoost(BoostType.Grow);
@@ -378,7 +308,7 @@ namespace DorlaRia.Tests
 				SelectBoost(BoostType.Meteor);
 				Game.Run("frames 15");
 				// a meteor strikes the blockers around the one aimed at, after a short countdown
-				Touch(new[] { At(Board.NonJellyPiecesOnBoard.First()) });
+				Game.Touch(Game.At(Board.NonJellyPiecesOnBoard.First()));
 				Game.RunUntil(() => player.GetBoostAmount(BoostType.Meteor) == meteors, "the meteor's strike");
 				Game.Run("frames 30");
 				if (meteors == 3)
@@ -410,7 +340,7 @@ namespace DorlaRia.Tests
 			Game.Run("tap LevelResultUI.OnButtonPressed");
 			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
 
-			MonoSingletons.Get<MapNodeMonitor>().Get("Boost_Grow", 1).Value.OnButtonClick();
+			Game.Node("Boost_Grow", 1).OnButtonClick();
 			Game.RunUntil(() => Game.Top == SceneState.BoostPopup, "the boost node's popup");
 			Game.Run("tap BoostPopupUI.OnBuyButtonPressed");
 			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map again");

@@ -46,12 +46,9 @@ namespace DorlaRia.Tests
 		/// </summary>
 		static void OpenTheMapAsAnAdvancedPlayer()
 		{
-			Game.Start(SceneState.Initial);
-			string state = "{'NodeStates': {'Levels': {'NodeStatesByBranch': {'Levels_0001': {'1': {'LastTierFinished': 3},"
+			Game.StartWith("{'NodeStates': {'Levels': {'NodeStatesByBranch': {'Levels_0001': {'1': {'LastTierFinished': 3},"
 				+ " '2': {'LastTierFinished': 3}, '3': {'LastTierFinished': 3}}}}, 'Monuments': {'NodeStatesByBranch': {"
-				+ " 'Levels_0001': {'4': {'IsBuilt': true}}}}}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 99}}";
-			PlayerState.ReplacePlayerState(JsonWrapper.DeserializeObject<PlayerState>(state.Replace('\'', '"')));
-			Game.Restart(SceneState.Initial);
+				+ " 'Levels_0001': {'4': {'IsBuilt': true}}}}}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 99}}");
 			Game.Run("tap InitialUI.OnMapButtonPressed");
 			Game.RunUntil(() => ServiceLocator.Get<ISceneLoadService>().IsInMetaGame, "the map");
 			Game.Run("frames 30");
