@@ -39,27 +39,10 @@ namespace DG.Tweening
 			duration = System.Math.Max(duration, t.sequenceStart + t.FullDuration);
 		}
 
-		internal void DoInsertCallback(float at, TweenCallback callback)
-		{
-			cues.Add(new Cue { time = at, callback = callback });
-			lastInsertTime = at;
-			duration = System.Math.Max(duration, at);
-		}
-
 		internal void DoAppendInterval(float interval)
 		{
 			lastInsertTime = duration;
 			duration += interval;
-		}
-
-		// Moves everything already in the sequence later by the given time.
-		internal void Shift(float by)
-		{
-			foreach (Tween t in children)
-				t.sequenceStart += by;
-			foreach (Cue cue in cues)
-				cue.time += by;
-			duration += by;
 		}
 
 		internal override void Startup() { }
@@ -126,13 +109,6 @@ namespace DG.Tweening
 				t.completeFired = false;
 				(t as Sequence)?.ResetCues();
 			}
-		}
-
-		internal override void Rewind()
-		{
-			lastLoop = 0;
-			base.Rewind();
-			ResetCues();
 		}
 
 		internal override void KillChildren()

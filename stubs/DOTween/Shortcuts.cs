@@ -24,11 +24,6 @@ namespace DG.Tweening
 			return Values.Make(target, getter, set, endValue, duration, Values.Lerp, (a, b) => a + b);
 		}
 
-		static Tweener Colour(object target, DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
-		{
-			return Values.Make(target, getter, setter, endValue, duration, Values.Lerp, (a, b) => a + b);
-		}
-
 		static Tweener Alpha(object target, DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration)
 		{
 			return Float(target, () => getter().a, a =>
@@ -44,11 +39,6 @@ namespace DG.Tweening
 			return Vector(target, () => target.position, v => target.position = v, endValue, duration, snapping);
 		}
 
-		public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-		{
-			return Vector(target, () => target.localPosition, v => target.localPosition = v, endValue, duration, snapping);
-		}
-
 		public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
 		{
 			return Vector(target, () => target.localScale, v => target.localScale = v, endValue, duration);
@@ -57,16 +47,6 @@ namespace DG.Tweening
 		public static Tweener DOScale(this Transform target, float endValue, float duration)
 		{
 			return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
-		}
-
-		public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
-		{
-			return Vector(target, () => target.eulerAngles, v => target.eulerAngles = v, endValue, duration);
-		}
-
-		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
-		{
-			return Vector(target, () => target.localEulerAngles, v => target.localEulerAngles = v, endValue, duration);
 		}
 
 		// Moves by an offset, adding to what other tweens do to the same position.
@@ -84,11 +64,6 @@ namespace DG.Tweening
 			});
 		}
 
-		public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
-		{
-			return Values.Make(target, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration, Values.Lerp, (a, b) => a + b);
-		}
-
 		public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
 		{
 			return Float(target, () => target.alpha, a => target.alpha = a, endValue, duration);
@@ -102,16 +77,6 @@ namespace DG.Tweening
 		public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
 		{
 			return Alpha(target, () => target.color, c => target.color = c, endValue, duration);
-		}
-
-		public static Tweener DOColor(this Graphic target, Color endValue, float duration)
-		{
-			return Colour(target, () => target.color, c => target.color = c, endValue, duration);
-		}
-
-		public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
-		{
-			return Colour(target, () => target.color, c => target.color = c, endValue, duration);
 		}
 
 		public static Tweener DOFillAmount(this Image target, float endValue, float duration)

@@ -8,9 +8,9 @@ namespace DG.Tweening
 	public delegate T DOGetter<out T>();
 	public delegate void DOSetter<in T>(T pNewValue);
 
-	public enum LoopType { Restart, Yoyo, Incremental }
+	public enum LoopType { Restart, Yoyo }
 	public enum PathType { Linear, CatmullRom }
-	public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
+	public enum PathMode { Ignore, Full3D }
 
 	public abstract class Tween
 	{
@@ -125,15 +125,6 @@ namespace DG.Tweening
 
 		internal virtual void KillChildren() { }
 
-		internal virtual void Rewind()
-		{
-			if (started)
-				Render(0f, 0);
-			position = 0f;
-			elapsedDelay = 0f;
-			completeFired = false;
-		}
-
 		internal bool TargetDestroyed()
 		{
 			UnityEngine.Object o = target as UnityEngine.Object;
@@ -176,12 +167,6 @@ namespace DG.Tweening
 		{
 			if (apply == null)
 				apply = setup(false);
-		}
-
-		internal void MakeFrom()
-		{
-			apply = setup(true);
-			apply(0f);
 		}
 
 		internal override void Render(float loopTime, int loop)

@@ -27,8 +27,6 @@ namespace DG.Tweening
 
 		// Unclamped, so eases that overshoot (Back, Elastic) pass the end value.
 		internal static float Lerp(float a, float b, float p) { return a + (b - a) * p; }
-		internal static Vector2 Lerp(Vector2 a, Vector2 b, float p) { return new Vector2(Lerp(a.x, b.x, p), Lerp(a.y, b.y, p)); }
 		internal static Vector3 Lerp(Vector3 a, Vector3 b, float p) { return new Vector3(Lerp(a.x, b.x, p), Lerp(a.y, b.y, p), Lerp(a.z, b.z, p)); }
-		internal static Color Lerp(Color a, Color b, float p) { return new Color(Lerp(a.r, b.r, p), Lerp(a.g, b.g, p), Lerp(a.b, b.b, p), Lerp(a.a, b.a, p)); }
 	}
 }

@@ -15,12 +15,6 @@ namespace PathologicalGames
 
 	public class SpawnPoolsDict : Dictionary<string, SpawnPool>
 	{
-		// A new GameObject "<poolName>Pool" carrying a SpawnPool, which registers itself on Awake.
-		public SpawnPool Create(string poolName)
-		{
-			GameObject go = new GameObject(poolName + "Pool");
-			return go.AddComponent<SpawnPool>();
-		}
 	}
 
 	// Prefabs by name. A name no one added is loaded with Resources.Load (a blank placeholder
@@ -38,8 +32,6 @@ namespace PathologicalGames
 		readonly List<Transform> spawned = new List<Transform>();
 		readonly Dictionary<Transform, List<Transform>> despawned = new Dictionary<Transform, List<Transform>>();
 		readonly Dictionary<Transform, Transform> prefabOf = new Dictionary<Transform, Transform>();
-
-		public Transform group { get { return transform; } }
 
 		void Awake()
 		{
@@ -59,17 +51,11 @@ namespace PathologicalGames
 				PoolManager.Pools.Remove(poolName);
 		}
 
-		public void Add(Transform prefab)
-		{
-			prefabs[prefab.name] = prefab;
-		}
-
 		public Transform Spawn(string prefabName) { return Spawn(Prefab(prefabName)); }
 		public Transform Spawn(string prefabName, Transform parent) { return Spawn(Prefab(prefabName), parent); }
 		public Transform Spawn(string prefabName, Vector3 pos, Quaternion rot) { return Spawn(Prefab(prefabName), pos, rot); }
 		public Transform Spawn(string prefabName, Vector3 pos, Quaternion rot, Transform parent) { return Spawn(Prefab(prefabName), pos, rot, parent); }
 		public Transform Spawn(GameObject prefab) { return Spawn(prefab.transform); }
-		public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot) { return Spawn(prefab.transform, pos, rot); }
 		public Transform Spawn(Transform prefab) { return Spawn(prefab, Vector3.zero, Quaternion.identity, null); }
 		public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot) { return Spawn(prefab, pos, rot, null); }
 
@@ -119,24 +105,6 @@ namespace PathologicalGames
 			if (!despawned.TryGetValue(prefab, out free))
 				despawned[prefab] = free = new List<Transform>();
 			free.Add(instance);
-		}
-
-		public void Despawn(Transform instance, float seconds)
-		{
-			StartCoroutine(DespawnLater(instance, seconds));
-		}
-
-		System.Collections.IEnumerator DespawnLater(Transform instance, float seconds)
-		{
-			yield return new WaitForSeconds(seconds);
-			if (IsSpawned(instance))
-				Despawn(instance);
-		}
-
-		public void DespawnAll()
-		{
-			foreach (Transform instance in spawned.ToArray())
-				Despawn(instance);
 		}
 
 		Transform Prefab(string prefabName)

@@ -40,24 +40,16 @@ namespace UnityEngine.UI
 	public class AnimationTriggers
 	{
 		public string normalTrigger { get; set; } = "Normal";
-		public string highlightedTrigger { get; set; } = "Highlighted";
-		public string pressedTrigger { get; set; } = "Pressed";
-		public string selectedTrigger { get; set; } = "Selected";
-		public string disabledTrigger { get; set; } = "Disabled";
 	}
 
 	public class Selectable : UIBehaviour
 	{
-		public enum Transition { None, ColorTint, SpriteSwap, Animation }
-
 		[SerializeField] bool m_Interactable = true;
-		[SerializeField] Transition m_Transition = Transition.ColorTint;
 		[SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
 		[SerializeField] AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
 		Graphic m_TargetGraphic;
 
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-		public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
 		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
 		public AnimationTriggers animationTriggers { get { return m_AnimationTriggers; } set { m_AnimationTriggers = value; } }
 
@@ -74,20 +66,12 @@ namespace UnityEngine.UI
 		}
 
 		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
-
-		public virtual bool IsInteractable() { return m_Interactable; }
-
-		public virtual void Select()
-		{
-			if (EventSystem.current != null)
-				EventSystem.current.SetSelectedGameObject(gameObject);
-		}
 	}
 
 	// A button object always carries its Image here (Unity's menu makes them together), so a
 	// placeholder button has the target graphic that callers read.
 	[RequireComponent(typeof(Image))]
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Selectable
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
@@ -95,15 +79,9 @@ namespace UnityEngine.UI
 		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
 		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (IsActive() && IsInteractable())
-				m_OnClick.Invoke();
-		}
 	}
 
-	public class Toggle : Selectable, IPointerClickHandler
+	public class Toggle : Selectable
 	{
 		[Serializable]
 		public class ToggleEvent : UnityEvent<bool> { }
@@ -111,9 +89,6 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_IsOn;
 		[SerializeField] ToggleEvent m_OnValueChanged = new ToggleEvent();
 		ToggleGroup m_Group;
-
-		public Graphic graphic { get; set; }
-		public ToggleEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
 		public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
 
@@ -147,12 +122,6 @@ namespace UnityEngine.UI
 				m_Group.NotifyToggleOn(this, notify);
 			if (notify)
 				m_OnValueChanged.Invoke(value);
-		}
-
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (IsActive() && IsInteractable())
-				isOn = !isOn;
 		}
 	}
 
@@ -192,19 +161,6 @@ namespace UnityEngine.UI
 			return false;
 		}
 
-		public bool AnyTogglesOn()
-		{
-			foreach (Toggle toggle in m_Toggles)
-				if (toggle.isOn)
-					return true;
-			return false;
-		}
-
-		public IEnumerable<Toggle> ActiveToggles()
-		{
-			return m_Toggles.FindAll(t => t.isOn);
-		}
-
 		public void SetAllTogglesOff(bool sendCallback = true)
 		{
 			bool oldAllowSwitchOff = m_AllowSwitchOff;
@@ -231,21 +187,7 @@ namespace UnityEngine.UI
 		[SerializeField] float m_Value;
 		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public RectTransform fillRect { get; set; }
-		public RectTransform handleRect { get; set; }
-		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
 		public virtual float value { get { return m_Value; } set { Set(value, true); } }
-
-		public float normalizedValue
-		{
-			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value); }
-			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-		}
-
-		public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
 
 		void Set(float input, bool notify)
 		{
@@ -267,11 +209,8 @@ namespace UnityEngine.UI
 		{
 			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
-			public OptionData(Sprite image) { this.image = image; }
-			public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
 
 			public string text { get; set; }
-			public Sprite image { get; set; }
 		}
 
 		[Serializable]
@@ -282,11 +221,7 @@ namespace UnityEngine.UI
 		List<OptionData> m_Options = new List<OptionData>();
 
 		public Text captionText { get; set; }
-		public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
-		public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public int value { get { return m_Value; } set { Set(value, true); } }
-
-		public void SetValueWithoutNotify(int input) { Set(input, false); }
 
 		void Set(int input, bool notify)
 		{
@@ -305,23 +240,10 @@ namespace UnityEngine.UI
 				captionText.text = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text ?? string.Empty : string.Empty;
 		}
 
-		public void AddOptions(List<OptionData> options)
-		{
-			m_Options.AddRange(options);
-			RefreshShownValue();
-		}
-
 		public void AddOptions(List<string> options)
 		{
 			foreach (string text in options)
 				m_Options.Add(new OptionData(text));
-			RefreshShownValue();
-		}
-
-		public void AddOptions(List<Sprite> options)
-		{
-			foreach (Sprite image in options)
-				m_Options.Add(new OptionData(image));
 			RefreshShownValue();
 		}
 

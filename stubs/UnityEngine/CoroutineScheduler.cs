@@ -107,20 +107,6 @@ namespace UnityEngine
 			owner.m_Routines.Remove(routine);
 		}
 
-		internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-		{
-			if (owner.m_Routines == null) return;
-			foreach (Coroutine c in owner.m_Routines.ToArray())
-				if (c.m_Routine == routine) Stop(owner, c);
-		}
-
-		internal static void Stop(MonoBehaviour owner, string methodName)
-		{
-			if (owner.m_Routines == null) return;
-			foreach (Coroutine c in owner.m_Routines.ToArray())
-				if (c.m_MethodName == methodName) Stop(owner, c);
-		}
-
 		internal static void StopAll(MonoBehaviour owner)
 		{
 			if (owner.m_Routines == null || owner.m_Routines.Count == 0) return;
@@ -196,13 +182,6 @@ namespace UnityEngine
 		{
 			foreach (InvokeEntry e in s_Invokes)
 				if (e.Owner == owner && (methodName == null || e.Method == methodName)) e.Removed = true;
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-		{
-			foreach (InvokeEntry e in s_Invokes)
-				if (!e.Removed && e.Owner == owner && (methodName == null || e.Method == methodName)) return true;
-			return false;
 		}
 
 		internal static void Reset()

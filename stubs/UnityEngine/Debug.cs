@@ -6,7 +6,6 @@ namespace UnityEngine
 	public enum LogType
 	{
 		Error = 0,
-		Assert = 1,
 		Warning = 2,
 		Log = 3,
 		Exception = 4
@@ -14,8 +13,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return false; } }
-
 		internal static void Write(LogType type, string message, string stackTrace)
 		{
 			string tag = type == LogType.Log ? "Info" : type == LogType.Warning ? "Warning" : type == LogType.Exception ? "Exception" : "Error";
@@ -26,17 +23,10 @@ namespace UnityEngine
 		static string Str(object message) { return message == null ? "Null" : message.ToString(); }
 
 		public static void Log(object message) { Write(LogType.Log, Str(message), null); }
-		public static void Log(object message, Object context) { Write(LogType.Log, Str(message), null); }
 		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args), null); }
-		public static void LogFormat(Object context, string format, params object[] args) { Write(LogType.Log, string.Format(format, args), null); }
 		public static void LogWarning(object message) { Write(LogType.Warning, Str(message), null); }
-		public static void LogWarning(object message, Object context) { Write(LogType.Warning, Str(message), null); }
 		public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args), null); }
-		public static void LogWarningFormat(Object context, string format, params object[] args) { Write(LogType.Warning, string.Format(format, args), null); }
 		public static void LogError(object message) { Write(LogType.Error, Str(message), null); }
-		public static void LogError(object message, Object context) { Write(LogType.Error, Str(message), null); }
-		public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args), null); }
-		public static void LogErrorFormat(Object context, string format, params object[] args) { Write(LogType.Error, string.Format(format, args), null); }
 
 		public static void LogException(Exception exception) { LogException(exception, null); }
 
@@ -50,19 +40,6 @@ namespace UnityEngine
 			}
 			Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message + where, exception.StackTrace);
 		}
-
-		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
-		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Str(message), null); }
-		public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message, null); }
-		public static void AssertFormat(bool condition, string format, params object[] args) { if (!condition) Write(LogType.Assert, string.Format(format, args), null); }
-
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void Break() { }
 	}
 
 	public static class Gizmos
@@ -70,8 +47,5 @@ namespace UnityEngine
 		public static Color color { get; set; }
 		public static void DrawSphere(Vector3 center, float radius) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 	}
 }

@@ -287,8 +287,6 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException, o); }
 		}
 
-		internal static bool HasMessage(MonoBehaviour b, string message) { return FindMethod(b.GetType(), message, 0) != null; }
-
 		// a method by name, no argument or one (Invoke, StartCoroutine(string), SendMessage)
 		internal static object CallByName(Component target, string methodName, object value)
 		{

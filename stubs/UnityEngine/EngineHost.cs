@@ -12,8 +12,6 @@ namespace UnityEngine
 
 		public static float FrameDelta { get; set; } = 1f / 30f;
 
-		public static int Frame { get { return Time.s_FrameCount; } }
-
 		// set once Application.Quit (or Quit) ran
 		public static bool QuitRequested { get { return s_Quitting; } }
 

@@ -11,16 +11,6 @@ namespace UnityEngine
 		DontRequireReceiver = 1
 	}
 
-	public enum PrimitiveType
-	{
-		Sphere = 0,
-		Capsule = 1,
-		Cylinder = 2,
-		Cube = 3,
-		Plane = 4,
-		Quad = 5
-	}
-
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> m_Components = new List<Component>();
@@ -56,7 +46,6 @@ namespace UnityEngine
 		}
 
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 
 		public bool activeSelf { get { return m_ActiveSelf; } }
 
@@ -69,10 +58,6 @@ namespace UnityEngine
 				return !m_Destroyed;
 			}
 		}
-
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-
-		public Scene scene { get { return new Scene(Root.m_Scene); } }
 
 		internal GameObject Root
 		{
@@ -94,8 +79,6 @@ namespace UnityEngine
 			EngineCore.RefreshHierarchy(this);
 		}
 
-		public bool CompareTag(string tag) { return m_Tag == tag; }
-
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component AddComponent(Type componentType) { return EngineCore.AddComponent(this, componentType, 0); }
@@ -114,19 +97,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-				if ((c.GetType().Name == type || c.GetType().FullName == type) && !c.m_Destroyed) return c;
-			return null;
-		}
-
-		public bool TryGetComponent<T>(out T component)
-		{
-			component = GetComponent<T>();
-			return component != null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> list = new List<T>();
@@ -139,14 +109,6 @@ namespace UnityEngine
 			results.Clear();
 			foreach (Component c in m_Components)
 				if (c is T t && !c.m_Destroyed) results.Add(t);
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> list = new List<Component>();
-			foreach (Component c in m_Components)
-				if (type.IsInstanceOfType(c) && !c.m_Destroyed) list.Add(c);
-			return list.ToArray();
 		}
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
@@ -162,19 +124,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
-		public Component GetComponentInChildren(Type type, bool includeInactive)
-		{
-			foreach (GameObject go in EngineCore.Hierarchy(this))
-			{
-				if (!includeInactive && !go.activeInHierarchy) continue;
-				Component c = go.GetComponent(type);
-				if (c != null) return c;
-			}
-			return null;
-		}
-
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -183,8 +132,6 @@ namespace UnityEngine
 			GetComponentsInChildren(includeInactive, list);
 			return list.ToArray();
 		}
-
-		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
 
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
 		{
@@ -195,17 +142,6 @@ namespace UnityEngine
 				foreach (Component c in go.m_Components)
 					if (c is T t && !c.m_Destroyed) results.Add(t);
 			}
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			List<Component> list = new List<Component>();
-			foreach (GameObject go in EngineCore.Hierarchy(this))
-			{
-				if (!includeInactive && !go.activeInHierarchy) continue;
-				list.AddRange(go.GetComponents(type));
-			}
-			return list.ToArray();
 		}
 
 		public T GetComponentInParent<T>()
@@ -219,19 +155,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				if (!t.m_GameObject.activeInHierarchy) continue;
-				Component c = t.m_GameObject.GetComponent(type);
-				if (c != null) return c;
-			}
-			return null;
-		}
-
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
 		public T[] GetComponentsInParent<T>(bool includeInactive)
 		{
 			List<T> list = new List<T>();
@@ -243,18 +166,7 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			EngineCore.SendMessage(new[] { this }, methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
@@ -262,13 +174,6 @@ namespace UnityEngine
 			foreach (GameObject go in EngineCore.Hierarchy(this))
 				if (go.activeInHierarchy) targets.Add(go);
 			EngineCore.SendMessage(targets, methodName, parameter, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			List<GameObject> targets = new List<GameObject>();
-			for (Transform t = m_Transform; t != null; t = t.m_Parent) targets.Add(t.m_GameObject);
-			EngineCore.SendMessage(targets, methodName, value, options);
 		}
 
 		public static GameObject Find(string name)
@@ -292,15 +197,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in EngineCore.LiveGameObjects())
-				if (go.m_Tag == tag && go.activeInHierarchy) return go;
-			return null;
-		}
-
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			List<GameObject> list = new List<GameObject>();
@@ -308,7 +204,5 @@ namespace UnityEngine
 				if (go.m_Tag == tag && go.activeInHierarchy) list.Add(go);
 			return list.ToArray();
 		}
-
-		public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString()); }
 	}
 }

@@ -8,15 +8,7 @@ namespace UnityEngine
 		Began = 0,
 		Moved = 1,
 		Stationary = 2,
-		Ended = 3,
-		Canceled = 4
-	}
-
-	public enum TouchType
-	{
-		Direct = 0,
-		Indirect = 1,
-		Stylus = 2
+		Ended = 3
 	}
 
 	public struct Touch
@@ -28,30 +20,14 @@ namespace UnityEngine
 		public float deltaTime { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
-		public TouchType type { get; set; }
 		public float pressure { get; set; }
-		public float radius { get; set; }
 	}
 
 	public enum KeyCode
 	{
 		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Clear = 12,
-		Return = 13,
-		Pause = 19,
 		Escape = 27,
-		Space = 32,
-		Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57,
-		A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
-		N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
-		Delete = 127,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-		F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293,
-		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
-		Menu = 319,
-		Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+		Mouse0 = 323
 	}
 
 	public static class Input
@@ -109,13 +85,8 @@ namespace UnityEngine
 		}
 
 		public static Vector3 mousePosition { get { return new Vector3(s_Pointer.x, s_Pointer.y, 0f); } }
-		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
 		public static bool mousePresent { get { return false; } }
 		public static bool touchSupported { get { return true; } }
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool simulateMouseWithTouches { get; set; } = true;
-		public static bool anyKey { get { return s_Keys.Count > 0 || s_Pressed; } }
-		public static bool anyKeyDown { get { return s_KeyDown.Count > 0 || s_Down; } }
 
 		public static bool GetMouseButton(int button) { return button == 0 && s_Pressed; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_Down; }
@@ -143,14 +114,8 @@ namespace UnityEngine
 
 		public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) }; } }
 
-		public static bool GetKey(KeyCode key) { return key == KeyCode.Mouse0 ? s_Pressed : s_Keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return key == KeyCode.Mouse0 ? s_Down : s_KeyDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return key == KeyCode.Mouse0 ? s_Up : s_KeyUp.Contains(key); }
 
 		public static float GetAxis(string axisName) { return 0f; }
-		public static float GetAxisRaw(string axisName) { return 0f; }
-		public static bool GetButton(string buttonName) { return false; }
-		public static bool GetButtonDown(string buttonName) { return false; }
-		public static bool GetButtonUp(string buttonName) { return false; }
 	}
 }

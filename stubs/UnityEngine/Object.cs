@@ -4,20 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	[Flags]
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
-	}
-
 	public class Object
 	{
 		static int s_NextId;
@@ -34,10 +20,6 @@ namespace UnityEngine
 
 		internal virtual string GetNameInternal() { return m_Name; }
 		internal virtual void SetNameInternal(string value) { m_Name = value; }
-
-		public HideFlags hideFlags { get; set; }
-
-		public int GetInstanceID() { return m_InstanceID; }
 
 		internal static int NextId() { return ++s_NextId; }
 
@@ -82,8 +64,6 @@ namespace UnityEngine
 			EngineCore.DestroyNow(obj);
 		}
 
-		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			if (IsNull(target)) return;
@@ -107,31 +87,14 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(EngineCore.FindLive(type)).ToArray(); }
-
 		public static Object Instantiate(Object original) { return EngineCore.Instantiate(original, null, false, null, null); }
-
-		public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, parent, false); }
-
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			return EngineCore.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return EngineCore.Instantiate(original, null, true, position, rotation);
 		}
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return EngineCore.Instantiate(original, parent, true, position, rotation);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, false); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 	}
 }

@@ -7,25 +7,7 @@ namespace UnityEngine
 	public enum RigidbodyType2D
 	{
 		Dynamic = 0,
-		Kinematic = 1,
-		Static = 2
-	}
-
-	public enum ForceMode2D
-	{
-		Force = 0,
-		Impulse = 1
-	}
-
-	[Flags]
-	public enum RigidbodyConstraints2D
-	{
-		None = 0,
-		FreezePositionX = 1,
-		FreezePositionY = 2,
-		FreezeRotation = 4,
-		FreezePosition = 3,
-		FreezeAll = 7
+		Kinematic = 1
 	}
 
 	public sealed class Rigidbody2D : Component
@@ -42,65 +24,23 @@ namespace UnityEngine
 		public float angularVelocity { get; set; }
 		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
 		public float gravityScale { get; set; } = 1f;
-		public float inertia { get; set; }
 		public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
 		public RigidbodyType2D bodyType { get; set; }
-		public bool simulated { get; set; } = true;
-		public bool freezeRotation { get; set; }
-		public bool useAutoMass { get; set; }
-		public RigidbodyConstraints2D constraints { get; set; }
-		public Vector2 centerOfMass { get; set; }
-		public Vector2 worldCenterOfMass { get { return position + centerOfMass; } }
-
-		public Vector2 position
-		{
-			get { return transform.position; }
-			set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
-		}
-
-		public float rotation
-		{
-			get { return transform.eulerAngles.z; }
-			set { transform.rotation = Quaternion.Euler(0f, 0f, value); }
-		}
 
 		// no simulation: a body at rest sleeps
 		public bool IsSleeping() { return m_Asleep || m_Velocity == Vector2.zero && angularVelocity == 0f; }
-		public bool IsAwake() { return !IsSleeping(); }
-		public void Sleep() { m_Asleep = true; }
-		public void WakeUp() { m_Asleep = false; }
 
 		public void AddForce(Vector2 force) { }
-		public void AddForce(Vector2 force, ForceMode2D mode) { }
-		public void AddForceAtPosition(Vector2 force, Vector2 position) { }
-		public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode) { }
-		public void AddTorque(float torque) { }
-		public void AddTorque(float torque, ForceMode2D mode) { }
-		public void MovePosition(Vector2 position) { this.position = position; }
-		public void MoveRotation(float angle) { rotation = angle; }
-	}
-
-	public class PhysicsMaterial2D : Object
-	{
-		public float friction { get; set; } = 0.4f;
-		public float bounciness { get; set; }
 	}
 
 	public abstract class Collider2D : Behaviour
 	{
 		public bool isTrigger { get; set; }
-		public bool usedByEffector { get; set; }
 		public Vector2 offset { get; set; }
-		public float density { get; set; } = 1f;
-		public PhysicsMaterial2D sharedMaterial { get; set; }
-		public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 
 		// the shape in world space, as a polygon (circles answer themselves)
 		internal abstract Vector2[] WorldPolygon();
-
-		internal virtual bool ContainsPoint(Vector2 p) { return Geometry2D.PolygonContains(WorldPolygon(), p); }
 
 		internal virtual bool OverlapsCircle(Vector2 c, float r) { return Geometry2D.PolygonOverlapsCircle(WorldPolygon(), c, r); }
 
@@ -117,12 +57,6 @@ namespace UnityEngine
 				return b;
 			}
 		}
-
-		public bool OverlapPoint(Vector2 point) { return ContainsPoint(point); }
-
-		public bool IsTouchingLayers() { return false; }
-		public bool IsTouchingLayers(int layerMask) { return false; }
-		public bool IsTouching(Collider2D collider) { return false; }
 	}
 
 	public sealed class CircleCollider2D : Collider2D
@@ -149,8 +83,6 @@ namespace UnityEngine
 			return pts;
 		}
 
-		internal override bool ContainsPoint(Vector2 p) { return (p - Center).sqrMagnitude <= WorldRadius * WorldRadius; }
-
 		internal override bool OverlapsCircle(Vector2 c, float r) { float d = WorldRadius + r; return (c - Center).sqrMagnitude <= d * d; }
 
 		internal override bool OverlapsBox(Vector2 min, Vector2 max)
@@ -174,8 +106,6 @@ namespace UnityEngine
 	public sealed class BoxCollider2D : Collider2D
 	{
 		public Vector2 size { get; set; } = Vector2.one;
-		public float edgeRadius { get; set; }
-		public bool autoTiling { get; set; }
 
 		internal override Vector2[] WorldPolygon()
 		{
@@ -207,25 +137,10 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector2[] points
-		{
-			get { return m_Paths.Count > 0 ? (Vector2[])m_Paths[0].Clone() : new Vector2[0]; }
-			set { pathCount = Math.Max(1, pathCount); m_Paths[0] = (Vector2[])value.Clone(); }
-		}
-
-		public Vector2[] GetPath(int index) { return (Vector2[])m_Paths[index].Clone(); }
-
 		public void SetPath(int index, Vector2[] points)
 		{
 			if (index >= m_Paths.Count) pathCount = index + 1;
 			m_Paths[index] = (Vector2[])points.Clone();
-		}
-
-		public int GetTotalPointCount()
-		{
-			int n = 0;
-			foreach (Vector2[] p in m_Paths) n += p.Length;
-			return n;
 		}
 
 		Vector2[] World(Vector2[] path)
@@ -240,13 +155,6 @@ namespace UnityEngine
 			List<Vector2> all = new List<Vector2>();
 			foreach (Vector2[] p in m_Paths) all.AddRange(World(p));
 			return all.ToArray();
-		}
-
-		internal override bool ContainsPoint(Vector2 p)
-		{
-			foreach (Vector2[] path in m_Paths)
-				if (Geometry2D.PolygonContains(World(path), p)) return true;
-			return false;
 		}
 
 		internal override bool OverlapsCircle(Vector2 c, float r)
@@ -320,14 +228,8 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		public const int IgnoreRaycastLayer = 4;
-		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
-
 		public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
 		public static bool queriesHitTriggers { get; set; } = true;
-		public static bool queriesStartInColliders { get; set; } = true;
-		public static bool autoSimulation { get; set; } = true;
 
 		static IEnumerable<Collider2D> Candidates(int layerMask)
 		{
@@ -339,42 +241,6 @@ namespace UnityEngine
 				yield return c;
 			}
 		}
-
-		public static Collider2D OverlapPoint(Vector2 point) { return OverlapPoint(point, DefaultRaycastLayers); }
-
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask)
-		{
-			foreach (Collider2D c in Candidates(layerMask))
-				if (c.ContainsPoint(point)) return c;
-			return null;
-		}
-
-		public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers)
-		{
-			List<Collider2D> list = new List<Collider2D>();
-			foreach (Collider2D c in Candidates(layerMask))
-				if (c.ContainsPoint(point)) list.Add(c);
-			return list.ToArray();
-		}
-
-		public static Collider2D OverlapCircle(Vector2 point, float radius) { return OverlapCircle(point, radius, DefaultRaycastLayers); }
-
-		public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
-		{
-			foreach (Collider2D c in Candidates(layerMask))
-				if (c.OverlapsCircle(point, radius)) return c;
-			return null;
-		}
-
-		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
-		{
-			List<Collider2D> list = new List<Collider2D>();
-			foreach (Collider2D c in Candidates(layerMask))
-				if (c.OverlapsCircle(point, radius)) list.Add(c);
-			return list.ToArray();
-		}
-
-		public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results) { return OverlapCircleNonAlloc(point, radius, results, DefaultRaycastLayers); }
 
 		public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask)
 		{
@@ -393,8 +259,6 @@ namespace UnityEngine
 			max = Vector2.Max(a, b);
 		}
 
-		public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB) { return OverlapArea(pointA, pointB, DefaultRaycastLayers); }
-
 		public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask)
 		{
 			Vector2 min, max;
@@ -402,16 +266,6 @@ namespace UnityEngine
 			foreach (Collider2D c in Candidates(layerMask))
 				if (c.OverlapsBox(min, max)) return c;
 			return null;
-		}
-
-		public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers)
-		{
-			Vector2 min, max;
-			Box(pointA, pointB, out min, out max);
-			List<Collider2D> list = new List<Collider2D>();
-			foreach (Collider2D c in Candidates(layerMask))
-				if (c.OverlapsBox(min, max)) list.Add(c);
-			return list.ToArray();
 		}
 	}
 }

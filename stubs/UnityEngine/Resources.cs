@@ -6,13 +6,6 @@ using Newtonsoft.Json;
 
 namespace UnityEngine
 {
-	public class ResourceRequest : AsyncOperation
-	{
-		internal Object m_Asset;
-
-		public Object asset { get { return m_Asset; } }
-	}
-
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> s_Placeholders = new Dictionary<string, Object>();
@@ -86,13 +79,6 @@ namespace UnityEngine
 			return go.GetComponent(type) ?? (type.IsAbstract ? null : go.AddComponent(type));
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in LoadAll(path, typeof(T))) list.Add((T)o);
-			return list.ToArray();
-		}
-
 		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
@@ -116,24 +102,11 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-
-		public static ResourceRequest LoadAsync(string path, Type type)
-		{
-			ResourceRequest r = new ResourceRequest { m_Asset = Load(path, type) };
-			r.Complete();
-			return r;
-		}
-
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			AsyncOperation op = new AsyncOperation();
 			op.Complete();
 			return op;
 		}
-
-		public static void UnloadAsset(Object assetToUnload) { }
 	}
 }

@@ -21,17 +21,6 @@ namespace UnityEngine
 		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Progress; } }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
-
-		public event Action<AsyncOperation> completed
-		{
-			add
-			{
-				if (m_Done) Invoke(value);
-				else m_Completed += value;
-			}
-			remove { m_Completed -= value; }
-		}
 
 		internal void Complete()
 		{
@@ -66,31 +55,10 @@ namespace UnityEngine.SceneManagement
 
 		public string name { get { return m_Data == null ? null : m_Data.name; } }
 		public string path { get { return m_Data == null ? "" : "Assets/Scenes/" + m_Data.name + ".unity"; } }
-		public int buildIndex { get { return m_Data == null ? -1 : m_Data.buildIndex; } }
 		public int handle { get { return m_Data == null ? 0 : m_Data.handle; } }
-		public bool isLoaded { get { return m_Data != null && m_Data.isLoaded; } }
-		public bool isDirty { get { return false; } }
-		public int rootCount { get { return GetRootGameObjects().Length; } }
 
 		public bool IsValid() { return m_Data != null; }
 
-		public GameObject[] GetRootGameObjects()
-		{
-			List<GameObject> list = new List<GameObject>();
-			GetRootGameObjects(list);
-			return list.ToArray();
-		}
-
-		public void GetRootGameObjects(List<GameObject> rootGameObjects)
-		{
-			rootGameObjects.Clear();
-			if (m_Data == null) return;
-			foreach (GameObject go in EngineCore.s_GameObjects)
-				if (!go.m_Destroyed && go.m_Transform.m_Parent == null && go.m_Scene == m_Data) rootGameObjects.Add(go);
-		}
-
-		public static bool operator ==(Scene a, Scene b) { return a.m_Data == b.m_Data; }
-		public static bool operator !=(Scene a, Scene b) { return a.m_Data != b.m_Data; }
 		public override bool Equals(object other) { return other is Scene && ((Scene)other).m_Data == m_Data; }
 		public override int GetHashCode() { return handle; }
 	}
@@ -135,17 +103,7 @@ namespace UnityEngine.SceneManagement
 
 		internal static void Register(string name, Action<Scene> build) { s_Builders[name] = build; }
 
-		public static int sceneCount { get { return s_Loaded.Count; } }
-		public static int sceneCountInBuildSettings { get { return s_Builders.Count; } }
-
 		public static Scene GetActiveScene() { return new Scene(s_Active); }
-
-		public static bool SetActiveScene(Scene scene)
-		{
-			if (scene.m_Data == null || !scene.m_Data.isLoaded || !s_Loaded.Contains(scene.m_Data)) return false;
-			SetActive(scene.m_Data);
-			return true;
-		}
 
 		static void SetActive(SceneData sd)
 		{
@@ -166,39 +124,11 @@ namespace UnityEngine.SceneManagement
 			return new Scene(s_Loaded[index]);
 		}
 
-		public static Scene GetSceneByName(string name)
-		{
-			foreach (SceneData sd in s_Loaded)
-				if (sd.name == name) return new Scene(sd);
-			return new Scene(null);
-		}
-
-		public static Scene GetSceneByBuildIndex(int buildIndex)
-		{
-			foreach (SceneData sd in s_Loaded)
-				if (sd.buildIndex == buildIndex) return new Scene(sd);
-			return new Scene(null);
-		}
-
-		public static Scene CreateScene(string sceneName)
-		{
-			SceneData sd = new SceneData { name = sceneName, buildIndex = -1, handle = ++s_Handles, isLoaded = true };
-			s_Loaded.Add(sd);
-			return new Scene(sd);
-		}
-
 		static bool Known(string sceneName)
 		{
 			if (sceneName != null && s_Builders.ContainsKey(sceneName)) return true;
 			Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.\nTo add a scene to the build settings use the menu File->Build Settings...");
 			return false;
-		}
-
-		static string NameOf(int buildIndex)
-		{
-			foreach (KeyValuePair<string, int> p in s_BuildIndex)
-				if (p.Value == buildIndex) return p.Key;
-			return "#" + buildIndex;
 		}
 
 		// called during a frame (by the game), the load completes at the start of the next frame, as in
@@ -212,11 +142,6 @@ namespace UnityEngine.SceneManagement
 			else Build(sceneName, mode);
 		}
 
-		public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(NameOf(sceneBuildIndex), mode); }
-
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
 			if (!Known(sceneName)) return null;
@@ -224,9 +149,6 @@ namespace UnityEngine.SceneManagement
 			s_AsyncLoads.Add(l);
 			return l.Op;
 		}
-
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(NameOf(sceneBuildIndex), mode); }
 
 		static SceneData Find(string name)
 		{
@@ -236,20 +158,6 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public static bool UnloadScene(string sceneName) { return Unload(Find(sceneName)); }
-		public static bool UnloadScene(Scene scene) { return Unload(scene.m_Data); }
-		public static bool UnloadScene(int sceneBuildIndex) { return Unload(GetSceneByBuildIndex(sceneBuildIndex).m_Data); }
-
-		public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadAsync(Find(sceneName)); }
-		public static AsyncOperation UnloadSceneAsync(Scene scene) { return UnloadAsync(scene.m_Data); }
-		public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadAsync(GetSceneByBuildIndex(sceneBuildIndex).m_Data); }
-
-		static AsyncOperation UnloadAsync(SceneData sd)
-		{
-			if (sd == null || !s_Loaded.Contains(sd)) return null;
-			AsyncOperation op = new AsyncOperation();
-			s_Unloads.Add(new KeyValuePair<SceneData, AsyncOperation>(sd, op));
-			return op;
-		}
 
 		static bool Unload(SceneData sd)
 		{
@@ -291,12 +199,6 @@ namespace UnityEngine.SceneManagement
 				return;
 			}
 			go.m_Scene = scene.m_Data;
-		}
-
-		public static void MergeScenes(Scene sourceScene, Scene destinationScene)
-		{
-			foreach (GameObject go in sourceScene.GetRootGameObjects()) go.m_Scene = destinationScene.m_Data;
-			Unload(sourceScene.m_Data);
 		}
 
 		// builds a registered scene: its objects get Awake/OnEnable after the builder returns
