@@ -1,4 +1,4 @@
-// DOTween stand-in: the DOTween entry points (Sequence, To, Kill) and the tween setting and
+// DOTween stand-in: the DOTween entry points (Sequence, To, KillAll) and the tween setting and
 // control extensions.
 using UnityEngine;
 

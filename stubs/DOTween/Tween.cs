@@ -23,7 +23,7 @@ namespace DG.Tweening
 		internal bool isIndependentUpdate;
 		internal bool isRelative;
 		internal bool autoKill = true;
-		internal TweenCallback onStart, onUpdate, onComplete, onKill;
+		internal TweenCallback onStart, onComplete, onKill;
 
 		internal Sequence parent;
 		internal float sequenceStart;
@@ -69,7 +69,6 @@ namespace DG.Tweening
 					loopTime = duration - loopTime;
 			}
 			Render(loopTime, loop);
-			Fire(onUpdate);
 			if (position < full)
 				return false;
 			if (!completeFired)

@@ -1,6 +1,6 @@
 // PoolManager stand-in (PathologicalGames): pools that spawn by instantiating a prefab or reusing a
 // despawned instance, and despawn by deactivating it under the pool. A pool registers itself under
-// its poolName when it wakes; PoolManager.Pools.Create(name) makes one.
+// its poolName when it wakes.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -1,5 +1,5 @@
-// TextMesh Pro stand-in: TMP_Text, TextMeshProUGUI, TextMeshPro and TMP_FontAsset. Nothing is drawn;
-// a text holds its string, color, font, material and settings.
+// TextMesh Pro stand-in: TMP_Text, TextMeshProUGUI and TMP_FontAsset. Nothing is drawn;
+// a text holds its string, color, font, material and alignment.
 using System;
 using UnityEngine;
 using UnityEngine.UI;

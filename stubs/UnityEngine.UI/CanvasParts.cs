@@ -1,4 +1,4 @@
-// Unity engine stand-in: uGUI canvas helpers (CanvasScaler, GraphicRaycaster). They hold values.
+// Unity engine stand-in: uGUI canvas helpers (CanvasScaler). They hold values.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

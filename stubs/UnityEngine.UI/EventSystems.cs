@@ -1,5 +1,5 @@
 // Unity engine stand-in: UnityEngine.EventSystems (UIBehaviour, EventSystem, pointer data, handler
-// interfaces, ExecuteEvents). No raycasting: whoever plays the user sends events with ExecuteEvents.
+// interfaces). No raycasting.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 
 	[Serializable]
 	public abstract class UnityEventBase
@@ -29,16 +28,6 @@ namespace UnityEngine.Events
 		{
 			foreach (UnityAction call in Snapshot())
 				call();
-		}
-	}
-
-	[Serializable]
-	public class UnityEvent<T0> : UnityEventBase
-	{
-		public void Invoke(T0 arg0)
-		{
-			foreach (UnityAction<T0> call in Snapshot())
-				call(arg0);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Unity engine stand-in: uGUI graphics (Graphic, Image, RawImage, Text, Mask, Shadow, Outline).
+// Unity engine stand-in: uGUI graphics (Graphic, Image, Text).
 // Nothing is drawn; each holds its values.
 using UnityEngine.EventSystems;
 

@@ -1,5 +1,5 @@
 // Unity engine stand-in: uGUI layout components. They hold their settings; no layout pass runs
-// (a layout group places its children only when its SetLayout* methods are called).
+// (a layout group places its children only when its SetLayoutHorizontal is called).
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 

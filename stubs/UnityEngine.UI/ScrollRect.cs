@@ -1,7 +1,4 @@
-// Unity engine stand-in: uGUI ScrollRect. It holds its scroll position (no dragging, no inertia);
-// setting the position fires onValueChanged as the real one does when its content moves.
-using System;
-using UnityEngine.Events;
+// Unity engine stand-in: uGUI ScrollRect. It holds its scroll position (no dragging, no inertia).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -9,12 +6,8 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(RectTransform))]
 	public class ScrollRect : UIBehaviour
 	{
-		[Serializable]
-		public class ScrollRectEvent : UnityEvent<Vector2> { }
-
 		[SerializeField] RectTransform m_Content;
 		[SerializeField] RectTransform m_Viewport;
-		[SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 		Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
 
 		public RectTransform content { get { return m_Content; } set { m_Content = value; } }
@@ -28,7 +21,6 @@ namespace UnityEngine.UI
 				if (m_NormalizedPosition == value)
 					return;
 				m_NormalizedPosition = value;
-				m_OnValueChanged.Invoke(value);
 			}
 		}
 

@@ -1,5 +1,5 @@
 // Unity engine stand-in: uGUI selectables (Selectable, Button, Toggle, ToggleGroup, Slider, Dropdown).
-// Their events are real UnityEvents; a click or a value change fires them as in Unity.
+// Button.onClick is a real UnityEvent.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -11,12 +11,7 @@ namespace UnityEngine.UI
 	public struct ColorBlock
 	{
 		public Color normalColor { get; set; }
-		public Color highlightedColor { get; set; }
-		public Color pressedColor { get; set; }
-		public Color selectedColor { get; set; }
 		public Color disabledColor { get; set; }
-		public float colorMultiplier { get; set; }
-		public float fadeDuration { get; set; }
 
 		public static ColorBlock defaultColorBlock
 		{
@@ -25,12 +20,7 @@ namespace UnityEngine.UI
 				return new ColorBlock
 				{
 					normalColor = new Color(1f, 1f, 1f, 1f),
-					highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
-					pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f),
-					selectedColor = new Color(0.96f, 0.96f, 0.96f, 1f),
-					disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
-					colorMultiplier = 1f,
-					fadeDuration = 0.1f
+					disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f)
 				};
 			}
 		}
@@ -83,11 +73,7 @@ namespace UnityEngine.UI
 
 	public class Toggle : Selectable
 	{
-		[Serializable]
-		public class ToggleEvent : UnityEvent<bool> { }
-
 		[SerializeField] bool m_IsOn;
-		[SerializeField] ToggleEvent m_OnValueChanged = new ToggleEvent();
 		ToggleGroup m_Group;
 
 		public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
@@ -120,8 +106,6 @@ namespace UnityEngine.UI
 			m_IsOn = value;
 			if (m_Group != null && value)
 				m_Group.NotifyToggleOn(this, notify);
-			if (notify)
-				m_OnValueChanged.Invoke(value);
 		}
 	}
 
@@ -178,27 +162,19 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		[Serializable]
-		public class SliderEvent : UnityEvent<float> { }
-
 		[SerializeField] float m_MinValue;
 		[SerializeField] float m_MaxValue = 1f;
 		[SerializeField] bool m_WholeNumbers;
 		[SerializeField] float m_Value;
-		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public virtual float value { get { return m_Value; } set { Set(value, true); } }
+		public virtual float value { get { return m_Value; } set { Set(value); } }
 
-		void Set(float input, bool notify)
+		void Set(float input)
 		{
 			float newValue = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
 			if (m_WholeNumbers)
 				newValue = Mathf.Round(newValue);
-			if (m_Value == newValue)
-				return;
 			m_Value = newValue;
-			if (notify)
-				m_OnValueChanged.Invoke(newValue);
 		}
 	}
 
@@ -213,25 +189,19 @@ namespace UnityEngine.UI
 			public string text { get; set; }
 		}
 
-		[Serializable]
-		public class DropdownEvent : UnityEvent<int> { }
-
 		[SerializeField] int m_Value;
-		[SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
 		List<OptionData> m_Options = new List<OptionData>();
 
 		public Text captionText { get; set; }
-		public int value { get { return m_Value; } set { Set(value, true); } }
+		public int value { get { return m_Value; } set { Set(value); } }
 
-		void Set(int input, bool notify)
+		void Set(int input)
 		{
 			int newValue = Mathf.Clamp(input, 0, m_Options.Count - 1);
 			if (m_Value == newValue)
 				return;
 			m_Value = newValue;
 			RefreshShownValue();
-			if (notify)
-				m_OnValueChanged.Invoke(m_Value);
 		}
 
 		public void RefreshShownValue()

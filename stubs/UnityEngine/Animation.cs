@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public class AnimationClip : Object
 	{
-		public float length { get; set; }
 	}
 
 	public sealed class Animator : Behaviour
@@ -50,9 +49,7 @@ namespace UnityEngine
 		public AnimationClip clip { get; private set; }
 		public bool enabled { get; set; }
 		public float weight { get; set; }
-		public float time { get; set; }
 		public float normalizedTime { get; set; }
-		public float length { get { return clip != null ? clip.length : 0f; } }
 	}
 
 	public sealed class Animation : Behaviour, IEnumerable
@@ -95,7 +92,6 @@ namespace UnityEngine
 		{
 			AnimationState s = this[animation];
 			s.normalizedTime = 1f;
-			s.time = s.length;
 			EngineHost.RaiseAnimationPlayed(this, animation);
 			return true;
 		}

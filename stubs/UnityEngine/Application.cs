@@ -36,13 +36,10 @@ namespace UnityEngine
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
 		public static event LogCallback logMessageReceived;
-		public static event LogCallback logMessageReceivedThreaded;
 
 		internal static void RaiseLog(string condition, string stackTrace, LogType type)
 		{
 			LogCallback h = logMessageReceived;
-			if (h != null) h(condition, stackTrace, type);
-			h = logMessageReceivedThreaded;
 			if (h != null) h(condition, stackTrace, type);
 		}
 

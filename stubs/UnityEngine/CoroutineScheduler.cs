@@ -21,7 +21,7 @@ namespace UnityEngine
 		static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 		static long s_Tick;
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null)
 			{
@@ -34,7 +34,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + go.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = methodName };
+			Coroutine c = new Coroutine { m_Owner = owner, m_Routine = routine };
 			s_Coroutines.Add(c);
 			if (owner.m_Routines == null) owner.m_Routines = new List<Coroutine>();
 			owner.m_Routines.Add(c);
@@ -66,7 +66,7 @@ namespace UnityEngine
 			if (y is WaitForSeconds w) c.m_ResumeTime = Time.time + w.m_Seconds;
 			else if (y is IEnumerator e && !(y is CustomYieldInstruction))
 			{
-				Coroutine child = Start(c.m_Owner, e, null);
+				Coroutine child = Start(c.m_Owner, e);
 				WaitFor(c, child);
 			}
 			else if (y is Coroutine cc) WaitFor(c, cc);

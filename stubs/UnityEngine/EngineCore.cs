@@ -108,8 +108,7 @@ namespace UnityEngine
 				return null;
 			}
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && go.GetComponent(req) == null) AddComponent(go, req, depth);
+				if (go.GetComponent(rc.m_Type0) == null) AddComponent(go, rc.m_Type0, depth);
 
 			Component c = Create(go, type);
 			if (depth < MaxPlaceholderDepth) FillFields(c, c.GetType(), go, depth);

@@ -13,14 +13,10 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 rawPosition { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
-		public float pressure { get; set; }
 	}
 
 	public enum KeyCode
@@ -101,14 +97,10 @@ namespace UnityEngine
 				: s_Pointer != s_PrevPointer ? TouchPhase.Moved : TouchPhase.Stationary;
 			return new Touch
 			{
-				fingerId = 0,
 				position = s_Pointer,
-				rawPosition = s_Pointer,
 				deltaPosition = s_Pointer - s_PrevPointer,
-				deltaTime = Time.deltaTime,
 				tapCount = 1,
 				phase = phase,
-				pressure = 1f,
 			};
 		}
 

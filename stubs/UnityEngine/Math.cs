@@ -1,4 +1,4 @@
-// Unity engine stand-in: value types and math (Vector2/3/4, Quaternion, Color, Color32, Rect, Bounds, Mathf, Random).
+// Unity engine stand-in: value types and math (Vector2/3/4, Quaternion, Color, Rect, Bounds, Mathf, Random).
 using System;
 
 namespace UnityEngine

@@ -32,7 +32,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Routine;
-		internal string m_MethodName;
 		internal bool m_Done;
 		internal int m_YieldFrame;
 		internal long m_YieldTick;
@@ -50,7 +49,7 @@ namespace UnityEngine
 		internal bool m_Started;
 		internal List<Coroutine> m_Routines;
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return CoroutineScheduler.Start(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return CoroutineScheduler.Start(this, routine); }
 
 		public void StopCoroutine(Coroutine routine) { CoroutineScheduler.Stop(this, routine); }
 

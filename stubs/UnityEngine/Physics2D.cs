@@ -12,13 +12,12 @@ namespace UnityEngine
 
 	public sealed class Rigidbody2D : Component
 	{
-		bool m_Asleep;
 		Vector2 m_Velocity;
 
 		public Vector2 velocity
 		{
 			get { return m_Velocity; }
-			set { m_Velocity = value; m_Asleep = false; }
+			set { m_Velocity = value; }
 		}
 
 		public float angularVelocity { get; set; }
@@ -29,7 +28,7 @@ namespace UnityEngine
 		public RigidbodyType2D bodyType { get; set; }
 
 		// no simulation: a body at rest sleeps
-		public bool IsSleeping() { return m_Asleep || m_Velocity == Vector2.zero && angularVelocity == 0f; }
+		public bool IsSleeping() { return m_Velocity == Vector2.zero && angularVelocity == 0f; }
 
 		public void AddForce(Vector2 force) { }
 	}

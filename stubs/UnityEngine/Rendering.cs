@@ -1,4 +1,4 @@
-// Unity engine stand-in: rendering components that only hold their values (Renderer, SpriteRenderer, Mesh*, Canvas, CanvasGroup, CanvasRenderer, Camera with 1:1 screen/world mapping, ParticleSystem), layers and sorting layers.
+// Unity engine stand-in: rendering components that only hold their values (Renderer, SpriteRenderer, Mesh*, Canvas, CanvasGroup, Camera with 1:1 screen/world mapping, ParticleSystem), layers and sorting layers.
 using System;
 using System.Collections.Generic;
 

@@ -16,7 +16,6 @@ namespace UnityEngine
 	{
 		internal float m_Progress;
 		internal bool m_Done;
-		Action<AsyncOperation> m_Completed;
 
 		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Progress; } }
@@ -26,15 +25,6 @@ namespace UnityEngine
 		{
 			m_Progress = 1f;
 			m_Done = true;
-			Action<AsyncOperation> h = m_Completed;
-			m_Completed = null;
-			if (h != null) Invoke(h);
-		}
-
-		void Invoke(Action<AsyncOperation> h)
-		{
-			try { h(this); }
-			catch (Exception e) { Debug.LogException(e); }
 		}
 	}
 }
@@ -77,13 +67,8 @@ namespace UnityEngine.SceneManagement
 		static readonly List<SceneData> s_Loaded = new List<SceneData>();
 		static readonly List<Load> s_SyncLoads = new List<Load>();
 		static readonly List<Load> s_AsyncLoads = new List<Load>();
-		static readonly List<KeyValuePair<SceneData, AsyncOperation>> s_Unloads = new List<KeyValuePair<SceneData, AsyncOperation>>();
 		static SceneData s_Active, s_Building, s_DontDestroy;
 		static int s_Handles;
-
-		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-		public static event Action<Scene> sceneUnloaded;
-		public static event Action<Scene, Scene> activeSceneChanged;
 
 		internal static SceneData DontDestroyScene
 		{
@@ -107,15 +92,7 @@ namespace UnityEngine.SceneManagement
 
 		static void SetActive(SceneData sd)
 		{
-			SceneData old = s_Active;
 			s_Active = sd;
-			if (old == sd) return;
-			Action<Scene, Scene> h = activeSceneChanged;
-			if (h != null)
-			{
-				try { h(new Scene(old), new Scene(sd)); }
-				catch (Exception e) { Debug.LogException(e); }
-			}
 		}
 
 		public static Scene GetSceneAt(int index)
@@ -171,12 +148,6 @@ namespace UnityEngine.SceneManagement
 			s_Loaded.Remove(sd);
 			sd.isLoaded = false;
 			if (s_Active == sd) SetActive(s_Loaded.Count > 0 ? s_Loaded[0] : null);
-			Action<Scene> h = sceneUnloaded;
-			if (h != null)
-			{
-				try { h(new Scene(sd)); }
-				catch (Exception e) { Debug.LogException(e); }
-			}
 			return true;
 		}
 
@@ -211,12 +182,6 @@ namespace UnityEngine.SceneManagement
 					DestroyObjectsOf(old);
 					old.isLoaded = false;
 					s_Loaded.Remove(old);
-					Action<Scene> uh = sceneUnloaded;
-					if (uh != null)
-					{
-						try { uh(new Scene(old)); }
-						catch (Exception e) { Debug.LogException(e); }
-					}
 				}
 				s_Active = null;
 			}
@@ -245,12 +210,6 @@ namespace UnityEngine.SceneManagement
 			List<GameObject> created = EngineCore.s_GameObjects.GetRange(first, EngineCore.s_GameObjects.Count - first);
 			foreach (GameObject go in created)
 				if (!go.m_Destroyed) EngineCore.RefreshObject(go);
-			Action<Scene, LoadSceneMode> h = sceneLoaded;
-			if (h != null)
-			{
-				try { h(new Scene(sd), mode); }
-				catch (Exception e) { Debug.LogException(e); }
-			}
 		}
 
 		// once a frame, from the frame loop
@@ -261,12 +220,6 @@ namespace UnityEngine.SceneManagement
 				Load l = s_SyncLoads[0];
 				s_SyncLoads.RemoveAt(0);
 				Build(l.Name, l.Mode);
-			}
-			foreach (KeyValuePair<SceneData, AsyncOperation> u in s_Unloads.ToArray())
-			{
-				s_Unloads.Remove(u);
-				Unload(u.Key);
-				u.Value.Complete();
 			}
 			if (s_AsyncLoads.Count > 0)
 			{
@@ -290,7 +243,6 @@ namespace UnityEngine.SceneManagement
 			s_Loaded.Clear();
 			s_SyncLoads.Clear();
 			s_AsyncLoads.Clear();
-			s_Unloads.Clear();
 			s_Active = s_Building = s_DontDestroy = null;
 		}
 	}

@@ -19,27 +19,25 @@ namespace UnityEngine
 		internal Quaternion m_LocalRotation = Quaternion.identity;
 		internal Vector3 m_LocalScale = Vector3.one;
 
-		public bool hasChanged { get; set; }
-
 		internal virtual Vector3 GetLocalPosition() { return m_LocalPosition; }
 		internal virtual void SetLocalPosition(Vector3 value) { m_LocalPosition = value; }
 
 		public Vector3 localPosition
 		{
 			get { return GetLocalPosition(); }
-			set { SetLocalPosition(value); hasChanged = true; }
+			set { SetLocalPosition(value); }
 		}
 
 		public Quaternion localRotation
 		{
 			get { return m_LocalRotation; }
-			set { m_LocalRotation = value; hasChanged = true; }
+			set { m_LocalRotation = value; }
 		}
 
 		public Vector3 localScale
 		{
 			get { return m_LocalScale; }
-			set { m_LocalScale = value; hasChanged = true; }
+			set { m_LocalScale = value; }
 		}
 
 		public Vector3 position
@@ -94,7 +92,6 @@ namespace UnityEngine
 				Vector3 ps = parent == null ? Vector3.one : parent.lossyScale;
 				m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			}
-			hasChanged = true;
 			EngineCore.RefreshHierarchy(m_GameObject);
 		}
 

@@ -10,11 +10,9 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			m_Frame = Time.frameCount;
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get { return Time.frameCount > m_Frame; } }
 		public string error { get { return isDone ? "offline" : null; } }
 		public string text { get { return ""; } }
