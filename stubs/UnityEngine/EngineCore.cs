@@ -132,16 +132,21 @@ namespace UnityEngine
 
 		// ---- serialized-field placeholders ----
 
-		static FieldInfo[] SerializedFields(Type type)
+		// the serialized fields of a type and its bases (below the engine's own), cached; copied: also
+		// every field but a readonly one of a stand-in type, as Instantiate copies them
+		static FieldInfo[] FieldsOf(Type type, Dictionary<Type, FieldInfo[]> cache, bool copied)
 		{
 			FieldInfo[] result;
-			if (s_SerializedFields.TryGetValue(type, out result)) return result;
+			if (cache.TryGetValue(type, out result)) return result;
 			List<FieldInfo> list = new List<FieldInfo>();
 			for (Type t = type; t != null && t != typeof(object) && !IsEngineBase(t); t = t.BaseType)
+			{
+				bool engineType = copied && t.Namespace != null && (t.Namespace.StartsWith("UnityEngine") || t.Namespace.StartsWith("TMPro"));
 				foreach (FieldInfo f in t.GetFields(AllInstance))
-					if (IsSerialized(f)) list.Add(f);
+					if (engineType ? !f.IsLiteral && !f.IsInitOnly : IsSerialized(f)) list.Add(f);
+			}
 			result = list.ToArray();
-			s_SerializedFields[type] = result;
+			cache[type] = result;
 			return result;
 		}
 
@@ -173,7 +178,7 @@ namespace UnityEngine
 
 		static void FillFields(object target, Type type, GameObject go, int depth)
 		{
-			foreach (FieldInfo f in SerializedFields(type))
+			foreach (FieldInfo f in FieldsOf(type, s_SerializedFields, false))
 			{
 				if (f.GetValue(target) != null) continue;
 				object v = Placeholder(f.FieldType, f.Name, go, depth);
@@ -511,22 +516,6 @@ namespace UnityEngine
 			return dst;
 		}
 
-		static FieldInfo[] CopiedFields(Type type)
-		{
-			FieldInfo[] result;
-			if (s_CopiedFields.TryGetValue(type, out result)) return result;
-			List<FieldInfo> list = new List<FieldInfo>();
-			for (Type t = type; t != null && t != typeof(object) && !IsEngineBase(t); t = t.BaseType)
-			{
-				bool engineType = t.Namespace != null && (t.Namespace.StartsWith("UnityEngine") || t.Namespace.StartsWith("TMPro"));
-				foreach (FieldInfo f in t.GetFields(AllInstance))
-					if (!f.IsLiteral && (engineType ? !f.IsInitOnly : IsSerialized(f))) list.Add(f);
-			}
-			result = list.ToArray();
-			s_CopiedFields[type] = result;
-			return result;
-		}
-
 		static readonly object Keep = new object();
 
 		static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
@@ -537,7 +526,7 @@ namespace UnityEngine
 
 		static void CopyFieldsOf(object src, object dst, Type type, Dictionary<Object, Object> map, int depth)
 		{
-			foreach (FieldInfo f in CopiedFields(type))
+			foreach (FieldInfo f in FieldsOf(type, s_CopiedFields, true))
 			{
 				object v = CloneValue(f.GetValue(src), map, depth);
 				if (v != Keep) f.SetValue(dst, v);
