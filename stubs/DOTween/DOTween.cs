@@ -10,27 +10,18 @@ namespace DG.Tweening
 
 		public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
 		{
-			return Values.Make(null, getter, setter, endValue, duration, Values.Lerp, (a, b) => a + b);
+			return Values.Make(null, getter, setter, endValue, duration, Values.Lerp);
 		}
 
 		public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
 		{
-			return Values.Make(null, getter, setter, endValue, duration, Values.Lerp, (a, b) => a + b);
+			return Values.Make(null, getter, setter, endValue, duration, Values.Lerp);
 		}
 
 		// A virtual tween: only a setter, fed from startValue to endValue.
 		public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
 		{
-			return new Tweener(null, duration, from =>
-			{
-				float a = startValue, b = endValue;
-				if (from)
-				{
-					a = endValue;
-					b = startValue;
-				}
-				return p => setter(Values.Lerp(a, b, p));
-			});
+			return new Tweener(null, duration, () => p => setter(Values.Lerp(startValue, endValue, p)));
 		}
 
 		public static int KillAll(bool complete = false)
@@ -72,12 +63,8 @@ namespace DG.Tweening
 
 	public static class TweenExtensions
 	{
-		public static T Play<T>(this T t) where T : Tween
-		{
-			if (t.active && !t.completeFired)
-				t.playing = true;
-			return t;
-		}
+		// Tweens play from the start; nothing pauses them.
+		public static T Play<T>(this T t) where T : Tween { return t; }
 
 		public static void Complete(this Tween t) { t.DoComplete(); }
 

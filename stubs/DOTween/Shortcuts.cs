@@ -13,7 +13,7 @@ namespace DG.Tweening
 
 		static Tweener Float(object target, DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
 		{
-			return Values.Make(target, getter, setter, endValue, duration, Values.Lerp, (a, b) => a + b);
+			return Values.Make(target, getter, setter, endValue, duration, Values.Lerp);
 		}
 
 		static Tweener Vector(object target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration, bool snapping = false)
@@ -21,7 +21,7 @@ namespace DG.Tweening
 			DOSetter<Vector3> set = setter;
 			if (snapping)
 				set = v => setter(new Vector3(Mathf.Round(v.x), Mathf.Round(v.y), Mathf.Round(v.z)));
-			return Values.Make(target, getter, set, endValue, duration, Values.Lerp, (a, b) => a + b);
+			return Values.Make(target, getter, set, endValue, duration, Values.Lerp);
 		}
 
 		static Tweener Alpha(object target, DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration)
@@ -52,7 +52,7 @@ namespace DG.Tweening
 		// Moves by an offset, adding to what other tweens do to the same position.
 		public static Tweener DOBlendableMoveBy(this Transform target, Vector3 byValue, float duration, bool snapping = false)
 		{
-			return new Tweener(target, duration, from =>
+			return new Tweener(target, duration, () =>
 			{
 				Vector3 applied = Vector3.zero;
 				return p =>
@@ -87,7 +87,7 @@ namespace DG.Tweening
 		// Scale swings around its start by punch, fading out, and returns to the start.
 		public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
 		{
-			Tweener tw = new Tweener(target, duration, from =>
+			Tweener tw = new Tweener(target, duration, () =>
 			{
 				Vector3 start = target.localScale;
 				return p =>
@@ -107,7 +107,7 @@ namespace DG.Tweening
 		public static Tweener DOShakePosition(this Camera target, float duration, float strength = 3f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
 		{
 			Transform t = target.transform;
-			Tweener tw = new Tweener(target, duration, from =>
+			Tweener tw = new Tweener(target, duration, () =>
 			{
 				Vector3 start = t.localPosition;
 				int count = Math.Max(2, (int)Math.Round(vibrato * duration));
@@ -137,7 +137,7 @@ namespace DG.Tweening
 			PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
 		{
 			Tweener tw = null;
-			tw = new Tweener(target, duration, from =>
+			tw = new Tweener(target, duration, () =>
 			{
 				List<Vector3> points = new List<Vector3> { target.position };
 				points.AddRange(path);

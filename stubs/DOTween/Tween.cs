@@ -1,4 +1,4 @@
-// DOTween stand-in: the tween base (timing, loops, callbacks, kill) and the value tweener.
+// DOTween stand-in: the tween base (timing, callbacks, kill) and the value tweener.
 using System;
 
 namespace DG.Tweening
@@ -8,7 +8,6 @@ namespace DG.Tweening
 	public delegate T DOGetter<out T>();
 	public delegate void DOSetter<in T>(T pNewValue);
 
-	public enum LoopType { Restart, Yoyo }
 	public enum PathType { Linear, CatmullRom }
 	public enum PathMode { Ignore, Full3D }
 
@@ -17,59 +16,36 @@ namespace DG.Tweening
 		internal object target;
 		internal float duration;
 		internal float delay;
-		internal int loops = 1;
-		internal LoopType loopType = LoopType.Restart;
 		internal Ease easeType;
-		internal bool isIndependentUpdate;
-		internal bool isRelative;
-		internal bool autoKill = true;
 		internal TweenCallback onStart, onComplete, onKill;
 
 		internal Sequence parent;
 		internal float sequenceStart;
 		internal bool active = true;
-		internal bool playing = true;
 		internal bool started;
 		internal bool completeFired;
 		internal float elapsedDelay;
 		internal float position;
 
-		internal float FullDuration { get { return loops < 0 ? float.PositiveInfinity : duration * loops; } }
-
 		// Captures the start values; called once, when the tween first renders.
 		internal abstract void Startup();
 
-		// Shows the tween at a time inside one loop (0..duration); loop counts the loops done.
-		internal abstract void Render(float loopTime, int loop);
+		// Shows the tween at a time (0..duration).
+		internal abstract void Render(float time);
 
 		// Moves to a position on the whole timeline (delay excluded) and fires the callbacks
 		// that this passes. Returns true when the end is reached.
 		internal bool Goto(float to)
 		{
-			float full = FullDuration;
-			position = Math.Max(0f, Math.Min(to, full));
+			position = Math.Max(0f, Math.Min(to, duration));
 			if (!started)
 			{
 				started = true;
 				Startup();
 				Fire(onStart);
 			}
-			int loop = 0;
-			float loopTime = duration;
-			if (duration > 0f)
-			{
-				loop = (int)(position / duration);
-				loopTime = position - loop * duration;
-				if (loops > 0 && loop >= loops)
-				{
-					loop = loops - 1;
-					loopTime = duration;
-				}
-				if (loopType == LoopType.Yoyo && loop % 2 == 1)
-					loopTime = duration - loopTime;
-			}
-			Render(loopTime, loop);
-			if (position < full)
+			Render(position);
+			if (position < duration)
 				return false;
 			if (!completeFired)
 			{
@@ -82,7 +58,7 @@ namespace DG.Tweening
 		// One frame of a tween that is not inside a sequence.
 		internal void Update(float dt)
 		{
-			if (!active || !playing)
+			if (!active)
 				return;
 			if (elapsedDelay < delay)
 			{
@@ -97,19 +73,15 @@ namespace DG.Tweening
 		void MoveTo(float to)
 		{
 			if (Goto(to) && active)
-			{
-				playing = false;
-				if (autoKill)
-					DoKill();
-			}
+				DoKill();
 		}
 
 		internal void DoComplete()
 		{
-			if (!active || parent != null || loops < 0)
+			if (!active || parent != null)
 				return;
 			elapsedDelay = delay;
-			MoveTo(FullDuration);
+			MoveTo(duration);
 		}
 
 		internal void DoKill()
@@ -117,7 +89,6 @@ namespace DG.Tweening
 			if (!active)
 				return;
 			active = false;
-			playing = false;
 			KillChildren();
 			Fire(onKill);
 		}
@@ -146,14 +117,14 @@ namespace DG.Tweening
 	}
 
 	// A tween of one value: setup captures the start and returns what applies an eased
-	// progress (0..1); its argument says whether the tween runs From the given value.
+	// progress (0..1).
 	public class Tweener : Tween
 	{
-		internal Func<bool, Action<float>> setup;
+		internal Func<Action<float>> setup;
 		internal TweenCallback<int> onWaypointChange;
 		Action<float> apply;
 
-		internal Tweener(object target, float duration, Func<bool, Action<float>> setup)
+		internal Tweener(object target, float duration, Func<Action<float>> setup)
 		{
 			this.target = target;
 			this.duration = duration;
@@ -165,12 +136,12 @@ namespace DG.Tweening
 		internal override void Startup()
 		{
 			if (apply == null)
-				apply = setup(false);
+				apply = setup();
 		}
 
-		internal override void Render(float loopTime, int loop)
+		internal override void Render(float time)
 		{
-			apply(EaseCurves.Evaluate(easeType, duration > 0f ? loopTime / duration : 1f));
+			apply(EaseCurves.Evaluate(easeType, duration > 0f ? time / duration : 1f));
 		}
 	}
 }

@@ -1,5 +1,5 @@
 // DOTween stand-in: the updater. One hidden DontDestroyOnLoad object, made on the first tween,
-// advances every live tween from its Update with Time.deltaTime (or unscaled time).
+// advances every live tween from its Update with Time.deltaTime.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -43,7 +43,7 @@ namespace DG.Tweening
 					if (t.TargetDestroyed())
 						t.DoKill();
 					else
-						t.Update(t.isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime);
+						t.Update(Time.deltaTime);
 				}
 				catch (Exception e)
 				{

@@ -7,22 +7,13 @@ namespace DG.Tweening
 	internal static class Values
 	{
 		internal static Tweener Make<T>(object target, DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration,
-			Func<T, T, float, T> lerp, Func<T, T, T> add)
+			Func<T, T, float, T> lerp)
 		{
-			Tweener tw = null;
-			tw = new Tweener(target, duration, from =>
+			return new Tweener(target, duration, () =>
 			{
 				T a = getter();
-				T b = tw.isRelative ? add(a, endValue) : endValue;
-				if (from)
-				{
-					T swap = a;
-					a = b;
-					b = swap;
-				}
-				return p => setter(lerp(a, b, p));
+				return p => setter(lerp(a, endValue, p));
 			});
-			return tw;
 		}
 
 		// Unclamped, so eases that overshoot (Back, Elastic) pass the end value.
