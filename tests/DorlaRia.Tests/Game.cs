@@ -43,6 +43,14 @@ namespace DorlaRia.Tests
 		public static void Restart(string expectedTop, bool gameSceneOnly = false)
 		{
 			EngineHost.Quit();
+			Relaunch(expectedTop, gameSceneOnly);
+		}
+
+		/// <summary>
+		/// Starts again on the saved data without quitting first, as after the app was killed.
+		/// </summary>
+		public static void Relaunch(string expectedTop, bool gameSceneOnly = false)
+		{
 			MonoSingletons.ForceCleanup(true);
 			ServiceLocator.Clear();
 			EngineHost.Reset();

@@ -168,11 +168,7 @@ namespace DorlaRia.Tests
 			Game.Drag("-1 -1", "-0.5 -1", "0 -1");
 
 			// the app is killed in the level: no quit, so the level is not left the ordinary way
-			MonoSingletons.ForceCleanup(true);
-			ServiceLocator.Clear();
-			EngineHost.Reset();
-			DorlaRiaHost.Program.Start(false);
-			Game.RunUntil(() => Game.Top == SceneState.Initial, "the start screen");
+			Game.Relaunch(SceneState.Initial);
 
 			Assert.Equal(4, Player.GetLivesAmount());
 			Assert.False(Player.GetCurrentPlayerState().PendingLifeLoss);
