@@ -36,7 +36,7 @@ namespace DorlaRiaHost
 			{ "PreGameUI", new[] { "PreGameUIView" } },
 			{ "LevelResultUI", new[] { "LevelResultUIView" } },
 			{ "InGameUI", new[] { "UIGameHud", "CheatPanel:UICheats", "MergeCounter:UIMergeCounter", "InteractionBlocker:UIInteractionBlocker" } },
-			{ "PauseUIAnimated", new[] { "PauseUIView" } },
+			{ "PauseUIAnimated", new[] { "PauseUIView", "CheatActivator:PauseUICheatActivator" } },
 			{ "OutcomeBadgeUI", new[] { "OutcomeBadgeView" } },
 			{ "SplashTimeUI", new[] { "SplashTimeUIView" } },
 			{ "LevelRetryUI", new[] { "LevelRetryUIView" } },
@@ -124,6 +124,9 @@ namespace DorlaRiaHost
 			{
 				Fill((GameObject)Resources.Load(prefab.Key, typeof(GameObject)), prefab.Value);
 			}
+			// the audio prefabs that GameScene alone loads hold what StartingScene's sources hold
+			FillClips(Resources.Load<DorlaRia.AudioController>(DorlaRia.ResourceLocator.PREFAB_AUDIO_CONTROLLER));
+			Resources.Load<DorlaRia.MainAudioSource>(DorlaRia.ResourceLocator.PREFAB_AUDIO_SOURCE_MUSIC).IsMusicSource = true;
 			EngineHost.AnimationPlayed -= OnAnimationPlayed;
 			EngineHost.AnimationPlayed += OnAnimationPlayed;
 		}
@@ -140,6 +143,7 @@ namespace DorlaRiaHost
 			FillCityView(root);
 			FillPreGame(root);
 			FillGameHud(root);
+			FillPause(root);
 			// a scene's canvases carry their scalers, as the editor makes them
 			foreach (Canvas canvas in root.GetComponentsInChildren<Canvas>(true))
 			{
@@ -150,8 +154,13 @@ namespace DorlaRiaHost
 			}
 			if (sceneName == GameScene)
 			{
-				// the level a designer's GameScene holds for a run of that scene alone
+				// the level a designer's GameScene holds for a run of that scene alone, and its own
+				// camera where StartingScene's is not there
 				root.GetComponent<DorlaRia.GameSceneInitializer>().LevelPath = "Levels/Definitions/Level_W1_001_T1";
+				if (Camera.main == null)
+				{
+					Find(root, "Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
+				}
 			}
 		}
 
@@ -220,7 +229,24 @@ namespace DorlaRiaHost
 				go.AddComponent<UnityEngine.UI.Toggle>().group = hud.BoostHUD.GetComponent<UnityEngine.UI.ToggleGroup>();
 				DorlaRia.UIBoostHUDBoostView view = go.AddComponent<DorlaRia.UIBoostHUDBoostView>();
 				view.BoostType = type;
+				view.Toggle.onValueChanged.AddListener(on => hud.BoostHUD.SelectBoost(go));
 				hud.BoostHUD.BoostViews.Add(view);
+			}
+		}
+
+		/// <summary>
+		/// The pause screen's hidden cheat activator: a button for each direction, passing it on.
+		/// </summary>
+		static void FillPause(GameObject root)
+		{
+			DorlaRia.PauseUICheatActivator activator = root.GetComponentInChildren<DorlaRia.PauseUICheatActivator>(true);
+			if (activator == null)
+			{
+				return;
+			}
+			foreach (string direction in new[] { "up", "down", "left", "right" })
+			{
+				Find(activator.gameObject, direction).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => activator.Tap(direction));
 			}
 		}
 
@@ -298,37 +324,31 @@ namespace DorlaRiaHost
 
 		/// <summary>
 		/// The persistent objects: the main camera's tag, the music source's flag and the audio
-		/// controller's clips, one blank clip for each clip name in AudioConfig.
+		/// controller's clips.
 		/// </summary>
 		static void FillStartingScene(GameObject root)
 		{
 			root.transform.Find("Main Camera").gameObject.tag = "MainCamera";
 			GameObject persistent = root.transform.Find("PersistentMonoBehaviours").gameObject;
-			Component music = Named(persistent.transform.Find("Music").gameObject, "MainAudioSource");
-			music?.GetType().GetField("IsMusicSource").SetValue(music, true);
-			Type config = typeof(DorlaRia.AudioConfig);
-			Component controller = Named(persistent, "AudioController");
-			if (config == null || controller == null)
-			{
-				return;
-			}
-			Type wrapper = typeof(DorlaRia.AudioClipWrapper);
-			System.Collections.IDictionary clips = (System.Collections.IDictionary)Activator.CreateInstance(
-				typeof(Dictionary<,>).MakeGenericType(typeof(string), wrapper));
-			foreach (FieldInfo field in config.GetFields(BindingFlags.Public | BindingFlags.Static))
+			persistent.transform.Find("Music").GetComponent<DorlaRia.MainAudioSource>().IsMusicSource = true;
+			FillClips(persistent.GetComponent<DorlaRia.AudioController>());
+		}
+
+		/// <summary>
+		/// An audio controller's clips: one blank clip for each clip name in AudioConfig.
+		/// </summary>
+		static void FillClips(DorlaRia.AudioController controller)
+		{
+			controller.AudioClipsByName = new Dictionary<string, DorlaRia.AudioClipWrapper>();
+			foreach (FieldInfo field in typeof(DorlaRia.AudioConfig).GetFields(BindingFlags.Public | BindingFlags.Static))
 			{
 				if (field.FieldType == typeof(string) && (field.Name.StartsWith("MUSIC_") || field.Name.StartsWith("SFX_")))
 				{
-					object clip = Activator.CreateInstance(wrapper);
 					AudioClip audioClip = new AudioClip();
 					audioClip.name = (string)field.GetValue(null);
-					wrapper.GetField("Clip").SetValue(clip, audioClip);
-					wrapper.GetField("MetaGame").SetValue(clip, true);
-					wrapper.GetField("InGame").SetValue(clip, true);
-					clips[audioClip.name] = clip;
+					controller.AudioClipsByName[audioClip.name] = new DorlaRia.AudioClipWrapper { Clip = audioClip, MetaGame = true, InGame = true };
 				}
 			}
-			controller.GetType().GetField("AudioClipsByName").SetValue(controller, clips);
 		}
 
 		/// <summary>
@@ -357,18 +377,6 @@ namespace DorlaRiaHost
 			view.ResourceContainer = view.ResourceContainer ?? Find(go, "ResourceContainer").AddComponent<DorlaRia.UIResourceContainer>();
 			go.AddComponent<DorlaRia.UIRegisterResourceType>().ResourceType = type;
 			return view;
-		}
-
-		static Component Named(GameObject go, string typeName)
-		{
-			foreach (MonoBehaviour behaviour in go.GetComponents<MonoBehaviour>())
-			{
-				if (behaviour.GetType().Name == typeName)
-				{
-					return behaviour;
-				}
-			}
-			return null;
 		}
 
 		static void OnAnimationPlayed(Component component, string name)

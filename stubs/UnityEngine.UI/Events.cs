@@ -1,10 +1,12 @@
-// Unity engine stand-in: UnityEngine.Events (UnityAction and UnityEvent with runtime listeners).
+// Unity engine stand-in: UnityEngine.Events (UnityAction and UnityEvent, plain and with one argument, with runtime listeners).
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
+
+	public delegate void UnityAction<T0>(T0 arg0);
 
 	[Serializable]
 	public abstract class UnityEventBase
@@ -28,6 +30,18 @@ namespace UnityEngine.Events
 		{
 			foreach (UnityAction call in Snapshot())
 				call();
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { Add(call); }
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (UnityAction<T0> call in Snapshot())
+				call(arg0);
 		}
 	}
 }

@@ -73,8 +73,13 @@ namespace UnityEngine.UI
 
 	public class Toggle : Selectable
 	{
+		[Serializable]
+		public class ToggleEvent : UnityEvent<bool> { }
+
 		[SerializeField] bool m_IsOn;
 		ToggleGroup m_Group;
+
+		public ToggleEvent onValueChanged = new ToggleEvent();
 
 		public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
 
@@ -106,6 +111,8 @@ namespace UnityEngine.UI
 			m_IsOn = value;
 			if (m_Group != null && value)
 				m_Group.NotifyToggleOn(this, notify);
+			if (notify)
+				onValueChanged.Invoke(value);
 		}
 	}
 

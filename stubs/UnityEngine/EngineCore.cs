@@ -565,6 +565,17 @@ namespace UnityEngine
 				}
 				return copy;
 			}
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+			{
+				// a dictionary as Full Inspector serializes it (AudioController's clips)
+				IDictionary copy = (IDictionary)Activator.CreateInstance(t);
+				foreach (DictionaryEntry entry in (IDictionary)v)
+				{
+					object e = CloneValue(entry.Value, map, depth + 1);
+					copy[entry.Key] = e == Keep ? entry.Value : e;
+				}
+				return copy;
+			}
 			if (t.IsDefined(typeof(SerializableAttribute), false) && !t.IsGenericType
 				&& (t.Namespace == null || !t.Namespace.StartsWith("System") && !t.Namespace.StartsWith("UnityEngine.Events")))
 			{

@@ -105,13 +105,15 @@ namespace DorlaRia.Tests
 		}
 
 		[Fact]
-		public void TheGameSceneAlonePlaysTheLevelItHolds()
+		public void TheGameSceneAlonePlaysTheLevelItHoldsAndCountsItsMoves()
 		{
 			Game.Start(SceneState.InGameUI, true);
 
 			Game.RunUntil(() => MonoSingletons.Get<PieceMonitor>().LivingJellyCount > 0, "jellies on the board");
 			Assert.True(API.LifeCycle.PlayingGameSceneOnly);
 			Assert.Equal("Level_W1_001_T1", ServiceLocator.Get<IConfigService>().SelectedLevelConfig.LevelName);
+			Game.PlayTutorial();
+			Assert.Equal(3, ServiceLocator.Get<ILevelPlayService>().GetCurrentLevelStats().MovesFinished);
 			Game.AssertNoException();
 		}
 	}

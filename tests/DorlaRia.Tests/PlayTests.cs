@@ -44,9 +44,7 @@ namespace DorlaRia.Tests
 		/// </summary>
 		static void SelectBoost(BoostType type)
 		{
-			UnityEngine.UI.Toggle toggle = GameObject.Find(type + "Boost").GetComponent<UnityEngine.UI.Toggle>();
-			toggle.isOn = true;
-			Hud.BoostHUD.SelectBoost(toggle.gameObject);
+			Game.Run("click " + type + "Boost");
 		}
 
 		const string LevelOneWon = "'1': {'LastTierFinished': 1}";

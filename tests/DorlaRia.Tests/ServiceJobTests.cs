@@ -22,9 +22,7 @@ namespace DorlaRia.Tests
 
 		static void PressBack()
 		{
-			EngineHost.SetKey(KeyCode.Escape, true);
-			Game.Run("frames 1");
-			EngineHost.SetKey(KeyCode.Escape, false);
+			Game.Run("key Escape");
 			Game.Run("frames 30");
 		}
 
