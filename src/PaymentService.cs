@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using Alsanor.Services.IAPServiceUnifier;
 using Alsanor.Services.InAppPurchase;
 
@@ -10,7 +12,7 @@ namespace DorlaRia
     /// with every product the configs name (PaymentConfig, ShopConfig, OffersConfig); only then is
     /// the service Authenticated, and only then can anything be bought. A paid purchase is applied
     /// to the player through API.Offers.ApplyTransactionToUserState; an unpaid one reaches the
-    /// listener as a failure. The store gives no prices, so the price texts are empty.
+    /// listener as a failure. Price texts come from the store's product list.
     /// </summary>
     public class PaymentService : AbstractService, IPaymentService
     {
@@ -72,12 +74,26 @@ namespace DorlaRia
 
         public string PriceTextForProductIdentifier(string productIdentifier)
         {
-            return string.Empty;
+            return IAPServiceUnifier.PriceText(productIdentifier);
         }
 
+        /// <summary>
+        /// The price before a discount in percent, written like the store's price text: "$1.99" at
+        /// 50 gives "$3.98". A price with no number, or a discount outside 1 to 99, stays as it is.
+        /// </summary>
         public string NonDiscountedPriceText(string productIdentifier, int discount)
         {
-            return string.Empty;
+            string priceText = PriceTextForProductIdentifier(productIdentifier);
+            Match price = Regex.Match(priceText, @"\d+(?:[.,](\d+))?");
+            if (!price.Success || discount <= 0 || discount >= 100)
+            {
+                return priceText;
+            }
+
+            string separator = price.Value.Contains(",") ? "," : ".";
+            decimal amount = decimal.Parse(price.Value.Replace(',', '.'), CultureInfo.InvariantCulture) * 100 / (100 - discount);
+            string undiscounted = amount.ToString("F" + price.Groups[1].Length, CultureInfo.InvariantCulture).Replace(".", separator);
+            return priceText.Substring(0, price.Index) + undiscounted + priceText.Substring(price.Index + price.Length);
         }
 
         /// <summary>

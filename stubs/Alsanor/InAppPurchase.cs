@@ -1,5 +1,5 @@
 // Alsanor framework stand-in: in-app purchase through the platform store. The store initialises and
-// is reachable, but a purchase ends unpaid (the failure callback, reason Unknown), unless a test has
+// is reachable and gives the price text of each product it knows, but a purchase ends unpaid (the failure callback, reason Unknown), unless a test has
 // called StoreStandIn.PayNextPurchaseForTest() just before.
 using System;
 using System.Collections.Generic;
@@ -30,6 +30,18 @@ namespace Alsanor.Services.IAPServiceUnifier
 	{
 		private static readonly HashSet<string> _products = new HashSet<string>();
 
+		/// <summary>
+		/// The store's product list: the localized price text of each product the game sells.
+		/// </summary>
+		private static readonly Dictionary<string, string> _prices = new Dictionary<string, string>
+		{
+			{ "com.example.puzzlegame.coins.small", "$0.99" },
+			{ "com.example.puzzlegame.coins.medium", "$1.99" },
+			{ "com.example.puzzlegame.coins.large", "$4.99" },
+			{ "com.example.puzzlegame.bundle.boosts", "$2.99" },
+			{ "com.example.puzzlegame.starterpack", "$1.99" }
+		};
+
 		public static bool IsInitialized { get; private set; }
 
 		/// <summary>
@@ -40,6 +52,15 @@ namespace Alsanor.Services.IAPServiceUnifier
 			_products.UnionWith(productIds);
 			IsInitialized = true;
 			onDone(true);
+		}
+
+		/// <summary>
+		/// The price text of a registered product; empty for a product the store does not know.
+		/// </summary>
+		public static string PriceText(string productId)
+		{
+			string price;
+			return _products.Contains(productId) && _prices.TryGetValue(productId, out price) ? price : string.Empty;
 		}
 
 		/// <summary>

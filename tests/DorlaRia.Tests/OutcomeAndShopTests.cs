@@ -256,5 +256,18 @@ namespace DorlaRia.Tests
 			Game.Restart(SceneState.Initial);
 			Assert.False(Game.OpenMap());
 		}
+
+		[Fact]
+		public void TheStarterPackShowsTheStorePriceAndThePriceBeforeItsDiscount()
+		{
+			Game.StartWith("{" + LevelOneWon + "}");
+			Game.Run("tap InitialUI.OnMapButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.StarterPack, "the starter pack offer");
+
+			// the store's $1.99 at the offer's 50 % off
+			UIShopBundleTableCell cell = Top<StarterPackUIView>().BundleCell;
+			Assert.Equal("$1.99", cell.PriceLabel.text);
+			Assert.Equal("$3.98", cell.NonDiscountedPriceLabel.text);
+		}
 	}
 }
