@@ -48,7 +48,8 @@ namespace DorlaRiaHost
 			{ "BoostPopupUI", new[] { "BoostPopupUIView" } },
 			{ "BuyBoostPopupUI", new[] { "BuyBoostPopupUIView" } },
 			{ "LivesShopUI", new[] { "LivesShopUIView" } },
-			{ "ShopUI", new[] { "ShopUIView" } },
+			{ "ShopUI", new[] { "ShopUIView", "ProductListPanel/CoinCell1:UIShopTableCell", "ProductListPanel/CoinCell2:UIShopTableCell",
+				"ProductListPanel/CoinCell3:UIShopTableCell", "ProductListPanel/BundleCell:UIShopBundleTableCell" } },
 			{ "PaymentPopupUI", new[] { "PaymentPopupUIView" } },
 			{ "StarterPackUI", new[] { "StarterPackUIView" } },
 			{ "LightboxUI", new[] { "LightboxUIView", "LightboxRoot/MessageBox:Button" } },
@@ -144,6 +145,7 @@ namespace DorlaRiaHost
 			FillPreGame(root);
 			FillGameHud(root);
 			FillPause(root);
+			FillShop(root);
 			// a scene's canvases carry their scalers, as the editor makes them
 			foreach (Canvas canvas in root.GetComponentsInChildren<Canvas>(true))
 			{
@@ -248,6 +250,20 @@ namespace DorlaRiaHost
 			{
 				Find(activator.gameObject, direction).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => activator.Tap(direction));
 			}
+		}
+
+		/// <summary>
+		/// The coin shop's cells, in the order of its offers.
+		/// </summary>
+		static void FillShop(GameObject root)
+		{
+			DorlaRia.ShopUIView shop = root.GetComponent<DorlaRia.ShopUIView>();
+			if (shop == null)
+			{
+				return;
+			}
+			shop.TableCells.AddRange(root.GetComponentsInChildren<DorlaRia.UIShopTableCell>(true));
+			shop.BundleCells.AddRange(root.GetComponentsInChildren<DorlaRia.UIShopBundleTableCell>(true));
 		}
 
 		/// <summary>

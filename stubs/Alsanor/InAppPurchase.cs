@@ -1,6 +1,7 @@
-// Alsanor framework stand-in: in-app purchase through the platform store. The store initialises and
-// is reachable and gives the price text of each product it knows, but a purchase ends unpaid (the failure callback, reason Unknown), unless a test has
-// called StoreStandIn.PayNextPurchaseForTest() just before.
+// Alsanor framework stand-in: in-app purchase through the platform store. The store initialises, is
+// reachable and gives the price text of each product it knows, but a purchase ends unpaid (the
+// failure callback, reason Unknown), unless a test has called StoreStandIn.PayNextPurchaseForTest()
+// just before.
 using System;
 using System.Collections.Generic;
 using Alsanor.Services.InAppPurchase;
