@@ -145,6 +145,7 @@ namespace DorlaRiaHost
 			FillPreGame(root);
 			FillGameHud(root);
 			FillPause(root);
+			FillCheats(root);
 			FillShop(root);
 			// a scene's canvases carry their scalers, as the editor makes them
 			foreach (Canvas canvas in root.GetComponentsInChildren<Canvas>(true))
@@ -250,6 +251,24 @@ namespace DorlaRiaHost
 			{
 				Find(activator.gameObject, direction).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => activator.Tap(direction));
 			}
+		}
+
+		/// <summary>
+		/// The level's cheat panel: its win slider and churn-drop dropdown, with the modes as its
+		/// options, call the panel when they change, and the time-scale slider sits in the panel.
+		/// </summary>
+		static void FillCheats(GameObject root)
+		{
+			DorlaRia.UICheats cheats = root.GetComponentInChildren<DorlaRia.UICheats>(true);
+			if (cheats == null)
+			{
+				return;
+			}
+			cheats.WinSlider.onValueChanged.AddListener(value => cheats.OnSliderValueChanged());
+			cheats.ChurnPrevDropdown.AddOptions(Enum.GetNames(typeof(DorlaRia.ChurnPreventionMode)).ToList());
+			cheats.ChurnPrevDropdown.onValueChanged.AddListener(cheats.OnDropdownChanged);
+			DorlaRia.UICheatTimeScale timeScale = Find(cheats.CheatPanel, "TimeScale").AddComponent<DorlaRia.UICheatTimeScale>();
+			timeScale.MySlider.onValueChanged.AddListener(value => timeScale.OnSliderValueChanged());
 		}
 
 		/// <summary>

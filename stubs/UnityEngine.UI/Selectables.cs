@@ -1,5 +1,5 @@
 // Unity engine stand-in: uGUI selectables (Selectable, Button, Toggle, ToggleGroup, Slider, Dropdown).
-// Button.onClick is a real UnityEvent.
+// Button.onClick and the value events of Toggle, Slider and Dropdown are real UnityEvents.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -169,10 +169,15 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
+		[Serializable]
+		public class SliderEvent : UnityEvent<float> { }
+
 		[SerializeField] float m_MinValue;
 		[SerializeField] float m_MaxValue = 1f;
 		[SerializeField] bool m_WholeNumbers;
 		[SerializeField] float m_Value;
+
+		public SliderEvent onValueChanged = new SliderEvent();
 
 		public virtual float value { get { return m_Value; } set { Set(value); } }
 
@@ -181,7 +186,10 @@ namespace UnityEngine.UI
 			float newValue = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
 			if (m_WholeNumbers)
 				newValue = Mathf.Round(newValue);
+			if (m_Value == newValue)
+				return;
 			m_Value = newValue;
+			onValueChanged.Invoke(newValue);
 		}
 	}
 
@@ -196,8 +204,13 @@ namespace UnityEngine.UI
 			public string text { get; set; }
 		}
 
+		[Serializable]
+		public class DropdownEvent : UnityEvent<int> { }
+
 		[SerializeField] int m_Value;
 		List<OptionData> m_Options = new List<OptionData>();
+
+		public DropdownEvent onValueChanged = new DropdownEvent();
 
 		public Text captionText { get; set; }
 		public int value { get { return m_Value; } set { Set(value); } }
@@ -209,6 +222,7 @@ namespace UnityEngine.UI
 				return;
 			m_Value = newValue;
 			RefreshShownValue();
+			onValueChanged.Invoke(newValue);
 		}
 
 		public void RefreshShownValue()

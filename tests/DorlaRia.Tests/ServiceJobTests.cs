@@ -247,7 +247,7 @@ namespace DorlaRia.Tests
 		}
 
 		[Fact]
-		public void TheCheatsStayHiddenOutsideACheatEnvironment()
+		public void TheCheatsStayHiddenUntilThePauseScreensSequenceThenThePanelsWinWinsTheNextLevel()
 		{
 			Game.Start(SceneState.Initial);
 			PlayFirstLevel();
@@ -255,7 +255,41 @@ namespace DorlaRia.Tests
 			Assert.False(JPEnvironment.Config.CanCheat);
 			Assert.False(GameObject.Find("CheatPanel").GetComponent<UICheats>().CheatButton.gameObject.activeSelf);
 			Assert.False(GameObject.Find("InGameUI").GetComponent<UIGameHud>().LevelInfo.gameObject.activeSelf);
-			Game.AssertNoException();
+			try
+			{
+				Game.Run("key Escape");
+				Game.RunUntil(() => Game.Top == SceneState.Pause, "the pause screen");
+				// a wrong direction starts the sequence again
+				foreach (string direction in "up down left up down up down left right left right left".Split(' '))
+				{
+					Game.Run("click " + direction);
+				}
+				Assert.True(JPEnvironment.Config.CanCheat);
+				Assert.Null(GameObject.Find("CheatActivator"));
+
+				Game.Run("tap PauseUIAnimated.OnMapButtonPressed");
+				Game.RunUntil(() => Game.Top == SceneState.InfoPopup, "the map's welcome banner");
+				Game.Run("tap InfoPopupUI.OnCloseButton");
+				Game.RunUntil(() => Game.Top == SceneState.Lightbox, "the spotlight on level 2");
+				Game.Run("frames 30");
+				Game.Run("tap MapNodeLevel(Clone)#2.OnButtonClick");
+				Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
+				Game.Run("tap MapNodeLevel(Clone)#1.OnButtonClick");
+				Game.RunUntil(() => Game.Top == SceneState.PreGame, "the pre-level screen");
+				Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
+				Game.RunUntil(() => Game.Top == SceneState.InGameUI, "the level's HUD");
+				Assert.True(GameObject.Find("CheatPanel").GetComponent<UICheats>().CheatButton.gameObject.activeSelf);
+				Game.Run("tap CheatPanel.ToggleCheatPanel");
+				Game.Run("tap CheatPanel.OnWinButtonPressed");
+				Game.RunUntil(() => Game.Top == SceneState.LevelResult, "the prize screen");
+				Assert.Equal(1, ServiceLocator.Get<IPlayerStateService>().GetNodeState("Levels_0001", 1).LevelState.LastTierFinished);
+				Game.AssertNoException();
+			}
+			finally
+			{
+				// cheat mode lasts as long as the app runs: the next test starts as a fresh app would
+				JPEnvironment.Config.CanCheat = false;
+			}
 		}
 
 		[Fact]
