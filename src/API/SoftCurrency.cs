@@ -9,10 +9,9 @@ namespace DorlaRia.API
     public static class SoftCurrency
     {
         /// <summary>
-        /// With a step of 1, worlds overlap. World 2's A maps to the same value as world 1's B,
-        /// since A is 101 and B 102 for world 1.
+        /// One A/B/C set per world: world 2's A is 104.
         /// </summary>
-        private const int SoftCurrencyStep = 1;
+        private const int SoftCurrencyStep = 3;
 
         private const string LIGHT_BLUE_JELLY_BEE = "#40ecea";
         private const string GREEN_JELLY_BEE = "#32a500";
@@ -87,7 +86,7 @@ namespace DorlaRia.API
             // The remainder by 100 is taken from whatever type is passed. A world-2 type passed
             // again gets shifted from its own offset, not from world 1's.
             var currencyId = (int)type % 100;
-            // For example, A=101 in world 3 with step 1 gives 100 + 2 + 1 = 103.
+            // For example, A=101 in world 3 gives 100 + 3 * 2 + 1 = 107.
             return (ResourceType)(100 + SoftCurrencyStep * (worldID - 1) + currencyId);
         }
 
@@ -95,7 +94,7 @@ namespace DorlaRia.API
         {
             if (IsSoftCurrency(type))
             {
-                // The inverse of GetActualSoftCurrency for step 1. For example, 103 gives world 3.
+                // The inverse of GetActualSoftCurrency. For example, 107 gives world 3.
                 return (((int)type - 101) / SoftCurrencyStep) + 1;
             }
             return -1;
