@@ -72,6 +72,7 @@ namespace DorlaRia
         private WorldHubPage CreatePage(WorldConfig worldConfig)
         {
             WorldHubPage page = Instantiate(PageTemplate);
+            page.transform.SetParent(PageTemplate.transform.parent, false);
             page.gameObject.SetActive(true);
             Pagination.AddPage(page.PageTransform);
 
