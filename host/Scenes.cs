@@ -19,6 +19,17 @@ namespace DorlaRiaHost
 		public const string GameScene = "GameScene";
 
 		/// <summary>
+		/// A world's map scene: each world's map is built alike.
+		/// </summary>
+		static readonly string[] WorldMap = new[] { "MapUIView", "CityView/Area_1:AreaView", "CityView/Area_1/LevelBtnLocked:Image",
+			"CityView/Area_1/LevelBtnUnlocked:Image", "CityView/Area_1/LevelBtnMastered:Image",
+			"CityView/Area_1/FactoryBtn:Animator,TesterSpriteSwitch,AnimatedBeehiveNodePrefabScript", "CityView/Area_1/FactoryBtn/spriteRenderer:SetUV2ForSprite",
+			"CityView/Area_1/ResCardBtn:Animator,TesterSpriteSwitch,AnimatedResourceCardNodePrefabScript", "CityView/Area_1/ResCardBtn/spriteRenderer:SetUV2ForSprite",
+			"CityView/Area_1/ResCardBtn/spriteRendererCard:SetUV2ForSprite", "CityView/Area_1/BoostBtn:Animator,TesterSpriteSwitch,AnimatedBoostNodePrefabScript",
+			"CityView/Area_1/BoostBtn/spriteRenderer:SetUV2ForSprite", "CityView/Area_1/Monument_1:Animator,AnimatedMonumentNodePrefabScript",
+			"CityView/Area_1/Monument_2:Animator,AnimatedMonumentNodePrefabScript", "MapNodeContainer:MapNodeContainerScript", "UIBuildingIconContainer" };
+
+		/// <summary>
 		/// Scene name: the components of its root object, then "Object:Component,Component" for
 		/// each further object of that scene, below the root object.
 		/// </summary>
@@ -59,13 +70,8 @@ namespace DorlaRiaHost
 			{ "WorldHubUI", new[] { "WorldHubUIView" } },
 			{ GameScene, new[] { "GameSceneInitializer,GameSceneView", "Background:SpriteRenderer", "Boundary:",
 				"PuzzlePieces:SpawnPool", "Displays:SpawnPool", "Particles:SpawnPool" } },
-			{ "World_1", new[] { "MapUIView", "CityView/Area_1:AreaView", "CityView/Area_1/LevelBtnLocked:Image",
-				"CityView/Area_1/LevelBtnUnlocked:Image", "CityView/Area_1/LevelBtnMastered:Image",
-				"CityView/Area_1/FactoryBtn:Animator,TesterSpriteSwitch,AnimatedBeehiveNodePrefabScript", "CityView/Area_1/FactoryBtn/spriteRenderer:SetUV2ForSprite",
-				"CityView/Area_1/ResCardBtn:Animator,TesterSpriteSwitch,AnimatedResourceCardNodePrefabScript", "CityView/Area_1/ResCardBtn/spriteRenderer:SetUV2ForSprite",
-				"CityView/Area_1/ResCardBtn/spriteRendererCard:SetUV2ForSprite", "CityView/Area_1/BoostBtn:Animator,TesterSpriteSwitch,AnimatedBoostNodePrefabScript",
-				"CityView/Area_1/BoostBtn/spriteRenderer:SetUV2ForSprite", "CityView/Area_1/Monument_1:Animator,AnimatedMonumentNodePrefabScript",
-				"CityView/Area_1/Monument_2:Animator,AnimatedMonumentNodePrefabScript", "MapNodeContainer:MapNodeContainerScript", "UIBuildingIconContainer" } },
+			{ "World_1", WorldMap },
+			{ "World_2", WorldMap },
 		};
 
 		/// <summary>

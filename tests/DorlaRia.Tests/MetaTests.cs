@@ -194,23 +194,35 @@ namespace DorlaRia.Tests
 		}
 
 		[Fact]
-		public void OnceItsLastMonumentIsBuiltTheWorldHubShowsTheWorldAndMoreToComeAndTravelsToIt()
+		public void OnceWorldOnesLastMonumentIsBuiltTheWorldHubTravelsToWorldTwoWithItsOwnJellyBeesAndBack()
 		{
-			OpenMapWith(FirstAreaWon + ", 'Monuments': {'NodeStatesByBranch': {'Levels_0001': {'4': {'IsBuilt': true}}}}", 0, 0);
+			OpenMapWith(FirstAreaWon + ", 'Monuments': {'NodeStatesByBranch': {'Levels_0001': {'4': {'IsBuilt': true}}}}", 30, 0);
 			Game.Run("tap MetaGameUI.OnWorldButtonPressed");
 			Game.RunUntil(() => Game.Top == SceneState.WorldHub, "the world hub");
 
 			WorldHubPage[] pages = Object.FindObjectsOfType<WorldHubPage>().OrderBy(p => p.WorldIndex).ToArray();
-			Assert.Equal(new[] { 1, 2 }, pages.Select(p => p.WorldIndex));
-			Assert.Equal(LocalizationHelper.WorldNameForId(1), pages[0].NameText.text);
-			Assert.True(pages[0].Button.interactable);
-			Assert.Equal(JPLocalization.uiWorldhubMoreSoon, pages[1].NameText.text);
-			Assert.False(pages[1].Button.interactable);
+			Assert.Equal(new[] { 1, 2, 3 }, pages.Select(p => p.WorldIndex));
+			Assert.Equal(LocalizationHelper.WorldNameForId(2), pages[1].NameText.text);
+			Assert.True(pages[1].Button.interactable);
+			Assert.Equal(JPLocalization.uiWorldhubMoreSoon, pages[2].NameText.text);
+			Assert.False(pages[2].Button.interactable);
 
-			pages[0].Button.onClick.Invoke();
-			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
-			Assert.Equal(1, PlayerState.LastPlayedWorldID);
-			Assert.Equal(1, ServiceLocator.Get<IMapService>().CurrentWorld.ID);
+			pages[1].Button.onClick.Invoke();
+			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI && ServiceLocator.Get<IMapService>().CurrentWorld.ID == 2, "world 2's map");
+			Game.Run("frames 60");
+			Assert.Equal(2, PlayerState.LastPlayedWorldID);
+			Assert.True(Game.Node("W2_Levels_0001", 1).gameObject.activeInHierarchy);
+			MetaGameUIView hud = TopView<MetaGameUIView>();
+			Assert.Equal(new[] { ResourceType.SoftCurrencyW2A, ResourceType.SoftCurrencyW2B, ResourceType.SoftCurrencyW2C },
+				hud.ResourceViews.Select(v => v.ResourceContainer.Resource.type));
+			Assert.Equal("0", hud.ResourceViews[0].ResourceContainer.AmountLabel.text);
+
+			Game.Run("tap MetaGameUI.OnWorldButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.WorldHub, "the world hub");
+			Object.FindObjectsOfType<WorldHubPage>().Single(p => p.WorldIndex == 1).Button.onClick.Invoke();
+			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI && ServiceLocator.Get<IMapService>().CurrentWorld.ID == 1, "world 1's map");
+			Game.Run("frames 60");
+			Assert.Equal("30", TopView<MetaGameUIView>().ResourceViews[0].ResourceContainer.AmountLabel.text);
 			Game.AssertNoException();
 		}
 
