@@ -57,6 +57,7 @@ namespace DorlaRia.API
             SetupMissionService();
             TweenInitializer.Initialize();
             ServiceLocator.StartServices();
+            Alsanor.Services.ErrorAnalytics.Log.SetExceptionHandler(ExceptionHandler.Handle);
         }
 
         private static void TryInitAssetBundles(System.Action onFinished, System.Action<string> onError)

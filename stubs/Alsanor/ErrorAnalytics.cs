@@ -1,4 +1,5 @@
-// Alsanor framework stand-in: error analytics. What it would send is written as one log line.
+// Alsanor framework stand-in: error analytics. What it would send is written as one log line; an
+// exception that the engine logs is parsed and handed to the handler that the game registered.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +16,27 @@ namespace Alsanor.Services.ErrorAnalytics
 		public static void Warning(string type, string msg, Dictionary<string, object> metaData = null)
 		{
 			Send("warning", type, msg, metaData);
+		}
+
+		static Action<ParsedException> s_ExceptionHandler;
+
+		/// <summary>
+		/// The game's handler for each exception that the engine logs from now on.
+		/// </summary>
+		public static void SetExceptionHandler(Action<ParsedException> handler)
+		{
+			UnityEngine.Application.logMessageReceived -= OnLogMessageReceived;
+			UnityEngine.Application.logMessageReceived += OnLogMessageReceived;
+			s_ExceptionHandler = handler;
+		}
+
+		static void OnLogMessageReceived(string condition, string stackTrace, UnityEngine.LogType type)
+		{
+			if (type == UnityEngine.LogType.Exception && s_ExceptionHandler != null)
+			{
+				Send("exception", "Exception", condition, null);
+				s_ExceptionHandler(new ParsedException { errorMessage = condition });
+			}
 		}
 
 		/// <summary>

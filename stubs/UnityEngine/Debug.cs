@@ -30,15 +30,18 @@ namespace UnityEngine
 
 		public static void LogException(Exception exception) { LogException(exception, null); }
 
+		// the console line tells where it was thrown; the log's condition is the type and message
 		public static void LogException(Exception exception, Object context)
 		{
+			string condition = exception.GetType().FullName + ": " + exception.Message;
 			string where = "";
 			if (exception.StackTrace != null)
 			{
 				string first = exception.StackTrace.Split('\n')[0].Trim();
 				if (first.Length > 0) where = " (" + first + ")";
 			}
-			Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message + where, exception.StackTrace);
+			Console.Out.WriteLine("[Exception] " + (condition + where).Replace("\r", "").Replace("\n", " "));
+			Application.RaiseLog(condition, exception.StackTrace ?? "", LogType.Exception);
 		}
 	}
 

@@ -51,6 +51,7 @@ namespace DorlaRia.Tests
 		/// </summary>
 		public static void Relaunch(string expectedTop, bool gameSceneOnly = false)
 		{
+			Alsanor.Services.ErrorAnalytics.Log.SetExceptionHandler(null);
 			MonoSingletons.ForceCleanup(true);
 			ServiceLocator.Clear();
 			EngineHost.Reset();

@@ -125,21 +125,23 @@ namespace DorlaRia.Tests
 		}
 
 		[Fact]
-		public void AnErrorShowsTheReportAndOkResetsThePlayerStateAndReloads()
+		public void AnExceptionInAHandlerShowsTheReportAndOkResetsThePlayerStateAndReloads()
 		{
 			Game.Start(SceneState.Initial);
 			PlayerState.GivePlayerResources(new List<Resource> { new Resource(ResourceType.HardCurrency, 7) });
 			PlayFirstLevel();
 
-			ExceptionHandler.Handle(new ParsedException { errorMessage = "NullReferenceException" });
+			Game.Run("tap CheatPanel.OnThrowPressed");
 			Game.Run("frames 2");
-			Assert.True(MonoSingletons.Get<UIExceptionReporter>().Visuals.activeSelf);
+			UIExceptionReporter reporter = MonoSingletons.Get<UIExceptionReporter>();
+			Assert.True(reporter.Visuals.activeSelf);
+			Assert.EndsWith("DorlaRia.GamePlayException: " + ExceptionHandler.NotWhiteListedExceptionMsg, reporter.ExceptionReportLabel.text);
 			Assert.True(MonoSingletons.Get<UIInteractionBlocker>().IsBlocking);
 
 			Game.Run("tap ExceptionReporter.OnOKButtonPressed");
 			Game.RunUntil(() => Game.Top == SceneState.Initial, "the start screen after the reload");
 			Assert.Equal(0, PlayerState.GetCurrentResourceAmount(ResourceType.HardCurrency));
-			Game.AssertNoException();
+			Assert.Single(Game.Log, line => line.StartsWith("Exception"));
 		}
 
 		[Fact]
