@@ -25,10 +25,10 @@ namespace DG.Tweening
 			tweens.Add(t);
 		}
 
-		// The tweens not inside a sequence that are still alive.
+		// The tweens not inside a sequence that are still alive; none once the world was reset.
 		internal static List<Tween> TopLevel()
 		{
-			tweens.RemoveAll(t => !t.active || t.parent != null);
+			tweens.RemoveAll(t => !t.active || t.parent != null || runner == null);
 			return new List<Tween>(tweens);
 		}
 
