@@ -89,7 +89,7 @@ namespace DorlaRiaHost
 		/// </summary>
 		static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
 		{
-			{ "PuzzlePieces", Array.ConvertAll(Enum.GetNames(typeof(DorlaRia.PuzzlePieceType)), n => n + ":PuzzlePiece,Rigidbody2D,CircleCollider2D" + (n.StartsWith("Jelly") ? ":Jelly" : "")) },
+			{ "PuzzlePieces", Array.ConvertAll(Enum.GetNames(typeof(DorlaRia.PuzzlePieceType)), n => n + ":PuzzlePiece,Rigidbody2D,CircleCollider2D" + (n == "BlockerHard" ? ",PolygonCollider2D" : "") + (n.StartsWith("Jelly") ? ":Jelly" : "")) },
 			{ "Displays", new[] { "JellyDisplay:JellyDisplay", "FaceDisplay:AnimatedDisplay", "BadFaceDisplay:AnimatedDisplay",
 				"GrowBoostDisplay:AnimatedDisplay", "MeteorBoostDisplay:AnimatedDisplay", "SwapBoostDisplay:AnimatedDisplay",
 				"BadJellyDisplay:AnimatedDisplay", "BadJellyClonerHitDisplay:AnimatedDisplay", "BadJellyMoverHitDisplay:AnimatedDisplay",

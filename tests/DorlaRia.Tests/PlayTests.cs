@@ -8,8 +8,9 @@ namespace DorlaRia.Tests
 {
 	/// <summary>
 	/// Playing a level with the host's touch, drag and release: level 1 with its tutorial from
-	/// the start; level 2 (blockers, boost jellies) and level 3 through the map for a player whose
-	/// save has the levels before it won.
+	/// the start; level 2 (blockers, boost jellies), level 3 and, past the first monument, level 4
+	/// (every family of pieces; a tier of two stages) through the map for a player whose save has
+	/// the levels before it won.
 	/// </summary>
 	public class PlayTests
 	{
@@ -50,21 +51,125 @@ namespace DorlaRia.Tests
 		const string LevelOneWon = "'1': {'LastTierFinished': 1}";
 
 		/// <summary>
-		/// A level's first tier for a player whose save holds the given level states (tiers
-		/// finished) and resource, through the map (past the starter pack offer that greets a player
-		/// past level 2) and the pre-level screen.
+		/// A level's tier (the first by default) for a player whose save holds the given level states
+		/// (tiers finished), monument states and resource, through the map (past the starter pack
+		/// offer that greets a player past level 2) and the pre-level screen.
 		/// </summary>
-		static void StartLevelAsPlayerWith(int level, string levels, string resourceType = "hardCurrency", int amount = 0)
+		static void StartLevelAsPlayerWith(int level, string levels, string resourceType = "hardCurrency", int amount = 0, int tier = 1, string monuments = "")
 		{
-			Game.StartWith("{'NodeStates': {'Levels': {'NodeStatesByBranch': {'Levels_0001': {" + levels + "}}}}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 99},"
+			Game.StartWith("{'NodeStates': {'Levels': {'NodeStatesByBranch': {'Levels_0001': {" + levels + "}}}" + monuments + "}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 99},"
 				+ " 'Inventory': {'ResByType': {'" + resourceType + "': {'type': '" + resourceType + "', 'amount': " + amount + "}}}}");
 			UnityEngine.Random.InitState(7);
 			Game.OpenMap();
 			Game.Node("Levels_0001", level).OnButtonClick();
 			Game.RunUntil(() => Game.Top == SceneState.PreGame, "the pre-level screen");
-			GameObject.Find("StartLevelRoot").GetComponent<UIStartLevelRoot>().OnTierButtonPressed(1);
+			GameObject.Find("StartLevelRoot").GetComponent<UIStartLevelRoot>().OnTierButtonPressed(tier);
 			Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
 			Game.RunUntil(() => Game.Top == SceneState.InGameUI && MonoSingletons.Get<TouchController>().IsActive, "the level in play");
+		}
+
+		const string FirstAreaWon = "'1': {'LastTierFinished': 1}, '2': {'LastTierFinished': 1}, '3': {'LastTierFinished': 1}";
+		const string MonumentBuilt = ", 'Monuments': {'NodeStatesByBranch': {'Levels_0001': {'4': {'IsBuilt': true}}}}";
+
+		/// <summary>
+		/// The second tier of the level past the first area's monument (node 5, shown as level 4),
+		/// for a player who has won its first tier: six fat jellies in a row over six small ones.
+		/// </summary>
+		static void StartTheTwoStageTier()
+		{
+			StartLevelAsPlayerWith(5, FirstAreaWon + ", '5': {'LastTierFinished': 1}", tier: 2, monuments: MonumentBuilt);
+			Game.Touch("-2.5 0");
+			Game.RunUntil(() => Stats.MovesFinished == 1, "the pop's end");
+		}
+
+		static IPuzzlePiece[] Pieces(ModifierType modifier)
+		{
+			return Board.LivingJelliesOnBoard.Concat(Board.NonJellyPiecesOnBoard).Where(p => p.HasModifier(modifier)).ToArray();
+		}
+
+		[Fact]
+		public void PoppingSixFatJelliesInARowCountsAChainReactionAndACascadeInTheRoundsTracking()
+		{
+			StartTheTwoStageTier();
+			// five pop at once, the third of them counts as the chain reaction; the sixth after a drop
+			Assert.Equal(6, Stats.PopCount);
+			Assert.Equal(1, Stats.ChainReactionCount);
+			Assert.Equal(1, Stats.MostCascadesInSingleMove);
+
+			Game.Run("tap InGameUI.OnPauseButton");
+			Game.RunUntil(() => Game.Top == SceneState.Pause, "the pause screen");
+			Game.Run("tap PauseUIAnimated.OnMapButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
+			Assert.Contains(Game.Log, line => line.Contains("Tracking round_end") && line.Contains("acr=1, bcr=1,"));
+			Game.AssertNoException();
+		}
+
+		[Fact]
+		public void WinningTheFirstStageOfATwoStageTierPlaysItsSecondStageAfterSplashTime()
+		{
+			StartTheTwoStageTier();
+			Game.Drag("-1.2 -1.2", "-0.6 -1.2", "0 -1.2");
+			Game.Drag("0.6 -1.2", "1.2 -1.2", "1.8 -1.2");
+			Game.RunUntil(() => Game.Top == SceneState.SplashTime, "splash time");
+
+			Game.RunUntil(() => Game.Top == SceneState.InGameUI && MonoSingletons.Get<TouchController>().IsActive, "the second stage in play");
+			Assert.Equal("Level_W1_004_T2_S2", ServiceLocator.Get<IConfigService>().SelectedLevelConfig.LevelName);
+			Assert.Equal(0, Stats.MovesFinished);
+			Assert.Equal("20", Hud.MoveCounter.Text.text);
+			Assert.Equal(1, ServiceLocator.Get<IPlayerStateService>().GetNodeState("Levels_0001", 5).LevelState.LastTierFinished);
+			Game.AssertNoException();
+		}
+
+		[Fact]
+		public void EveryFamilyOfPiecesIsOnTheFourthLevelsBoardAndPlaysByItsRules()
+		{
+			StartLevelAsPlayerWith(5, FirstAreaWon, monuments: MonumentBuilt);
+			ModifierType[] families = { ModifierType.Blocker, ModifierType.NonDestroyable, ModifierType.NonDestroyableFixed, ModifierType.Spawn,
+				ModifierType.FluidVolume, ModifierType.Mover, ModifierType.Cloner, ModifierType.GrowingBlock, ModifierType.Key, ModifierType.Lock,
+				ModifierType.SwapBoost, ModifierType.BadJelly, ModifierType.TutorialUIElement };
+			Assert.All(families, family => Assert.NotEmpty(Pieces(family)));
+			// the water spans the board's width; the crate is the meteor tutorial's target
+			Assert.True(Physics2D.OverlapArea(new Vector2(2.2f, 5f), new Vector2(2.3f, 5.1f), ~0).GetComponent<PuzzlePiece>().HasModifier(ModifierType.FluidVolume));
+			Assert.Equal(UIElement.MeteorBoostTarget1, Pieces(ModifierType.TutorialUIElement)[0].CachedTransform.GetComponent<TutorialUIElement>().UIElement);
+			Assert.True(MonoSingletons.Get<TutorialUIElementMonitor>().Get(UIElement.MeteorBoostTarget1).HasValue);
+
+			// a lock holds its group until its key comes along
+			Game.Drag("1 -3.4", "1.6 -3.4", "2.2 -3.4");
+			Assert.Equal(0, Stats.MovesStarted);
+			Game.Drag("0.4 -3.4", "1 -3.4", "1.6 -3.4");
+			Assert.Empty(Pieces(ModifierType.Key));
+			Assert.Empty(Pieces(ModifierType.Lock));
+
+			// a chained jelly can't be touched until a pop's hit breaks its chain; diamonds and vines take no hit
+			Game.Drag("-0.9 0.6", "-1.5 0.6", "-2.1 0.6");
+			Assert.Equal(1, Stats.MovesStarted);
+			Game.Drag("0 0.6");
+			Assert.Equal(1, Pieces(ModifierType.Blocker)[0].HitpointsRemaing());
+			Assert.DoesNotContain(Board.LivingJelliesOnBoard, p => Game.At(p) == "0 -0.3");
+			Assert.Single(Pieces(ModifierType.NonDestroyable));
+			Assert.True(((PuzzlePiece)Pieces(ModifierType.NonDestroyableFixed).Single()).Rigidbody.isKinematic);
+			Game.Drag("-0.9 0.6", "-1.5 0.6", "-2.1 0.6");
+			Game.Drag("0.9 0.6", "1.5 0.6", "2.1 0.6");
+			Assert.Empty(Pieces(ModifierType.Blocker));
+			Assert.Empty(Pieces(ModifierType.NonDestroyable));
+
+			// a pop breaks a bad jelly and a crate, which lets out two jellies
+			Game.Drag("-0.8 -2");
+			Assert.DoesNotContain(Pieces(ModifierType.BadJelly), p => Game.At(p) == "-1.7 -2");
+			Assert.Empty(Pieces(ModifierType.Spawn));
+			Assert.Equal(2, Board.LivingJelliesOnBoard.Count(p => Game.At(p).StartsWith("0.1") && p.PersistentState.Color == PuzzlePieceColor.First));
+
+			// a match with the swap jelly paints the jellies around it in the match's colour
+			Game.Drag("-2.2 3.6", "-1.6 3.6", "-1 3.6");
+			Assert.Equal(1, Stats.BoostsUsed[BoostType.Swap]);
+			Assert.All(Board.LivingJelliesOnBoard.Where(p => Game.At(p) == "-1.9 3" || Game.At(p) == "-1.3 3"), p => Assert.Equal(PuzzlePieceColor.First, p.PersistentState.Color));
+
+			// six moves: the grass grew up twice, the cloner copied itself twice, the mover moved
+			Assert.Equal(6, Stats.MovesFinished);
+			Assert.Equal(new[] { "0.6 2.2", "0.6 3.2", "0.6 4.2" }, Board.NonJellyPiecesOnBoard.Where(p => p.PersistentState.Type == PuzzlePieceType.BlockerSmall && !p.HasModifier(ModifierType.BadJelly)).Select(Game.At).OrderBy(s => s));
+			Assert.Equal(3, Pieces(ModifierType.BadJelly).Count(p => Game.At(p) == "2 3.6"));
+			Assert.NotEqual("2.1 -1.2", Game.At(Pieces(ModifierType.Mover).Single()));
+			Game.AssertNoException();
 		}
 
 		[Fact]
