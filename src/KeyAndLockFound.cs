@@ -6,7 +6,8 @@ namespace DorlaRia
         OnlyLock,
         OnlyKeyAndCannotMove,
         OnlyKeyAndCanMove,
-        Possible,
-        KeyBlocked
+        // the key unlocker's names for the same two outcomes
+        Possible = OnlyKeyAndCanMove,
+        KeyBlocked = OnlyKeyAndCannotMove
     }
 }

@@ -133,16 +133,18 @@ namespace DorlaRia.Tests
 			Assert.Equal(UIElement.MeteorBoostTarget1, Pieces(ModifierType.TutorialUIElement)[0].CachedTransform.GetComponent<TutorialUIElement>().UIElement);
 			Assert.True(MonoSingletons.Get<TutorialUIElementMonitor>().Get(UIElement.MeteorBoostTarget1).HasValue);
 
-			// a lock holds its group until its key comes along
+			// a lock holds its group until its key comes along; a key dragged alone changes place with the last jelly
 			Game.Drag("1 -3.4", "1.6 -3.4", "2.2 -3.4");
 			Assert.Equal(0, Stats.MovesStarted);
+			Game.Drag("-0.2 -3.4", "0.4 -3.4", "1 -3.4");
+			Assert.Equal("1 -3.4", Game.At(Pieces(ModifierType.Key).Single()));
 			Game.Drag("0.4 -3.4", "1 -3.4", "1.6 -3.4");
 			Assert.Empty(Pieces(ModifierType.Key));
 			Assert.Empty(Pieces(ModifierType.Lock));
 
 			// a chained jelly can't be touched until a pop's hit breaks its chain; diamonds and vines take no hit
 			Game.Drag("-0.9 0.6", "-1.5 0.6", "-2.1 0.6");
-			Assert.Equal(1, Stats.MovesStarted);
+			Assert.Equal(2, Stats.MovesStarted);
 			Game.Drag("0 0.6");
 			Assert.Equal(1, Pieces(ModifierType.Blocker)[0].HitpointsRemaing());
 			Assert.DoesNotContain(Board.LivingJelliesOnBoard, p => Game.At(p) == "0 -0.3");
@@ -164,11 +166,12 @@ namespace DorlaRia.Tests
 			Assert.Equal(1, Stats.BoostsUsed[BoostType.Swap]);
 			Assert.All(Board.LivingJelliesOnBoard.Where(p => Game.At(p) == "-1.9 3" || Game.At(p) == "-1.3 3"), p => Assert.Equal(PuzzlePieceColor.First, p.PersistentState.Color));
 
-			// six moves: the grass grew up twice, the cloner copied itself twice, the mover moved
-			Assert.Equal(6, Stats.MovesFinished);
+			// seven moves: the grass grew up twice, the cloner copied itself twice, the mover moved
+			Assert.Equal(7, Stats.MovesFinished);
 			Assert.Equal(new[] { "0.6 2.2", "0.6 3.2", "0.6 4.2" }, Board.NonJellyPiecesOnBoard.Where(p => p.PersistentState.Type == PuzzlePieceType.BlockerSmall && !p.HasModifier(ModifierType.BadJelly)).Select(Game.At).OrderBy(s => s));
 			Assert.Equal(3, Pieces(ModifierType.BadJelly).Count(p => Game.At(p) == "2 3.6"));
 			Assert.NotEqual("2.1 -1.2", Game.At(Pieces(ModifierType.Mover).Single()));
+
 			Game.AssertNoException();
 		}
 
