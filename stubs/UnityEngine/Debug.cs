@@ -13,10 +13,11 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		internal static void Write(LogType type, string message, string stackTrace)
+		// shown: the console's text where it says more than the log's message
+		internal static void Write(LogType type, string message, string stackTrace, string shown = null)
 		{
 			string tag = type == LogType.Log ? "Info" : type == LogType.Warning ? "Warning" : type == LogType.Exception ? "Exception" : "Error";
-			Console.Out.WriteLine("[" + tag + "] " + message.Replace("\r", "").Replace("\n", " "));
+			Console.Out.WriteLine("[" + tag + "] " + (shown ?? message).Replace("\r", "").Replace("\n", " "));
 			Application.RaiseLog(message, stackTrace ?? "", type);
 		}
 
@@ -40,8 +41,7 @@ namespace UnityEngine
 				string first = exception.StackTrace.Split('\n')[0].Trim();
 				if (first.Length > 0) where = " (" + first + ")";
 			}
-			Console.Out.WriteLine("[Exception] " + (condition + where).Replace("\r", "").Replace("\n", " "));
-			Application.RaiseLog(condition, exception.StackTrace ?? "", LogType.Exception);
+			Write(LogType.Exception, condition, exception.StackTrace, condition + where);
 		}
 	}
 
