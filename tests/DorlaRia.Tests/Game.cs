@@ -140,6 +140,22 @@ namespace DorlaRia.Tests
 		}
 
 		/// <summary>
+		/// From the map's welcome banner, past the tutorial's spotlight on level 2, to level 1's
+		/// pre-level screen.
+		/// </summary>
+		public static void OpenFirstLevelPastTheMapsWelcome()
+		{
+			Run("tap InfoPopupUI.OnCloseButton");
+			RunUntil(() => Top == SceneState.Lightbox, "the tutorial's spotlight");
+			// the spotlight's reticle takes taps once it has focused
+			Run("frames 30");
+			Run("tap MapNodeLevel(Clone)#2.OnButtonClick");
+			RunUntil(() => Top == SceneState.MetaGameUI, "the map without the spotlight");
+			Run("tap MapNodeLevel(Clone)#1.OnButtonClick");
+			RunUntil(() => Top == SceneState.PreGame, "the pre-level screen");
+		}
+
+		/// <summary>
 		/// Touches the first point ("x y"), drags over the others and releases on the last.
 		/// </summary>
 		public static void Touch(params string[] points)

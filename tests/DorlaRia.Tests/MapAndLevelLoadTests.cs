@@ -13,14 +13,7 @@ namespace DorlaRia.Tests
 		{
 			Game.Start(SceneState.Initial);
 			Game.QuitFirstLevelToMap(SceneState.InfoPopup);
-			Game.Run("tap InfoPopupUI.OnCloseButton");
-			Game.RunUntil(() => Game.Top == SceneState.Lightbox, "the tutorial's spotlight");
-			// the spotlight's reticle takes taps once it has focused
-			Game.Run("frames 30");
-			Game.Node("Levels_0001", 2).OnButtonClick();
-			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map without the spotlight");
-			Game.Node("Levels_0001", 1).OnButtonClick();
-			Game.RunUntil(() => Game.Top == SceneState.PreGame, "the pre-level screen");
+			Game.OpenFirstLevelPastTheMapsWelcome();
 		}
 
 		[Fact]

@@ -271,13 +271,7 @@ namespace DorlaRia.Tests
 
 				Game.Run("tap PauseUIAnimated.OnMapButtonPressed");
 				Game.RunUntil(() => Game.Top == SceneState.InfoPopup, "the map's welcome banner");
-				Game.Run("tap InfoPopupUI.OnCloseButton");
-				Game.RunUntil(() => Game.Top == SceneState.Lightbox, "the spotlight on level 2");
-				Game.Run("frames 30");
-				Game.Run("tap MapNodeLevel(Clone)#2.OnButtonClick");
-				Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
-				Game.Run("tap MapNodeLevel(Clone)#1.OnButtonClick");
-				Game.RunUntil(() => Game.Top == SceneState.PreGame, "the pre-level screen");
+				Game.OpenFirstLevelPastTheMapsWelcome();
 				Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
 				Game.RunUntil(() => Game.Top == SceneState.InGameUI, "the level's HUD");
 				Assert.True(GameObject.Find("CheatPanel").GetComponent<UICheats>().CheatButton.gameObject.activeSelf);
