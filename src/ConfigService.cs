@@ -467,8 +467,8 @@ namespace DorlaRia
 
         /// <summary>
         /// The pre-level screen's data: the node's config and, per tier, the objectives of the
-        /// tier's current level definition (null for a tier whose definition can't be read). The
-        /// area is the map's selected one.
+        /// tier's first stage (null for a tier whose definition can't be read). The area is the
+        /// map's selected one.
         /// </summary>
         public PreGameUIConfig CreatePreGameUIConfig(int shownLevelIndex, string branchName, int index, int selectedTier)
         {
@@ -486,7 +486,7 @@ namespace DorlaRia
                 LevelTierConfig tierConfig;
                 LevelDefinitionConfig definition;
                 if (nodeConfig.LevelNode.TryGetTierConfig(tier).TryGetValue(out tierConfig) &&
-                    GetLevelDefinition(tierConfig.CurrentLevelDefinitionName).TryGetValue(out definition))
+                    GetLevelDefinition(tierConfig.GetLevelDefinitionForStage(1)).TryGetValue(out definition))
                 {
                     objectives = definition.Objectives;
                 }

@@ -69,8 +69,8 @@ namespace DorlaRia
         }
 
         /// <summary>
-        /// Prepares the selected tier's level and loads it. Only the first tap counts; the guard is
-        /// cleared by the next setup or activation.
+        /// Prepares the selected tier's level, from its first stage, and loads it. Only the first
+        /// tap counts; the guard is cleared by the next setup or activation.
         /// </summary>
         public void OnPlayButtonPressed()
         {
@@ -84,6 +84,7 @@ namespace DorlaRia
             ServiceLocator.Get<IAudioService>().PlaySFX(AudioConfig.SFX_UI_BUTTON_PLAY);
 
             LevelTierConfig tierConfig = _config.MapNodeConfig.LevelNode.TryGetTierConfig(_selectedTier).Value;
+            tierConfig.Dispose();
             API.GamePlay.PrepareLevel(tierConfig.CurrentLevelDefinitionName, _config.LevelIdentifier, _selectedTier);
             API.LifeCycle.LoadInGame();
         }
