@@ -85,13 +85,15 @@ namespace DorlaRia
         }
 
         /// <summary>
-        /// After a successful build the map's nodes are set up again, so the monument plays its
-        /// build animation, which ends in Monuments.BuildMonumentComplete.
+        /// After a successful build the map HUD shows the resources left and the map's nodes are
+        /// set up again, so the monument plays its build animation, which ends in
+        /// Monuments.BuildMonumentComplete.
         /// </summary>
         private void BuildMonument()
         {
             if (API.Monuments.BuildSelectedMonument() == TransactionResult.Success)
             {
+                API.UIUpdates.UpdateMapHUD();
                 ServiceLocator.Get<IMapService>().RefreshView();
             }
         }
