@@ -1,5 +1,6 @@
 // Voxel Busters Cross Platform Native Plugins stand-in: NPBinding and its NotificationService. A scheduled
-// local notification is kept in a list (by id) that can be read back and cancelled; nothing is shown.
+// local notification is kept in a list (by id) that can be read back and cancelled; nothing is shown, but
+// each one scheduled or cancelled is written as one log line.
 using System.Collections.Generic;
 
 namespace VoxelBusters.NativePlugins
@@ -30,16 +31,20 @@ namespace VoxelBusters.NativePlugins
 			_nextId++;
 			string id = _nextId.ToString();
 			_scheduled.Add(id, notification);
+			UnityEngine.Debug.Log("Notification " + id + " scheduled for " + notification.FireDate.ToString("yyyy-MM-dd HH:mm:ss") + ": " + notification.AndroidProperties.ContentTitle + " / " + notification.AlertBody);
 			return id;
 		}
 
 		public void CancelLocalNotification(string notificationID)
 		{
-			_scheduled.Remove(notificationID);
+			if (_scheduled.Remove(notificationID))
+				UnityEngine.Debug.Log("Notification " + notificationID + " cancelled");
 		}
 
 		public void CancelAllLocalNotification()
 		{
+			foreach (string id in _scheduled.Keys)
+				UnityEngine.Debug.Log("Notification " + id + " cancelled");
 			_scheduled.Clear();
 		}
 	}
