@@ -557,7 +557,8 @@ namespace DorlaRia
         }
 
         /// <summary>
-        /// Only WasUsed is combined; LastBought keeps this side's value.
+        /// WasUsed holds if either side used the card; LastBought takes the later of the two
+        /// purchase times, a side never bought (NaN) giving way to the other.
         /// </summary>
         public void Merge(ResourceCardNodeState their, MergeByTimestamp mergeByTimeStamp)
         {
