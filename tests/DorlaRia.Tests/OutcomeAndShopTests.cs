@@ -238,6 +238,10 @@ namespace DorlaRia.Tests
 			Game.RunUntil(() => Game.Top == SceneState.StarterPack, "the starter pack offer");
 			IOffersService offers = ServiceLocator.Get<IOffersService>();
 			Assert.InRange(offers.SecondsLeftForOfferId("starter_pack"), 172790, 172800);
+			// the store's $1.99 at the offer's 50 % off
+			UIShopBundleTableCell cell = Top<StarterPackUIView>().BundleCell;
+			Assert.Equal("$1.99", cell.PriceLabel.text);
+			Assert.Equal("$3.98", cell.NonDiscountedPriceLabel.text);
 
 			Game.Run("tap StarterPackUI.OnBuyButtonPressed");
 			Assert.Equal(JPLocalization.uiPaymentFailed, ClosePurchasePopup());
@@ -255,19 +259,6 @@ namespace DorlaRia.Tests
 			// a new session the same day: no offer
 			Game.Restart(SceneState.Initial);
 			Assert.False(Game.OpenMap());
-		}
-
-		[Fact]
-		public void TheStarterPackShowsTheStorePriceAndThePriceBeforeItsDiscount()
-		{
-			Game.StartWith("{" + LevelOneWon + "}");
-			Game.Run("tap InitialUI.OnMapButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.StarterPack, "the starter pack offer");
-
-			// the store's $1.99 at the offer's 50 % off
-			UIShopBundleTableCell cell = Top<StarterPackUIView>().BundleCell;
-			Assert.Equal("$1.99", cell.PriceLabel.text);
-			Assert.Equal("$3.98", cell.NonDiscountedPriceLabel.text);
 		}
 	}
 }
