@@ -38,13 +38,17 @@ namespace VoxelBusters.NativePlugins
 		public void CancelLocalNotification(string notificationID)
 		{
 			if (_scheduled.Remove(notificationID))
+			{
 				UnityEngine.Debug.Log("Notification " + notificationID + " cancelled");
+			}
 		}
 
 		public void CancelAllLocalNotification()
 		{
 			foreach (string id in _scheduled.Keys)
+			{
 				UnityEngine.Debug.Log("Notification " + id + " cancelled");
+			}
 			_scheduled.Clear();
 		}
 	}
