@@ -184,8 +184,9 @@ namespace DorlaRiaHost
 		}
 
 		/// <summary>
-		/// The world map: its area views in area order, each with its monument graphics, and the map
-		/// camera's clamp plane, one level below what the blank placeholders reach.
+		/// The world map: its area views in area order, each with its monument graphics, the card's and
+		/// the hive's art per state, and the map camera's clamp plane, one level below what the blank
+		/// placeholders reach.
 		/// </summary>
 		static void FillCityView(GameObject root)
 		{
@@ -203,6 +204,15 @@ namespace DorlaRiaHost
 			{
 				// the card's two bases: plain, and with the hourglass of its renew wait
 				card.SpriteStates = new[] { card.SpriteStates[0], Sprite.Create(null, new Rect(0f, 0f, 4f, 4f), Vector2.zero) };
+			}
+			foreach (DorlaRia.AnimatedBeehiveNodePrefabScript hive in city.GetComponentsInChildren<DorlaRia.AnimatedBeehiveNodePrefabScript>(true))
+			{
+				// the hive's art for each of its three tiers: its built hive per jelly bee and its production bar's frame
+				Func<Sprite[]> tiers = () => Array.ConvertAll(new[] { 0, 1, 2 }, i => Sprite.Create(null, new Rect(0f, 0f, 4f, 4f), Vector2.zero));
+				hive.FactoryBuiltSCA = tiers();
+				hive.FactoryBuiltSCB = tiers();
+				hive.FactoryBuiltSCC = tiers();
+				hive.ProgressBarStages = tiers();
 			}
 			DorlaRia.MapCamera camera = city.CameraControl.MapCamera;
 			camera.clampPlane = Find(camera.gameObject, "clampPlane").AddComponent<BoxCollider2D>();
