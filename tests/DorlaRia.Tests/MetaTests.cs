@@ -112,6 +112,39 @@ namespace DorlaRia.Tests
 		}
 
 		[Fact]
+		public void AHivesUpgradeIsPaidInCoinsRaisesItsTierAndProductionAndIsSavedAndTooFewCoinsOpenTheShop()
+		{
+			OpenMapWith(FirstAreaWon, 0, 4);
+			Game.Node("Factory_0001", 1).GetComponentInChildren<AnimatedBeehiveNodePrefabScript>().OnUpgradeButtonClick();
+			Game.RunUntil(() => Game.Top == SceneState.FactoryPopup, "the upgrade popup");
+			UIResourceContainer price = TopView<FactoryPopupUIView>().upgradePopupRoot.UpgradeCost;
+			Assert.Equal("4/3", price.AmountLabel.text);
+			Assert.Equal(ResourceLocator.GetSpriteForResource(ResourceType.HardCurrency), price.ResourceIcon.sprite);
+			Game.Run("tap FactoryPopupUI.OnBuyButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.MetaGameUI, "the map");
+			Game.Run("frames 60");
+			Assert.Equal(1, ServiceLocator.Get<IMapService>().SelectedNode.State.FactoryState.CurrentTier);
+			Assert.Equal(1, Amount(ResourceType.HardCurrency));
+			// the full hive now holds its second tier's limit
+			Game.Node("Factory_0001", 1).OnButtonClick();
+			Game.Run("frames 60");
+			Assert.Equal(15, Amount(ResourceType.SoftCurrencyA));
+
+			// the map shown again holds the hive anew
+			Game.Node("Factory_0001", 1).GetComponentInChildren<AnimatedBeehiveNodePrefabScript>().OnUpgradeButtonClick();
+			Game.RunUntil(() => Game.Top == SceneState.FactoryPopup, "the upgrade popup");
+			Assert.Equal("1/5", TopView<FactoryPopupUIView>().upgradePopupRoot.UpgradeCost.AmountLabel.text);
+			Game.Run("tap FactoryPopupUI.OnBuyButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.Shop, "the shop");
+			Assert.Equal(1, ServiceLocator.Get<IMapService>().SelectedNode.State.FactoryState.CurrentTier);
+
+			Game.Restart(SceneState.Initial);
+			Assert.Equal(1, PlayerState.GetNodeState("Factory_0001", 1, MapNodeType.Factory).FactoryState.CurrentTier);
+			Assert.Equal(1, Amount(ResourceType.HardCurrency));
+			Game.AssertNoException();
+		}
+
+		[Fact]
 		public void ASlimedMonumentNeedsItsLevelAndItsFullPriceThenCleaningItPaysItAndCompletesTheWorld()
 		{
 			Game.Start(SceneState.Initial);
