@@ -59,6 +59,14 @@ namespace DorlaRia.Tests
 		{
 			Game.StartWith("{'NodeStates': {'Levels': {'NodeStatesByBranch': {'Levels_0001': {" + levels + "}}}" + monuments + "}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 99},"
 				+ " 'Inventory': {'ResByType': {'" + resourceType + "': {'type': '" + resourceType + "', 'amount': " + amount + "}}}}");
+			PlayFromTheMap(level, tier);
+		}
+
+		/// <summary>
+		/// A level's tier on a seeded board, through the map and the pre-level screen.
+		/// </summary>
+		static void PlayFromTheMap(int level, int tier = 1)
+		{
 			UnityEngine.Random.InitState(7);
 			Game.OpenMap();
 			Game.Node("Levels_0001", level).OnButtonClick();
@@ -454,6 +462,39 @@ namespace DorlaRia.Tests
 			IPlayerStateService player = ServiceLocator.Get<IPlayerStateService>();
 			Assert.Equal(2, player.GetBoostAmount(BoostType.Grow));
 			Assert.True(player.GetCurrentPlayerState().NodeStates.GetAnyState("Boost_Grow", 1).BoostNodeState.WasAwarded);
+			Game.AssertNoException();
+		}
+
+		[Fact]
+		public void APlayerWhoPlaysOftenAndIsStuckOnALevelGetsTheChurnGroupsFatJellyAndTheRoundIsTrackedWithTheGroup()
+		{
+			// stuck: three tries lost on level 3's first tier
+			Game.StartWith("{'NodeStates': {'Levels': {'NodeStatesByBranch': {'Levels_0001': {'1': {'LastTierFinished': 1}, '2': {'LastTierFinished': 1},"
+				+ " '3': {'TriesOnCurrentTier': 3}}}}}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 99}}");
+			// plays often: ten rounds finished and five sessions today
+			for (int round = 0; round < 10; round++)
+			{
+				ServiceLocator.Get<IChurnPredictionService>().TrackFinishLevel();
+			}
+			for (int session = 0; session < 3; session++)
+			{
+				Game.Restart(SceneState.Initial);
+			}
+			PlayFromTheMap(3);
+
+			// the level drops jellies of sizes 1 to 3, and its own fat jelly only on the third move
+			for (int i = 0; i < 2 && !Board.LivingJelliesOnBoard.Any(p => p.Size == 5); i++)
+			{
+				Move();
+			}
+			Assert.Contains(Board.LivingJelliesOnBoard, p => p.Size == 5);
+			Assert.True(Stats.MovesFinished < 3);
+
+			Game.Run("tap InGameUI.OnPauseButton");
+			Game.RunUntil(() => Game.Top == SceneState.Pause, "the pause screen");
+			Game.Run("tap PauseUIAnimated.OnMapButtonPressed");
+			Game.RunUntil(() => ServiceLocator.Get<ISceneLoadService>().IsInMetaGame, "the map");
+			Assert.Contains(Game.Log, line => line.StartsWith("Log Tracking round_end") && line.Contains("churn=Rule_Set_Normal") && line.Contains("definition=Level_W1_003_T1"));
 			Game.AssertNoException();
 		}
 	}
