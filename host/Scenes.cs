@@ -293,8 +293,9 @@ namespace DorlaRiaHost
 
 		/// <summary>
 		/// The pre-level screen's rows, one level below what the blank placeholders reach: a button,
-		/// an objective slot and a reward panel for each of the three tiers, each tier's
-		/// hard-currency reward row and the four bars between the tiers.
+		/// an objective slot and a reward panel for each of the three tiers, each panel's two reward
+		/// rows (a tier pays two rewards), each tier's hard-currency reward row and the four bars
+		/// between the tiers.
 		/// </summary>
 		static void FillPreGame(GameObject root)
 		{
@@ -309,6 +310,10 @@ namespace DorlaRiaHost
 			start.TierButtons.AddRange(Array.ConvertAll(tiers, i => Find(start.gameObject, "Tier" + i).AddComponent<UnityEngine.UI.Button>()));
 			start.ObjectivesPanel.ObjectivesDisplay.AddRange(Array.ConvertAll(tiers, i => Find(start.ObjectivesPanel.gameObject, "Objective" + i).AddComponent<DorlaRia.PregameObjectiveDisplay>()));
 			rewards.Panels = Array.ConvertAll(tiers, i => Find(rewards.gameObject, "Panel" + i).AddComponent<DorlaRia.PregameRewardsPanel>());
+			foreach (DorlaRia.PregameRewardsPanel panel in rewards.Panels)
+			{
+				panel.RewardsDisplay.AddRange(Array.ConvertAll(new[] { 1, 2 }, i => Find(panel.gameObject, "Reward" + i).AddComponent<DorlaRia.PregameRewardDisplay>()));
+			}
 			rewards.HCRewardContainer.CurrencyList = Array.ConvertAll(tiers, i => Find(rewards.HCRewardContainer.gameObject, "Tier" + i).AddComponent<DorlaRia.UIResourceList>());
 			rewards.FillBars = Array.ConvertAll(new[] { 1, 2, 3, 4 }, i => Find(rewards.gameObject, "FillBar" + i).AddComponent<UnityEngine.UI.Image>());
 		}

@@ -13,9 +13,10 @@ namespace DorlaRia
 
        public void SetupRewards(List<Resource> rewards)
        {
-           // Only resource types 100 to 110 count as tier rewards. Others are left out.
+           // Hard currency has its own row in the container; the rest (jelly bees, honeycomb) show
+           // here.
            var tierRewards =
-               rewards.Where(reward => (int) reward.type >= 100 && (int) reward.type <= 110).ToList();
+               rewards.Where(reward => reward.type != ResourceType.HardCurrency).ToList();
 
            // ToList never returns null. The highlight object shows only if the tier has rewards,
            // and ShowTierHighlight then sets its image enabled state.

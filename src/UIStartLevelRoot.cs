@@ -121,12 +121,9 @@ namespace DorlaRia
             ObjectivesPanel.Setup(objectives, SortingLayer.NameToID("Screens"));
 
             LevelNodeConfig levelNode = _config.MapNodeConfig.LevelNode;
-            List<List<Resource>> rewardsForTiers = new List<List<Resource>>();
-            for (int t = 1; t <= levelNode.tiersCount; t++)
-            {
-                Option<LevelTierConfig> tierConfig = levelNode.TryGetTierConfig(t);
-                rewardsForTiers.Add(tierConfig.HasValue ? tierConfig.Value.Rewards : new List<Resource>());
-            }
+            // What each tier pays now: its jelly bees multiplied by tier, its icons, nothing for a
+            // beaten tier.
+            List<List<Resource>> rewardsForTiers = ServiceLocator.Get<IMapService>().GetRewardsForAllTiers();
             // Once every tier is beaten, the level can only be replayed.
             bool replayHighestTier = _node.State.LevelState.LastTierFinished >= levelNode.tiersCount;
             RewardPanels.Setup(rewardsForTiers, tier, replayHighestTier, levelNode.tiersCount > 1);
