@@ -261,18 +261,22 @@ namespace DorlaRiaHost
 		}
 
 		/// <summary>
-		/// Runs a UI handler as the engine does: an exception is logged, the player goes on.
+		/// Runs a UI handler as the engine does, inside a frame: an exception is logged, the player
+		/// goes on.
 		/// </summary>
 		static void Handle(Action handler)
 		{
-			try
+			EngineHost.RunUIEvent(() =>
 			{
-				handler();
-			}
-			catch (Exception e)
-			{
-				Debug.LogException(e is TargetInvocationException ? e.InnerException : e);
-			}
+				try
+				{
+					handler();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e is TargetInvocationException ? e.InnerException : e);
+				}
+			});
 		}
 	}
 }

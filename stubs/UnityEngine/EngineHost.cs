@@ -28,6 +28,16 @@ namespace UnityEngine
 		// an outside service's answer that comes on a later frame, as a platform store's does
 		internal static void NextFrame(Action action) { s_NextFrame.Add(action); }
 
+		// a UI event (a click) as the EventSystem sends it, inside a frame: a scene that it loads
+		// completes at the start of the next frame, as in Unity
+		public static void RunUIEvent(Action action)
+		{
+			bool inFrame = s_InFrame;
+			s_InFrame = true;
+			try { action(); }
+			finally { s_InFrame = inFrame; }
+		}
+
 		public static void RegisterScene(string name, Action<SceneManagement.Scene> build) { SceneManagement.SceneManager.Register(name, build); }
 
 		public static void Step(int frames = 1)
