@@ -46,7 +46,7 @@ namespace DorlaRiaHost
 			{ "MissionsUI", new[] { "SpawnPool,MissionsUIView", "_listElementTemplate:MissionsUIListElement" } },
 			{ "PreGameUI", new[] { "PreGameUIView" } },
 			{ "LevelResultUI", new[] { "LevelResultUIView" } },
-			{ "InGameUI", new[] { "UIGameHud", "CheatPanel:UICheats", "MergeCounter:UIMergeCounter", "InteractionBlocker:UIInteractionBlocker" } },
+			{ "InGameUI", new[] { "UIGameHud", "Cheats:UICheats", "MergeCounter:UIMergeCounter", "InteractionBlocker:UIInteractionBlocker" } },
 			{ "PauseUIAnimated", new[] { "PauseUIView", "CheatActivator:PauseUICheatActivator" } },
 			{ "OutcomeBadgeUI", new[] { "OutcomeBadgeView" } },
 			{ "SplashTimeUI", new[] { "SplashTimeUIView" } },
@@ -261,7 +261,9 @@ namespace DorlaRiaHost
 
 		/// <summary>
 		/// The level's cheat panel: its win slider and churn-drop dropdown, with the modes as its
-		/// options, call the panel when they change, and the time-scale slider sits in the panel.
+		/// options, call the panel when they change; the time-scale slider and the debug panels (level
+		/// restart and stages, currency readout, configs with their bundles toggle and A/B test rows,
+		/// screen shooter) sit in the panel.
 		/// </summary>
 		static void FillCheats(GameObject root)
 		{
@@ -275,6 +277,13 @@ namespace DorlaRiaHost
 			cheats.ChurnPrevDropdown.onValueChanged.AddListener(cheats.OnDropdownChanged);
 			DorlaRia.UICheatTimeScale timeScale = Find(cheats.CheatPanel, "TimeScale").AddComponent<DorlaRia.UICheatTimeScale>();
 			timeScale.MySlider.onValueChanged.AddListener(value => timeScale.OnSliderValueChanged());
+			Find(cheats.CheatPanel, "DebugInfo").AddComponent<DorlaRia.UIDebugInfo>();
+			Find(cheats.CheatPanel, "CurrencyDebugPanel").AddComponent<DorlaRia.UICurrencyDebugPanel>();
+			Find(cheats.CheatPanel, "ScreenShooter").AddComponent<DorlaRia.ScreenShooter>();
+			DorlaRia.UIConfigDebugPanel config = Find(cheats.CheatPanel, "ConfigDebugPanel").AddComponent<DorlaRia.UIConfigDebugPanel>();
+			config.ForceBundlesToggle.onValueChanged.AddListener(on => config.OnForceBundlesToggleChange());
+			// the A/B test row's prefab is an asset, in no scene
+			config.ABTestDropdownPrefab = Resources.Load<DorlaRia.UIABTestDropdown>("ABTestDropdownPrefab").gameObject;
 		}
 
 		/// <summary>

@@ -58,7 +58,9 @@ namespace DorlaRia
                 {
                     API.Worlds.ShowWorldInitErrorPopup(error);
                 };
-            API.LifeCycle.LoadMetaGame(errorHandler, null, null, null, metaLoaded);
+            // After the last level the meta game loads as it does for a player, onto the map.
+            bool lastLevel = levelNumber == levels.Length - 1;
+            API.LifeCycle.LoadMetaGame(errorHandler, null, null, null, lastLevel ? null : metaLoaded);
         }
 
         void onMetaLoad()

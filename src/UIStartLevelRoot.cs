@@ -85,7 +85,13 @@ namespace DorlaRia
 
             LevelTierConfig tierConfig = _config.MapNodeConfig.LevelNode.TryGetTierConfig(_selectedTier).Value;
             API.GamePlay.PrepareLevel(tierConfig.CurrentLevelDefinitionName, _config.LevelIdentifier, _selectedTier);
+            // Opened inside the game scene (a restart), the level plays there: this screen leaves it.
+            bool inGameScene = ServiceLocator.Get<ISceneLoadService>().CurrentRootScene() == SceneState.GameScene;
             API.LifeCycle.LoadInGame();
+            if (inGameScene)
+            {
+                ServiceLocator.Get<ISceneLoadService>().Pop();
+            }
         }
 
         public void ToggleButton(bool on)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using ParsedException = Alsanor.Services.ErrorAnalytics.ParsedException;
 using DorlaRia.API;
 using Newtonsoft.Json.Linq;
@@ -131,7 +132,7 @@ namespace DorlaRia.Tests
 			PlayerState.GivePlayerResources(new List<Resource> { new Resource(ResourceType.HardCurrency, 7) });
 			PlayFirstLevel();
 
-			Game.Run("tap CheatPanel.OnThrowPressed");
+			Game.Run("tap Cheats.OnThrowPressed");
 			Game.Run("frames 2");
 			UIExceptionReporter reporter = MonoSingletons.Get<UIExceptionReporter>();
 			Assert.True(reporter.Visuals.activeSelf);
@@ -248,6 +249,64 @@ namespace DorlaRia.Tests
 			Game.AssertNoException();
 		}
 
+		/// <summary>
+		/// In the first level, the pause screen's direction buttons turn cheat mode on; then the
+		/// first level again from the map.
+		/// </summary>
+		static void TurnCheatsOnAndPlayTheFirstLevelAgain()
+		{
+			Game.Run("key Escape");
+			Game.RunUntil(() => Game.Top == SceneState.Pause, "the pause screen");
+			// a wrong direction starts the sequence again
+			foreach (string direction in "up down left up down up down left right left right left".Split(' '))
+			{
+				Game.Run("click " + direction);
+			}
+			Assert.True(JPEnvironment.Config.CanCheat);
+			Assert.Null(GameObject.Find("CheatActivator"));
+
+			Game.Run("tap PauseUIAnimated.OnMapButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.InfoPopup, "the map's welcome banner");
+			Game.OpenFirstLevelPastTheMapsWelcome();
+			Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.InGameUI, "the level's HUD");
+		}
+
+		[Fact]
+		public void TheCheatPanelsDebugPanelsReadTheWonJellyBeesSaveTheBundledConfigsToggleAndRestartTheLevel()
+		{
+			Game.Start(SceneState.Initial);
+			PlayFirstLevel();
+			try
+			{
+				TurnCheatsOnAndPlayTheFirstLevelAgain();
+				Game.Run("tap Cheats.ToggleCheatPanel");
+				Game.Run("tap Cheats.OnWinButtonPressed");
+				Game.RunUntil(() => Game.Top == SceneState.LevelResult, "the prize screen");
+				Game.Run("tap LevelResultUI.OnButtonPressed");
+				Game.RunUntil(() => Game.Top == SceneState.PreGame, "level 2 offered next");
+				Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
+				Game.RunUntil(() => Game.Top == SceneState.InGameUI, "level 2's HUD");
+				int blockers = MonoSingletons.Get<PieceMonitor>().NonJellyPiecesOnBoard.Count();
+
+				Game.Run("tap Cheats.ToggleCheatPanel");
+				Assert.Equal("Sc A: 10", GameObject.Find("CurrencyDebugPanel").GetComponent<UICurrencyDebugPanel>().scaText.text);
+				Game.Run("click ForceBundlesToggle");
+				Assert.True(ServiceLocator.Get<ISettingsService>().IsEnabled(SettingsService.PPREFS_KEY_FORCE_BUNDLED_CONFIGS));
+				Game.Run("tap DebugInfo.DebugRestartLevel");
+				Assert.Equal(SceneState.PreGame, Game.Top);
+				Assert.Null(GameObject.Find("CheatPanel"));
+				Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
+				Game.RunUntil(() => Game.Top == SceneState.InGameUI, "level 2 again");
+				Assert.Equal(blockers, MonoSingletons.Get<PieceMonitor>().NonJellyPiecesOnBoard.Count());
+				Game.AssertNoException();
+			}
+			finally
+			{
+				JPEnvironment.Config.CanCheat = false;
+			}
+		}
+
 		[Fact]
 		public void TheCheatsStayHiddenUntilThePauseScreensSequenceThenThePanelsWinWinsTheNextLevel()
 		{
@@ -255,28 +314,14 @@ namespace DorlaRia.Tests
 			PlayFirstLevel();
 
 			Assert.False(JPEnvironment.Config.CanCheat);
-			Assert.False(GameObject.Find("CheatPanel").GetComponent<UICheats>().CheatButton.gameObject.activeSelf);
+			Assert.False(GameObject.Find("Cheats").GetComponent<UICheats>().CheatButton.gameObject.activeSelf);
 			Assert.False(GameObject.Find("InGameUI").GetComponent<UIGameHud>().LevelInfo.gameObject.activeSelf);
 			try
 			{
-				Game.Run("key Escape");
-				Game.RunUntil(() => Game.Top == SceneState.Pause, "the pause screen");
-				// a wrong direction starts the sequence again
-				foreach (string direction in "up down left up down up down left right left right left".Split(' '))
-				{
-					Game.Run("click " + direction);
-				}
-				Assert.True(JPEnvironment.Config.CanCheat);
-				Assert.Null(GameObject.Find("CheatActivator"));
-
-				Game.Run("tap PauseUIAnimated.OnMapButtonPressed");
-				Game.RunUntil(() => Game.Top == SceneState.InfoPopup, "the map's welcome banner");
-				Game.OpenFirstLevelPastTheMapsWelcome();
-				Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
-				Game.RunUntil(() => Game.Top == SceneState.InGameUI, "the level's HUD");
-				Assert.True(GameObject.Find("CheatPanel").GetComponent<UICheats>().CheatButton.gameObject.activeSelf);
-				Game.Run("tap CheatPanel.ToggleCheatPanel");
-				Game.Run("tap CheatPanel.OnWinButtonPressed");
+				TurnCheatsOnAndPlayTheFirstLevelAgain();
+				Assert.True(GameObject.Find("Cheats").GetComponent<UICheats>().CheatButton.gameObject.activeSelf);
+				Game.Run("tap Cheats.ToggleCheatPanel");
+				Game.Run("tap Cheats.OnWinButtonPressed");
 				Game.RunUntil(() => Game.Top == SceneState.LevelResult, "the prize screen");
 				Assert.Equal(1, ServiceLocator.Get<IPlayerStateService>().GetNodeState("Levels_0001", 1).LevelState.LastTierFinished);
 				Game.AssertNoException();
