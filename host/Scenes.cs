@@ -46,7 +46,7 @@ namespace DorlaRiaHost
 			{ "MissionsUI", new[] { "SpawnPool,MissionsUIView", "_listElementTemplate:MissionsUIListElement" } },
 			{ "PreGameUI", new[] { "PreGameUIView" } },
 			{ "LevelResultUI", new[] { "LevelResultUIView" } },
-			{ "InGameUI", new[] { "UIGameHud", "CheatPanel:UICheats", "MergeCounter:UIMergeCounter", "InteractionBlocker:UIInteractionBlocker" } },
+			{ "InGameUI", new[] { "UIGameHud", "Cheats:UICheats", "MergeCounter:UIMergeCounter", "InteractionBlocker:UIInteractionBlocker" } },
 			{ "PauseUIAnimated", new[] { "PauseUIView", "CheatActivator:PauseUICheatActivator" } },
 			{ "OutcomeBadgeUI", new[] { "OutcomeBadgeView" } },
 			{ "SplashTimeUI", new[] { "SplashTimeUIView" } },
@@ -271,7 +271,9 @@ namespace DorlaRiaHost
 
 		/// <summary>
 		/// The level's cheat panel: its win slider and churn-drop dropdown, with the modes as its
-		/// options, call the panel when they change, and the time-scale slider sits in the panel.
+		/// options, call the panel when they change; the time-scale slider and the debug panels (level
+		/// restart and stages, currency readout, configs with their bundles toggle and A/B test rows,
+		/// screen shooter) sit in the panel.
 		/// </summary>
 		static void FillCheats(GameObject root)
 		{
@@ -285,6 +287,13 @@ namespace DorlaRiaHost
 			cheats.ChurnPrevDropdown.onValueChanged.AddListener(cheats.OnDropdownChanged);
 			DorlaRia.UICheatTimeScale timeScale = Find(cheats.CheatPanel, "TimeScale").AddComponent<DorlaRia.UICheatTimeScale>();
 			timeScale.MySlider.onValueChanged.AddListener(value => timeScale.OnSliderValueChanged());
+			Find(cheats.CheatPanel, "DebugInfo").AddComponent<DorlaRia.UIDebugInfo>();
+			Find(cheats.CheatPanel, "CurrencyDebugPanel").AddComponent<DorlaRia.UICurrencyDebugPanel>();
+			Find(cheats.CheatPanel, "ScreenShooter").AddComponent<DorlaRia.ScreenShooter>();
+			DorlaRia.UIConfigDebugPanel config = Find(cheats.CheatPanel, "ConfigDebugPanel").AddComponent<DorlaRia.UIConfigDebugPanel>();
+			config.ForceBundlesToggle.onValueChanged.AddListener(on => config.OnForceBundlesToggleChange());
+			// the A/B test row's prefab is an asset, in no scene
+			config.ABTestDropdownPrefab = Resources.Load<DorlaRia.UIABTestDropdown>("ABTestDropdownPrefab").gameObject;
 		}
 
 		/// <summary>
@@ -303,8 +312,9 @@ namespace DorlaRiaHost
 
 		/// <summary>
 		/// The pre-level screen's rows, one level below what the blank placeholders reach: a button,
-		/// an objective slot and a reward panel for each of the three tiers, each tier's
-		/// hard-currency reward row and the four bars between the tiers.
+		/// an objective slot and a reward panel for each of the three tiers, each panel's two reward
+		/// rows (a tier pays two rewards), each tier's hard-currency reward row and the four bars
+		/// between the tiers.
 		/// </summary>
 		static void FillPreGame(GameObject root)
 		{
@@ -319,6 +329,10 @@ namespace DorlaRiaHost
 			start.TierButtons.AddRange(Array.ConvertAll(tiers, i => Find(start.gameObject, "Tier" + i).AddComponent<UnityEngine.UI.Button>()));
 			start.ObjectivesPanel.ObjectivesDisplay.AddRange(Array.ConvertAll(tiers, i => Find(start.ObjectivesPanel.gameObject, "Objective" + i).AddComponent<DorlaRia.PregameObjectiveDisplay>()));
 			rewards.Panels = Array.ConvertAll(tiers, i => Find(rewards.gameObject, "Panel" + i).AddComponent<DorlaRia.PregameRewardsPanel>());
+			foreach (DorlaRia.PregameRewardsPanel panel in rewards.Panels)
+			{
+				panel.RewardsDisplay.AddRange(Array.ConvertAll(new[] { 1, 2 }, i => Find(panel.gameObject, "Reward" + i).AddComponent<DorlaRia.PregameRewardDisplay>()));
+			}
 			rewards.HCRewardContainer.CurrencyList = Array.ConvertAll(tiers, i => Find(rewards.HCRewardContainer.gameObject, "Tier" + i).AddComponent<DorlaRia.UIResourceList>());
 			rewards.FillBars = Array.ConvertAll(new[] { 1, 2, 3, 4 }, i => Find(rewards.gameObject, "FillBar" + i).AddComponent<UnityEngine.UI.Image>());
 		}
