@@ -13,10 +13,9 @@ namespace DorlaRia
 
        public void SetupRewards(List<Resource> rewards)
        {
-           // Hard currency has its own row in the container; the rest (jelly bees, honeycomb) show
-           // here.
+           // Only resource types 100 to 110 count as tier rewards. Others are left out.
            var tierRewards =
-               rewards.Where(reward => reward.type != ResourceType.HardCurrency).ToList();
+               rewards.Where(reward => (int) reward.type >= 100 && (int) reward.type <= 110).ToList();
 
            // ToList never returns null. The highlight object shows only if the tier has rewards,
            // and ShowTierHighlight then sets its image enabled state.

@@ -2,13 +2,13 @@ namespace DorlaRia
 {
     /// <summary>
     /// Soft currencies are the values 101–109 (see API.SoftCurrency); every other member lies
-    /// outside that range.
+    /// outside that range. The pre-level screen's tier rewards are the values 100–110
+    /// (PregameRewardsPanel): the soft currencies and honeycomb (MidCurrency).
     /// </summary>
     public enum ResourceType
     {
         None = 0,
         HardCurrency = 1,
-        MidCurrency = 2,
         Lives = 3,
         UnlimitedLives = 4,
         SwapBoost = 5,
@@ -21,6 +21,7 @@ namespace DorlaRia
         SoftCurrencyW2A = 104,
         SoftCurrencyW2B = 105,
         SoftCurrencyW2C = 106,
-        SoftCurrencyK = 109
+        SoftCurrencyK = 109,
+        MidCurrency = 110
     }
 }
