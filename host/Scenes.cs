@@ -153,6 +153,7 @@ namespace DorlaRiaHost
 			FillPause(root);
 			FillCheats(root);
 			FillShop(root);
+			FillWorldHub(root);
 			// a scene's canvases carry their scalers, as the editor makes them
 			foreach (Canvas canvas in root.GetComponentsInChildren<Canvas>(true))
 			{
@@ -289,6 +290,18 @@ namespace DorlaRiaHost
 			}
 			shop.TableCells.AddRange(root.GetComponentsInChildren<DorlaRia.UIShopTableCell>(true));
 			shop.BundleCells.AddRange(root.GetComponentsInChildren<DorlaRia.UIShopBundleTableCell>(true));
+		}
+
+		/// <summary>
+		/// The world hub's page template, kept hidden in its scene as the pages are copied from it.
+		/// </summary>
+		static void FillWorldHub(GameObject root)
+		{
+			DorlaRia.WorldHubUIView hub = root.GetComponent<DorlaRia.WorldHubUIView>();
+			if (hub != null)
+			{
+				hub.PageTemplate.gameObject.SetActive(false);
+			}
 		}
 
 		/// <summary>

@@ -1,6 +1,7 @@
 // Unity engine stand-in: scenes (UnityEngine.SceneManagement) built by builders that the host registers, and AsyncOperation.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -208,8 +209,21 @@ namespace UnityEngine.SceneManagement
 			if (mode == LoadSceneMode.Single || s_Active == null) SetActive(sd);
 			if (mode == LoadSceneMode.Single) Time.s_LevelLoadTime = Time.s_Time;
 			List<GameObject> created = EngineCore.s_GameObjects.GetRange(first, EngineCore.s_GameObjects.Count - first);
+			int starts = EngineCore.s_PendingStart.Count;
 			foreach (GameObject go in created)
-				if (!go.m_Destroyed) EngineCore.RefreshObject(go);
+				if (go.m_Transform.m_Parent == null) WakeChildrenFirst(go);
+			// their Start calls keep the scene's order, parents first
+			List<MonoBehaviour> woken = EngineCore.s_PendingStart.GetRange(starts, EngineCore.s_PendingStart.Count - starts);
+			EngineCore.s_PendingStart.RemoveRange(starts, woken.Count);
+			EngineCore.s_PendingStart.AddRange(woken.OrderBy(b => created.IndexOf(b.m_GameObject)));
+		}
+
+		// as the player wakes a loaded scene: an object's children before the object, so a view that
+		// shows itself from its Awake finds its parts awake and enabled
+		static void WakeChildrenFirst(GameObject go)
+		{
+			foreach (Transform child in go.m_Transform.m_Children.ToArray()) WakeChildrenFirst(child.m_GameObject);
+			if (!go.m_Destroyed) EngineCore.RefreshObject(go);
 		}
 
 		// once a frame, from the frame loop
