@@ -145,7 +145,8 @@ namespace DorlaRiaHost
 		}
 
 		/// <summary>
-		/// What the top view shows: its active texts and, while a level is played, each piece on the board.
+		/// What the top view shows: its active and enabled texts and, while a level is played, each
+		/// piece on the board.
 		/// </summary>
 		public static string Look()
 		{
@@ -155,7 +156,7 @@ namespace DorlaRiaHost
 			StringBuilder screen = new StringBuilder("look: " + (top == null ? "none" : top.Name));
 			if (view != null)
 			{
-				foreach (Component text in view.GetComponentsInChildren<UnityEngine.UI.Text>().Cast<Component>().Concat(view.GetComponentsInChildren<TMPro.TMP_Text>()))
+				foreach (Behaviour text in view.GetComponentsInChildren<UnityEngine.UI.Text>().Cast<Behaviour>().Concat(view.GetComponentsInChildren<TMPro.TMP_Text>()).Where(t => t.enabled))
 				{
 					string shown = text is TMPro.TMP_Text tmp ? tmp.text : ((UnityEngine.UI.Text)text).text;
 					if (!string.IsNullOrEmpty(shown))
