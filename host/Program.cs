@@ -25,7 +25,8 @@ namespace DorlaRiaHost
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{
-				if (!Run(line))
+				// the player ends where the game quits
+				if (!Run(line) || EngineHost.QuitRequested)
 				{
 					break;
 				}

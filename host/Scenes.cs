@@ -52,7 +52,7 @@ namespace DorlaRiaHost
 			{ "SplashTimeUI", new[] { "SplashTimeUIView" } },
 			{ "LevelRetryUI", new[] { "LevelRetryUIView" } },
 			{ "InfoPopupUI", new[] { "InfoPopupUIView" } },
-			{ "SmallInfoPopupUI", new[] { "SmallInfoPopupUIView" } },
+			{ "SmallInfoPopupUI", new[] { "SmallInfoPopupUIView", "_infoPopupRoot/_firstButtonLoca:TextMeshProUGUI", "_infoPopupRoot/_secondButtonLoca:TextMeshProUGUI" } },
 			{ "BlockerPopupUI", new[] { "BlockerPopupUIView" } },
 			{ "ResCardPopupUI", new[] { "ResCardPopupUIView" } },
 			{ "FactoryPopupUI", new[] { "FactoryPopupUIView" } },

@@ -32,7 +32,8 @@ namespace UnityEngine
 
 		public static void Step(int frames = 1)
 		{
-			for (int i = 0; i < frames; i++) RunFrame();
+			// no frame runs once the player quits
+			for (int i = 0; i < frames && !s_Quitting; i++) RunFrame();
 		}
 
 		static void RunFrame()
