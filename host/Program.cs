@@ -146,8 +146,8 @@ namespace DorlaRiaHost
 		}
 
 		/// <summary>
-		/// What the top view shows: its active and enabled texts and, while a level is played, each
-		/// piece on the board.
+		/// What the top view shows: its active and enabled texts, on the map where its camera looks,
+		/// and, while a level is played, each piece on the board.
 		/// </summary>
 		public static string Look()
 		{
@@ -165,6 +165,11 @@ namespace DorlaRiaHost
 						screen.Append("\n  " + (text.transform.parent == null ? "" : text.transform.parent.name + "/") + text.name + ": " + shown.Replace("\n", " "));
 					}
 				}
+			}
+			if (DorlaRia.MonoSingletons.Has<DorlaRia.MapCameraControl>())
+			{
+				Vector3 camera = Camera.main.transform.position;
+				screen.Append(string.Format(CultureInfo.InvariantCulture, "\n  map camera at {0:0.0} {1:0.0}", camera.x, camera.y));
 			}
 			DorlaRia.PieceMonitor board = top != null && top.Name == DorlaRia.SceneState.InGameUI ? DorlaRia.MonoSingletons.Get<DorlaRia.PieceMonitor>() : null;
 			foreach (DorlaRia.IPuzzlePiece piece in board == null ? new DorlaRia.IPuzzlePiece[0] : board.LivingJelliesOnBoard.Concat(board.NonJellyPiecesOnBoard).ToArray())

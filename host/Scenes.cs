@@ -37,7 +37,7 @@ namespace DorlaRiaHost
 		{
 			{ StartingScene, new[] { "ServiceInitializer", "PersistentMonoBehaviours:Timer,AudioController",
 				"PersistentMonoBehaviours/SFX:AudioSource,MainAudioSource", "PersistentMonoBehaviours/PitchedSFX:AudioSource,MainAudioSource",
-				"PersistentMonoBehaviours/Music:AudioSource,MainAudioSource", "Main Camera:Camera,CameraShakeVFX",
+				"PersistentMonoBehaviours/Music:AudioSource,MainAudioSource", "Main Camera:Camera,CameraShakeVFX", "EventSystem:UnityEngine.EventSystems.EventSystem",
 				// the map's resource tokens also fly in a level (quit heart, splash-time rewards), so their pool outlives World_1
 				"PersistentMonoBehaviours/MapPool:SpawnPool" } },
 			{ "LoadingUI", new[] { "LoadingUIView" } },
@@ -186,7 +186,8 @@ namespace DorlaRiaHost
 
 		/// <summary>
 		/// The world map: its area views in area order, each with its monument graphics, and the map
-		/// camera's clamp plane, one level below what the blank placeholders reach.
+		/// camera's clamp plane: the strip of the six area slots that the camera snaps to, half a
+		/// screen wider on each side and a screen high, so the camera scrolls along it.
 		/// </summary>
 		static void FillCityView(GameObject root)
 		{
@@ -205,8 +206,11 @@ namespace DorlaRiaHost
 				// the card's two bases: plain, and with the hourglass of its renew wait
 				card.SpriteStates = new[] { card.SpriteStates[0], Sprite.Create(null, new Rect(0f, 0f, 4f, 4f), Vector2.zero) };
 			}
-			DorlaRia.MapCamera camera = city.CameraControl.MapCamera;
-			camera.clampPlane = Find(camera.gameObject, "clampPlane").AddComponent<BoxCollider2D>();
+			DorlaRia.MapCameraControl control = city.CameraControl;
+			BoxCollider2D plane = Find(root, "clampPlane").AddComponent<BoxCollider2D>();
+			plane.size = new Vector2(control.SnapWidth * 6f, control.MapCamera.ReferenceScreenExtends.y);
+			plane.offset = new Vector2(control.SnapWidth * 2.5f, 0f);
+			control.MapCamera.clampPlane = plane;
 		}
 
 		/// <summary>

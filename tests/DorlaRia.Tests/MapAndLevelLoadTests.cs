@@ -59,6 +59,24 @@ namespace DorlaRia.Tests
 		}
 
 		[Fact]
+		public void DraggingTheMapMovesItsCameraAndTheReleaseSnapsToTheAreaAhead()
+		{
+			Game.StartWith("{'NodeStates': {'Levels': {'NodeStatesByBranch': {'Levels_0001': {'1': {'LastTierFinished': 1}}}}}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 99}}");
+			Game.OpenMap();
+			Transform camera = Camera.main.transform;
+
+			// the map follows the finger: a drag to the left moves the camera to the right
+			Game.Run("touch 0 0");
+			Game.Run("drag -1 0");
+			Game.Run("drag -3 0");
+			Assert.Equal(3f, camera.position.x, 3);
+			Game.Run("release");
+			Game.Run("frames 30");
+			Assert.Equal(new Vector2(6.4f, 0f), (Vector2)camera.position);
+			Game.AssertNoException();
+		}
+
+		[Fact]
 		public void ThePreLevelScreenOffersOnlyTheFirstTierAndPlayLoadsTheLevel()
 		{
 			OpenFirstLevelFromTheMap();
