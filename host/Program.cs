@@ -25,7 +25,8 @@ namespace DorlaRiaHost
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{
-				if (!Run(line))
+				// the player ends where the game quits
+				if (!Run(line) || EngineHost.QuitRequested)
 				{
 					break;
 				}
@@ -145,7 +146,8 @@ namespace DorlaRiaHost
 		}
 
 		/// <summary>
-		/// What the top view shows: its active texts and, while a level is played, each piece on the board.
+		/// What the top view shows: its active and enabled texts, on the map where its camera looks,
+		/// and, while a level is played, each piece on the board.
 		/// </summary>
 		public static string Look()
 		{
@@ -155,7 +157,7 @@ namespace DorlaRiaHost
 			StringBuilder screen = new StringBuilder("look: " + (top == null ? "none" : top.Name));
 			if (view != null)
 			{
-				foreach (Component text in view.GetComponentsInChildren<UnityEngine.UI.Text>().Cast<Component>().Concat(view.GetComponentsInChildren<TMPro.TMP_Text>()))
+				foreach (Behaviour text in view.GetComponentsInChildren<UnityEngine.UI.Text>().Cast<Behaviour>().Concat(view.GetComponentsInChildren<TMPro.TMP_Text>()).Where(t => t.enabled))
 				{
 					string shown = text is TMPro.TMP_Text tmp ? tmp.text : ((UnityEngine.UI.Text)text).text;
 					if (!string.IsNullOrEmpty(shown))
@@ -163,6 +165,11 @@ namespace DorlaRiaHost
 						screen.Append("\n  " + (text.transform.parent == null ? "" : text.transform.parent.name + "/") + text.name + ": " + shown.Replace("\n", " "));
 					}
 				}
+			}
+			if (DorlaRia.MonoSingletons.Has<DorlaRia.MapCameraControl>())
+			{
+				Vector3 camera = Camera.main.transform.position;
+				screen.Append(string.Format(CultureInfo.InvariantCulture, "\n  map camera at {0:0.0} {1:0.0}", camera.x, camera.y));
 			}
 			DorlaRia.PieceMonitor board = top != null && top.Name == DorlaRia.SceneState.InGameUI ? DorlaRia.MonoSingletons.Get<DorlaRia.PieceMonitor>() : null;
 			foreach (DorlaRia.IPuzzlePiece piece in board == null ? new DorlaRia.IPuzzlePiece[0] : board.LivingJelliesOnBoard.Concat(board.NonJellyPiecesOnBoard).ToArray())

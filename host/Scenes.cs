@@ -37,7 +37,7 @@ namespace DorlaRiaHost
 		{
 			{ StartingScene, new[] { "ServiceInitializer", "PersistentMonoBehaviours:Timer,AudioController",
 				"PersistentMonoBehaviours/SFX:AudioSource,MainAudioSource", "PersistentMonoBehaviours/PitchedSFX:AudioSource,MainAudioSource",
-				"PersistentMonoBehaviours/Music:AudioSource,MainAudioSource", "Main Camera:Camera,CameraShakeVFX",
+				"PersistentMonoBehaviours/Music:AudioSource,MainAudioSource", "Main Camera:Camera,CameraShakeVFX", "EventSystem:UnityEngine.EventSystems.EventSystem",
 				// the map's resource tokens also fly in a level (quit heart, splash-time rewards), so their pool outlives World_1
 				"PersistentMonoBehaviours/MapPool:SpawnPool" } },
 			{ "LoadingUI", new[] { "LoadingUIView" } },
@@ -52,7 +52,7 @@ namespace DorlaRiaHost
 			{ "SplashTimeUI", new[] { "SplashTimeUIView" } },
 			{ "LevelRetryUI", new[] { "LevelRetryUIView" } },
 			{ "InfoPopupUI", new[] { "InfoPopupUIView" } },
-			{ "SmallInfoPopupUI", new[] { "SmallInfoPopupUIView" } },
+			{ "SmallInfoPopupUI", new[] { "SmallInfoPopupUIView", "_infoPopupRoot/_firstButtonLoca:TextMeshProUGUI", "_infoPopupRoot/_secondButtonLoca:TextMeshProUGUI" } },
 			{ "BlockerPopupUI", new[] { "BlockerPopupUIView" } },
 			{ "ResCardPopupUI", new[] { "ResCardPopupUIView" } },
 			{ "FactoryPopupUI", new[] { "FactoryPopupUIView" } },
@@ -153,6 +153,7 @@ namespace DorlaRiaHost
 			FillPause(root);
 			FillCheats(root);
 			FillShop(root);
+			FillWorldHub(root);
 			// a scene's canvases carry their scalers, as the editor makes them
 			foreach (Canvas canvas in root.GetComponentsInChildren<Canvas>(true))
 			{
@@ -185,8 +186,9 @@ namespace DorlaRiaHost
 
 		/// <summary>
 		/// The world map: its area views in area order, each with its monument graphics, the card's and
-		/// the hive's art per state, and the map camera's clamp plane, one level below what the blank
-		/// placeholders reach.
+		/// the hive's art per state, and the map camera's clamp plane: the strip of the six area slots
+		/// that the camera snaps to, half a screen wider on each side and a screen high, so the camera
+		/// scrolls along it.
 		/// </summary>
 		static void FillCityView(GameObject root)
 		{
@@ -214,8 +216,11 @@ namespace DorlaRiaHost
 				hive.FactoryBuiltSCC = tiers();
 				hive.ProgressBarStages = tiers();
 			}
-			DorlaRia.MapCamera camera = city.CameraControl.MapCamera;
-			camera.clampPlane = Find(camera.gameObject, "clampPlane").AddComponent<BoxCollider2D>();
+			DorlaRia.MapCameraControl control = city.CameraControl;
+			BoxCollider2D plane = Find(root, "clampPlane").AddComponent<BoxCollider2D>();
+			plane.size = new Vector2(control.SnapWidth * 6f, control.MapCamera.ReferenceScreenExtends.y);
+			plane.offset = new Vector2(control.SnapWidth * 2.5f, 0f);
+			control.MapCamera.clampPlane = plane;
 		}
 
 		/// <summary>
@@ -308,6 +313,18 @@ namespace DorlaRiaHost
 			}
 			shop.TableCells.AddRange(root.GetComponentsInChildren<DorlaRia.UIShopTableCell>(true));
 			shop.BundleCells.AddRange(root.GetComponentsInChildren<DorlaRia.UIShopBundleTableCell>(true));
+		}
+
+		/// <summary>
+		/// The world hub's page template, kept hidden in its scene as the pages are copied from it.
+		/// </summary>
+		static void FillWorldHub(GameObject root)
+		{
+			DorlaRia.WorldHubUIView hub = root.GetComponent<DorlaRia.WorldHubUIView>();
+			if (hub != null)
+			{
+				hub.PageTemplate.gameObject.SetActive(false);
+			}
 		}
 
 		/// <summary>
