@@ -249,46 +249,44 @@ namespace DorlaRia.Tests
 			Game.AssertNoException();
 		}
 
-		/// <summary>
-		/// In the first level, the pause screen's direction buttons turn cheat mode on; then the
-		/// first level again from the map.
-		/// </summary>
-		static void TurnCheatsOnAndPlayTheFirstLevelAgain()
-		{
-			Game.Run("key Escape");
-			Game.RunUntil(() => Game.Top == SceneState.Pause, "the pause screen");
-			// a wrong direction starts the sequence again
-			foreach (string direction in "up down left up down up down left right left right left".Split(' '))
-			{
-				Game.Run("click " + direction);
-			}
-			Assert.True(JPEnvironment.Config.CanCheat);
-			Assert.Null(GameObject.Find("CheatActivator"));
-
-			Game.Run("tap PauseUIAnimated.OnMapButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.InfoPopup, "the map's welcome banner");
-			Game.OpenFirstLevelPastTheMapsWelcome();
-			Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.InGameUI, "the level's HUD");
-		}
-
 		[Fact]
-		public void TheCheatPanelsDebugPanelsReadTheWonJellyBeesSaveTheBundledConfigsToggleAndRestartTheLevel()
+		public void TheCheatsStayHiddenUntilThePauseScreensSequenceThenThePanelsWinWinsAndItsDebugPanelsReadAndRestartTheNextLevel()
 		{
 			Game.Start(SceneState.Initial);
 			PlayFirstLevel();
+
+			Assert.False(JPEnvironment.Config.CanCheat);
+			Assert.False(GameObject.Find("Cheats").GetComponent<UICheats>().CheatButton.gameObject.activeSelf);
+			Assert.False(GameObject.Find("InGameUI").GetComponent<UIGameHud>().LevelInfo.gameObject.activeSelf);
 			try
 			{
-				TurnCheatsOnAndPlayTheFirstLevelAgain();
+				Game.Run("key Escape");
+				Game.RunUntil(() => Game.Top == SceneState.Pause, "the pause screen");
+				// a wrong direction starts the sequence again
+				foreach (string direction in "up down left up down up down left right left right left".Split(' '))
+				{
+					Game.Run("click " + direction);
+				}
+				Assert.True(JPEnvironment.Config.CanCheat);
+				Assert.Null(GameObject.Find("CheatActivator"));
+
+				Game.Run("tap PauseUIAnimated.OnMapButtonPressed");
+				Game.RunUntil(() => Game.Top == SceneState.InfoPopup, "the map's welcome banner");
+				Game.OpenFirstLevelPastTheMapsWelcome();
+				Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
+				Game.RunUntil(() => Game.Top == SceneState.InGameUI, "the level's HUD");
+				Assert.True(GameObject.Find("Cheats").GetComponent<UICheats>().CheatButton.gameObject.activeSelf);
 				Game.Run("tap Cheats.ToggleCheatPanel");
 				Game.Run("tap Cheats.OnWinButtonPressed");
 				Game.RunUntil(() => Game.Top == SceneState.LevelResult, "the prize screen");
+				Assert.Equal(1, ServiceLocator.Get<IPlayerStateService>().GetNodeState("Levels_0001", 1).LevelState.LastTierFinished);
+
+				// the cheat panel's debug panels, in the next level
 				Game.Run("tap LevelResultUI.OnButtonPressed");
 				Game.RunUntil(() => Game.Top == SceneState.PreGame, "level 2 offered next");
 				Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
 				Game.RunUntil(() => Game.Top == SceneState.InGameUI, "level 2's HUD");
 				int blockers = MonoSingletons.Get<PieceMonitor>().NonJellyPiecesOnBoard.Count();
-
 				Game.Run("tap Cheats.ToggleCheatPanel");
 				Assert.Equal("Sc A: 10", GameObject.Find("CurrencyDebugPanel").GetComponent<UICurrencyDebugPanel>().scaText.text);
 				Game.Run("click ForceBundlesToggle");
@@ -299,31 +297,6 @@ namespace DorlaRia.Tests
 				Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
 				Game.RunUntil(() => Game.Top == SceneState.InGameUI, "level 2 again");
 				Assert.Equal(blockers, MonoSingletons.Get<PieceMonitor>().NonJellyPiecesOnBoard.Count());
-				Game.AssertNoException();
-			}
-			finally
-			{
-				JPEnvironment.Config.CanCheat = false;
-			}
-		}
-
-		[Fact]
-		public void TheCheatsStayHiddenUntilThePauseScreensSequenceThenThePanelsWinWinsTheNextLevel()
-		{
-			Game.Start(SceneState.Initial);
-			PlayFirstLevel();
-
-			Assert.False(JPEnvironment.Config.CanCheat);
-			Assert.False(GameObject.Find("Cheats").GetComponent<UICheats>().CheatButton.gameObject.activeSelf);
-			Assert.False(GameObject.Find("InGameUI").GetComponent<UIGameHud>().LevelInfo.gameObject.activeSelf);
-			try
-			{
-				TurnCheatsOnAndPlayTheFirstLevelAgain();
-				Assert.True(GameObject.Find("Cheats").GetComponent<UICheats>().CheatButton.gameObject.activeSelf);
-				Game.Run("tap Cheats.ToggleCheatPanel");
-				Game.Run("tap Cheats.OnWinButtonPressed");
-				Game.RunUntil(() => Game.Top == SceneState.LevelResult, "the prize screen");
-				Assert.Equal(1, ServiceLocator.Get<IPlayerStateService>().GetNodeState("Levels_0001", 1).LevelState.LastTierFinished);
 				Game.AssertNoException();
 			}
 			finally
