@@ -112,7 +112,7 @@ namespace DorlaRia.Tests
 		}
 
 		[Fact]
-		public void AHivesUpgradeIsPaidInCoinsRaisesItsTierAndProductionAndIsSavedAndTooFewCoinsOpenTheShop()
+		public void AHivesUpgradeIsPaidInCoinsRaisesItsTierProductionAndNextPriceAndIsSaved()
 		{
 			OpenMapWith(FirstAreaWon, 0, 4);
 			Game.Node("Factory_0001", 1).GetComponentInChildren<AnimatedBeehiveNodePrefabScript>().OnUpgradeButtonClick();
@@ -130,13 +130,10 @@ namespace DorlaRia.Tests
 			Game.Run("frames 60");
 			Assert.Equal(15, Amount(ResourceType.SoftCurrencyA));
 
-			// the map shown again holds the hive anew
+			// the next upgrade asks the next tier's price (too few coins open the shop, as in the test above)
 			Game.Node("Factory_0001", 1).GetComponentInChildren<AnimatedBeehiveNodePrefabScript>().OnUpgradeButtonClick();
 			Game.RunUntil(() => Game.Top == SceneState.FactoryPopup, "the upgrade popup");
 			Assert.Equal("1/5", TopView<FactoryPopupUIView>().upgradePopupRoot.UpgradeCost.AmountLabel.text);
-			Game.Run("tap FactoryPopupUI.OnBuyButtonPressed");
-			Game.RunUntil(() => Game.Top == SceneState.Shop, "the shop");
-			Assert.Equal(1, ServiceLocator.Get<IMapService>().SelectedNode.State.FactoryState.CurrentTier);
 
 			Game.Restart(SceneState.Initial);
 			Assert.Equal(1, PlayerState.GetNodeState("Factory_0001", 1, MapNodeType.Factory).FactoryState.CurrentTier);
