@@ -89,6 +89,11 @@ namespace DorlaRia
         public void Setup()
         {
             RemoveListeners();
+            // A banner timeout left from the level before would start drops the new level has not configured.
+            if (_scheduledCleanup != NO_ACTION_SCHEDULED) {
+                ServiceLocator.Get<IScheduler>().CancelAction(_scheduledCleanup);
+                _scheduledCleanup = NO_ACTION_SCHEDULED;
+            }
 
             DisableTutorial();
             DisableObjectives();

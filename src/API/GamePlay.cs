@@ -180,7 +180,8 @@ namespace DorlaRia.API
 			{
 				tierConfig.Dispose();
 				var levelDefinitionName = levelTierConfig.Value.CurrentLevelDefinitionName;
-				Option<LevelConfig> newConfig = ServiceLocator.Get<IConfigService>().LoadLevelForDefinition(levelDefinitionName, string.Empty, 0);
+				NodePath levelID = ServiceLocator.Get<ILevelPlayService>().LastPlayedLevel;
+				Option<LevelConfig> newConfig = ServiceLocator.Get<IConfigService>().LoadLevelForDefinition(levelDefinitionName, levelID.BranchName, levelID.Index);
 				if (newConfig.HasValue)
 				{
 					levelConfig = newConfig.Value;
@@ -196,7 +197,8 @@ namespace DorlaRia.API
 			{
 				ServiceLocator.Get<ITrackingService>().TrackFunnelCompleteStage();
 				var levelDefinitionName = levelTierConfig.Value.IncreaseStageAndGetName();
-				Option<LevelConfig> newConfig = ServiceLocator.Get<IConfigService>().LoadLevelForDefinition(levelDefinitionName, string.Empty, 0);
+				NodePath levelID = ServiceLocator.Get<ILevelPlayService>().LastPlayedLevel;
+				Option<LevelConfig> newConfig = ServiceLocator.Get<IConfigService>().LoadLevelForDefinition(levelDefinitionName, levelID.BranchName, levelID.Index);
 				if (newConfig.HasValue)
 				{
 					RestartLevel(newConfig.Value, false);

@@ -291,7 +291,10 @@ namespace DorlaRia.Tests
 				Assert.Equal("Sc A: 10", GameObject.Find("CurrencyDebugPanel").GetComponent<UICurrencyDebugPanel>().scaText.text);
 				Game.Run("click ForceBundlesToggle");
 				Assert.True(ServiceLocator.Get<ISettingsService>().IsEnabled(SettingsService.PPREFS_KEY_FORCE_BUNDLED_CONFIGS));
+				// a restart after a stage change, while the new stage's objective banner is up
+				Game.Run("tap DebugInfo.LoadNextStage");
 				Game.Run("tap DebugInfo.DebugRestartLevel");
+				Game.Run("frames 100");
 				Assert.Equal(SceneState.PreGame, Game.Top);
 				Assert.Null(GameObject.Find("CheatPanel"));
 				Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
