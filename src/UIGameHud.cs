@@ -90,10 +90,7 @@ namespace DorlaRia
         {
             RemoveListeners();
             // A banner timeout left from the level before would start drops the new level has not configured.
-            if (_scheduledCleanup != NO_ACTION_SCHEDULED) {
-                ServiceLocator.Get<IScheduler>().CancelAction(_scheduledCleanup);
-                _scheduledCleanup = NO_ACTION_SCHEDULED;
-            }
+            CancelObjectiveBannerTimeout();
 
             DisableTutorial();
             DisableObjectives();
@@ -153,6 +150,14 @@ namespace DorlaRia
                     }, OBJECTIVE_BANNER_DURATION_IN_SECS);
         }
 
+        void CancelObjectiveBannerTimeout()
+        {
+            if (_scheduledCleanup != NO_ACTION_SCHEDULED) {
+                ServiceLocator.Get<IScheduler>().CancelAction(_scheduledCleanup);
+                _scheduledCleanup = NO_ACTION_SCHEDULED;
+            }
+        }
+
         void HideObjectiveBanner(bool animateObjectiveBanner)
         {
             OnObjectiveBannerShown(animateObjectiveBanner);
@@ -171,10 +176,7 @@ namespace DorlaRia
         /// </summary>
         public void OnObjectiveBannerShown(bool animateObjectiveBanner = true)
         {
-            if (_scheduledCleanup != NO_ACTION_SCHEDULED) {
-                ServiceLocator.Get<IScheduler>().CancelAction(_scheduledCleanup);
-                _scheduledCleanup = NO_ACTION_SCHEDULED;
-            }
+            CancelObjectiveBannerTimeout();
             ServiceLocator.Get<ILevelPlayService>().UnPauseGame(0.5f);
             ServiceLocator.Get<IScheduler>().ScheduleAction(() => {
                         PauseButton.interactable = true;
