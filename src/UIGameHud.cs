@@ -89,8 +89,6 @@ namespace DorlaRia
         public void Setup()
         {
             RemoveListeners();
-            // A banner timeout left from the level before would start drops the new level has not configured.
-            CancelObjectiveBannerTimeout();
 
             DisableTutorial();
             DisableObjectives();
@@ -217,6 +215,8 @@ namespace DorlaRia
         {
             base.Deactivate();
             RemoveListeners();
+            // A banner timeout left from the level before would start drops the new level has not configured.
+            CancelObjectiveBannerTimeout();
             _setup = false;
 
             // Not enabled on EndGame scene

@@ -299,6 +299,9 @@ namespace DorlaRia.Tests
 				Assert.Null(GameObject.Find("CheatPanel"));
 				Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
 				Game.RunUntil(() => Game.Top == SceneState.InGameUI, "level 2 again");
+				// the objective banner closes itself and the level plays
+				Game.Run("frames 300");
+				Assert.True(MonoSingletons.Get<TouchController>().IsActive);
 				Assert.Equal(blockers, MonoSingletons.Get<PieceMonitor>().NonJellyPiecesOnBoard.Count());
 				Game.AssertNoException();
 			}
