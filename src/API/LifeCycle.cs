@@ -346,11 +346,15 @@ namespace DorlaRia.API
                     MetaGame.ShowUpdatePopup(MetaGame.UpdatePopupType.Forced);
                     break;
                 case VersionCheckResult.SoftUpdatePossible:
-                    // If the soft popup was already shown, onComplete is not called on this path.
+                    // If the soft popup was already shown, onComplete runs at once.
                     if (!SoftUpdatePopupShown)
                     {
                         SoftUpdatePopupShown = true;
                         MetaGame.ShowUpdatePopup(MetaGame.UpdatePopupType.Soft, onComplete);
+                    }
+                    else if (onComplete != null)
+                    {
+                        onComplete();
                     }
                     break;
                 default:
