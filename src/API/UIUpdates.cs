@@ -130,13 +130,23 @@ namespace DorlaRia.API
         {
             Option<BasicView> mapViewOption = ServiceLocator.Get<ISceneLoadService>().FindView(SceneState.MetaGameUI);
             // When the map view is not updated, onUpdateFinished is also called directly here. The
-            // HUD group may call it as well, so it can run twice.
-            if (!TryUpdateResourceUI(animate, mapViewOption, onUpdateFinished))
+            // HUD group may call it as well, but it runs only once.
+            bool finished = false;
+            Action finishOnce = () =>
             {
+                if (finished)
+                {
+                    return;
+                }
+                finished = true;
                 if (onUpdateFinished != null)
                 {
                     onUpdateFinished();
                 }
+            };
+            if (!TryUpdateResourceUI(animate, mapViewOption, finishOnce))
+            {
+                finishOnce();
             }
         }
 
