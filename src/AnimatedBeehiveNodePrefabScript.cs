@@ -194,8 +194,7 @@ namespace DorlaRia
 				// Kept so the unlock can switch to the current-tier sprite.
 				spriteSwitch.newUnlockedSprite = spriteSet[_upgradeLevel];
 			}
-
-			if (!_node.IsFactoryBuilt)
+			else if (!_node.IsFactoryBuilt)
 			{
 				// Beehive Unlocked State
 				spriteSwitch.newSprite = FactoryUnlocked;
