@@ -62,8 +62,8 @@ namespace DorlaRia
                     spriteSwitch.newSprite = SpriteStates[HOURGLASS_BASE];
                     // The sand frame is floor(progress * frame count). For example, progress 0.5
                     // with 8 frames shows frame 4.
-                    var spriteIndex = Mathf.FloorToInt(_node.ProgressUntilCanBuyCard() *
-                                                       SandSpriteStates.Length);
+                    var spriteIndex = Mathf.Min(Mathf.FloorToInt(_node.ProgressUntilCanBuyCard() *
+                                                       SandSpriteStates.Length), SandSpriteStates.Length - 1);
                     SandSprites.sprite = SandSpriteStates[spriteIndex];
                 }
 
