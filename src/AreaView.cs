@@ -54,6 +54,8 @@ namespace DorlaRia
 
 		Object _cachedPrefab;
 
+		bool _resetting;
+
 		Object CachedPrefab
 		{
 			get
@@ -90,6 +92,7 @@ namespace DorlaRia
 			var tempBuildingPosition = BuildingContainer.transform.position;
 			NodeContainer.transform.position = Vector3.zero;
 			BuildingContainer.transform.position = Vector3.zero;
+			_resetting = forceReset;
 			foreach (NodeModel node in areaModel.Nodes)
 			{
 				// Unavailable nodes are skipped, except monuments, which are always built so they
@@ -104,6 +107,7 @@ namespace DorlaRia
 					}
 				}
 			}
+			_resetting = false;
 			BuildingContainer.transform.position = tempBuildingPosition;
 			NodeContainer.transform.position = tempNodePosition;
 		}
@@ -151,7 +155,7 @@ namespace DorlaRia
 
 			MapNodePrefabScript nodeGO;
 
-			if (existingNode.HasValue)
+			if (existingNode.HasValue && !_resetting)
 			{
 				nodeGO = existingNode.Value;
 			}
