@@ -178,7 +178,7 @@ namespace DorlaRia
 
             const string errorString =
                 "Couldn't initialize AssetBundleManager; ";
-            string error = errorString + request.Error;
+            string error = errorString + (request != null ? request.Error : string.Empty);
             JPDebug.LogInfo("AssetBundleService: Falling back to offline manifest");
             // www was already disposed before this coroutine started, so none is passed.
             LoadAssetBundleOfflineManifest(null, error, true, onDone, onError);
