@@ -71,7 +71,7 @@ namespace DorlaRia
 				}
 
 				//bigger than before, cancel shake
-				this._tween.Kill(false);
+				this._tween.Kill(true);
 			}
 
 			this.ShakeForPop(poppedPiece.Size);
