@@ -122,7 +122,7 @@ namespace DorlaRia
                 T ownData = JsonWrapper.DeserializeObject<T>(myData.Data);
 			    T otherData = JsonWrapper.DeserializeObject<T>(serverData.Data);
 
-			    T mergedData = _mergeHandler(ownData, otherData);
+			    T mergedData = _mergeHandler != null ? _mergeHandler(ownData, otherData) : ownData;
 
 			    // The merged result is always tagged with this store's version.
 			    SbsRichData mergedSbsData = new SbsRichData(JsonWrapper.SerializeObject(mergedData), _storeVersion);
