@@ -155,7 +155,7 @@ namespace DorlaRia
                 float bottom = currentPos.y + _sizeY / 2;
                 // Example: _sizeY 1 and bottom 0.25 above Level give top 0.25, wet 0.75 and s
                 // 0.75. Gravity scale then becomes 0.25 of the original.
-                float top = Mathf.Max(0f, bottom - FluidVolume2D.Level);
+                float top = Mathf.Max(0f, bottom - (FluidVolume2D.Level + FluidVolume2D.gameObject.transform.position.y));
                 float wet = _sizeY - top;
                 s = wet / _sizeY;
             }
