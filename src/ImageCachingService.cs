@@ -151,6 +151,7 @@ namespace DorlaRia
 
             image.hash = hash;
             var pixels = tex.GetPixels();
+            UnityEngine.Object.Destroy(tex);
             var imgRect = image.sprite.rect;
             _texture.SetPixels((int)imgRect.x, (int)imgRect.y, (int)imgRect.width, (int)imgRect.height, pixels);
             // Apply uploads the whole texture after every single copy.
