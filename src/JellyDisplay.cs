@@ -79,6 +79,18 @@ namespace DorlaRia
             _highlighted = false;
             _touched = false;
             _preparedForExplosion = false;
+            if(_jellyModifier != null)
+            {
+                _jellyModifier.OnTouch -= HandleOnTouch;
+                _jellyModifier.OnHighlight -= HandleOnHighlight;
+                _jellyModifier.OnPop -= HandleOnPop;
+                _jellyModifier.OnGettingMerged -= HandleOnGettingMerged;
+                _jellyModifier.OnPrepareForExplosion -= HandleOnPrepareForExplosion;
+                _jellyModifier.OnGettingCollected -= HandleGettingCollected;
+                _jellyModifier.OnMerge -= HandleOnMerge;
+
+                _jellyModifier.OnPrepareForMerge -= HandlePrepareForMerge;
+            }
             _jellyModifier = null;
             _isTerminal = false;
 
