@@ -75,6 +75,7 @@ namespace DorlaRia
 
 		public void Cleanup ()
 		{
+			CancelScheduledBoostAction ();
 			_levelPlayModel = null;
 			_activeBoost = null;
 
