@@ -645,6 +645,7 @@ namespace DorlaRia
 
         void StartRound(int tasksToCarryOutThisRound, bool shouldTurnOffPhysics)
         {
+            _mergeCountInCurrentMove = 0;
             _matchResolver.StartRound();
             // The model's round starts before OnPlayerMoveStarted, so listeners receive this
             // move's stats.
