@@ -119,7 +119,7 @@ namespace DorlaRia
                    JPLocalization.CoreGameObjectiveCollectColorPluralWithAmountValue(targetAmount, collectedColor) :
                    JPLocalization.CoreGameObjectiveCollectColorWithAmountValue(targetAmount, collectedColor);
            }
-           else if (objective is CollectModifierObjective)
+           else if (objective is CollectModifierObjective && !(objective is DontCollectModifierObjective))
            {
                var modifierType = ((CollectModifierObjective)objective).CollectedModifier;
                var modifierTypeName = EnumUtils.GetModifierTypeName(modifierType, plural);
@@ -136,7 +136,7 @@ namespace DorlaRia
            }
            else if(objective is DontCollectModifierObjective)
            {
-               var modifiertypeName = EnumUtils.GetModifierTypeName(((CollectModifierObjective)objective).CollectedModifier, plural);
+               var modifiertypeName = EnumUtils.GetModifierTypeName(((DontCollectModifierObjective)objective).CollectedModifier, plural);
                translationText = JPLocalization.CoreGameObjectiveDontCollectModifierWithAmountValue(targetAmount,modifiertypeName.ToString());
 
            }
