@@ -131,6 +131,7 @@ namespace DorlaRia
 			{
 				_dragging = true;
 				_scrollDist = 0;
+				_dragDelta = Vector3.zero;
 				MapCamera.SwitchToSmooth(true);
 			}
 		}
@@ -153,7 +154,14 @@ namespace DorlaRia
 
 		public void OnEndDrag(PointerEventData eventData)
 		{
+			bool wasDragging = _dragging;
 			_dragging = false;
+
+			if (!wasDragging || DisableUserMovement)
+			{
+				_scrollDist = 0;
+				return;
+			}
 
 			if (ShouldSnap())
 			{
