@@ -115,7 +115,7 @@ namespace DorlaRia
             {
                 LevelNode = null;
             }
-            else
+            else if (LevelNode != null)
             {
                 LevelNode.CleanupUnusedTiers();
             }
