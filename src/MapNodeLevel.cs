@@ -190,6 +190,7 @@ namespace DorlaRia
 
            
             SetupBackgroundSprite(displayState);
+            SetupResourceIcon(displayState, node);
             SetupProgressionVisuals(displayState);
             SetupFacebookFriends(node);
 
