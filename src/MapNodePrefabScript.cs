@@ -494,6 +494,7 @@ namespace DorlaRia
         public void Refill() {
             // Tops up through Add, so the top-up counts in the delta. Nothing happens at or above
             // the limit.
+            RenewTillLimit();
             int missingAmount = _renewLimit - amount;
             if (missingAmount > 0) {
                 Add(missingAmount);
