@@ -681,7 +681,7 @@ namespace DorlaRia
                     DorlaRia.API.Animation.FlyResourceFrom(resourceAmount, maybeNodePrefab.Value.transform.position, null, null, 1.5f, 0.2f);
                     if (OnFactoryCollected != null)
                     {
-                        OnFactoryCollected(SelectedNode.BranchName, SelectedNode.Index);
+                        OnFactoryCollected(node.BranchName, node.Index);
                     }
                 }
 
@@ -718,7 +718,7 @@ namespace DorlaRia
 
         public void ClaimBoostNode(NodeModel node)
         {
-            SelectedNode.GetBoost();
+            node.GetBoost();
 
 			//Save State ASAP
 			ServiceLocator.Get<IPlayerStateService>().SaveState();
