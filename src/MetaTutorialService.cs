@@ -227,7 +227,7 @@ namespace DorlaRia
 			// Anchors stretch across the whole canvas, so the offsets below are insets from its
 			// edges. The target's Y is measured from the top of the screen.
 			rootTransform.anchorMax = Vector2.one;
-			rootTransform.offsetMin = new Vector2(target.X, Screen.height - target.Y+ target.Height);
+			rootTransform.offsetMin = new Vector2(target.X, Screen.height - target.Y - target.Height);
 			rootTransform.offsetMin *= ratio;
 			rootTransform.offsetMax = new Vector2(target.X + target.Width - Screen.width, -target.Y);
 			rootTransform.offsetMax *= ratio;
