@@ -22,6 +22,9 @@ namespace DorlaRia
 		[SerializeField] private TextMeshProUGUI _rewardQuantity;
 		[SerializeField] private Button _findButton;
 		[SerializeField] private Button _claimButton;
+
+		private Sprite _defaultObjectiveSprite;
+		private bool _defaultObjectiveCaptured;
 		
 		public string MissionId { get; private set; }
 
@@ -40,6 +43,16 @@ namespace DorlaRia
 		{
 			MissionId = missionState.Id;
 			
+			if (_objectiveImage)
+			{
+				if (!_defaultObjectiveCaptured)
+				{
+					_defaultObjectiveSprite = _objectiveImage.sprite;
+					_defaultObjectiveCaptured = true;
+				}
+				_objectiveImage.sprite = _defaultObjectiveSprite;
+			}
+
 			if (missionState.Type == MissionType.ConstructBuilding)
 			{
 				// Only building missions swap the objective image; other types keep the sprite set
