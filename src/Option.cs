@@ -25,6 +25,7 @@ namespace DorlaRia
 
         static Option()
         {
+            _none = new Option();
         }
 
         /// <summary>
