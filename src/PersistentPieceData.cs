@@ -17,8 +17,8 @@ namespace DorlaRia
 		static Dictionary<PuzzlePieceColor, string> _colorAsString;
 
 
-		public readonly PuzzlePieceType  Type;
-		public readonly string BrushName;
+		[JsonProperty] public readonly PuzzlePieceType  Type;
+		[JsonProperty] public readonly string BrushName;
 
 		public PuzzlePieceColor Color;
 
