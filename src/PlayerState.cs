@@ -82,6 +82,9 @@ namespace DorlaRia
             LastPlayedWorldID = other.LastPlayedWorldID;
             InGameTutorialState = new TutorialStateModel(other.InGameTutorialState);
             TimeStamp = other.TimeStamp;
+            UnlimitedLives = other.UnlimitedLives;
+            FutureTimeStamped = other.FutureTimeStamped;
+            PendingLifeLoss = other.PendingLifeLoss;
         }
 
         [JsonIgnore]
