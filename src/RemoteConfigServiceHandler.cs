@@ -381,6 +381,8 @@ namespace DorlaRia
                 case SbsConfigLoader.FetchResult.Rejected:
                 case SbsConfigLoader.FetchResult.Failed:
                     return false;
+                case SbsConfigLoader.FetchResult.Success:
+                    return TryReadConfigs();
                 default:
                     return true;
             }
