@@ -67,7 +67,8 @@ namespace DorlaRia
             else
             {
                 // Once the cooldown ends, the popup is set up again to show the buy state; the
-                // timer keeps running until Hide.
+                // timer is stopped here.
+                ServiceLocator.Get<IScheduler>().CancelAction(_scheduledUpdateID);
                 ResCardPopupRoot.Setup(_config);
                 _popped = false;
             }
