@@ -273,12 +273,17 @@ namespace DorlaRia
                 Option<SceneState> opt = _sceneCache.Get(name);
                 if (opt.HasValue)
                 {
-                    DeActivateState(currentState, opt.Value.IsNonBlocking);
+                    if (currentState != null)
+                    {
+                        DeActivateState(currentState, opt.Value.IsNonBlocking);
+                    }
                     FinishPush(opt.Value);
                 }
                 else
                 {
                     // Reached when every cached instance of this name is active.
+                    IsPushing = false;
+                    _scenesExpectedOnStack.PopSceneInfoFor(name);
                     throw new UIException("MenuStateService: couldn't load cached scene " + name);
                 }
             }
@@ -451,6 +456,7 @@ namespace DorlaRia
                 if (destroyPoppedView)
                 {
                     UnityEngine.Object.Destroy(currentState.View.gameObject);
+                    _sceneCache.Remove(currentState);
                 }
             });
         }
@@ -498,7 +504,7 @@ namespace DorlaRia
             {
                 if (_cachedTopState != null)
                 {
-                    RePushCachedTopView(onPushComplete);
+                    RePushCachedTopView(info.OnPushComplete);
                 }
                 else
                 {
