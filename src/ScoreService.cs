@@ -87,6 +87,7 @@ namespace DorlaRia
 
 		public void SelectTier(int tier)
 		{
+			RemoveListeners();
 			AddListeners();
 			CurrentScore = 0;
 			_scoreBeforeBonus = 0;
