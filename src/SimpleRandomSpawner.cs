@@ -66,6 +66,7 @@ namespace DorlaRia
 			SetBackground();
 			SetBoundary();
 			SetObstacles();
+			RemoveListeners();
 			AddListeners();
 			// -1 means no step handled yet, so step 0 still passes the ">= step" guards.
 			_lastDefinedDropOnStep = -1;
