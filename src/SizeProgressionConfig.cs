@@ -96,7 +96,7 @@ namespace DorlaRia
 
             float _x = percent * 40;
             float _base = 35;
-            float a = _base - _x;
+            float a = Mathf.Max(0f, _base - _x);
             float b = Mathf.Pow(_x, 8);
             float c = 3E-11f;
             float d = a * b * c;
