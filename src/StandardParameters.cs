@@ -20,7 +20,7 @@ public class StandardParameters : IParameterProvider {
     }
 
     public void AddParametersTo(Dictionary<string, object> data) {
-        data["guid"] = SystemInfo.deviceName;
+        data["guid"] = SystemInfo.deviceUniqueIdentifier;
         data["cvn"] = ConfigVersionAsInt;
 
         AddPlayerParametersTo(data);
