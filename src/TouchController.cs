@@ -227,8 +227,8 @@ namespace DorlaRia
             }
 
             // This runs after the down and up checks and overwrites their state on any frame the
-            // button is held.
-            if ( Input.GetMouseButton( LEFT_MOUSE_BUTTON ) )
+            // button is held, except the frame it is pressed.
+            if ( Input.GetMouseButton( LEFT_MOUSE_BUTTON ) && !Input.GetMouseButtonDown( LEFT_MOUSE_BUTTON ) )
             {
                 outTouch.State = TouchStatus.TouchHeld;
                 // The reference point moves only when movement is detected, so slow drags add up.
