@@ -27,7 +27,7 @@ namespace DorlaRia
         {
             RectTransform rect;
             // Skips entries whose rect has been destroyed.
-            if (_uiElements.TryGetValue(element, out rect) && rect.gameObject != null)
+            if (_uiElements.TryGetValue(element, out rect) && rect != null)
             {
                 return rect;
             }
