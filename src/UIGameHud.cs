@@ -126,10 +126,12 @@ namespace DorlaRia
             ServiceLocator.Get<IAudioService>().PlayMusic(AudioConfig.MUSIC_INGAME_SEA, 1f);
 
             //make sure to hide the Task Window if it is still visible, quickly
-            HideObjectiveBanner(false);
-
             if (showObjectiveBanner) {
+                CancelObjectiveBannerTimeout();
+                ObjectiveBanner.Cleanup(false);
                 ShowObjectiveBanner();
+            } else {
+                HideObjectiveBanner(false);
             }
         }
 
