@@ -24,6 +24,7 @@ namespace DorlaRia
         
         private bool _completed;
 		private IObjective _objective;
+		private Action _unregisterListener;
 
 		void OnValidate ()
         {
@@ -90,9 +91,19 @@ namespace DorlaRia
 			// click on content card: new objetive configured and popup opened (two observers exceptec for same objective measurment)
 			ServiceLocator.Get<IObjectivesService> ().UnregisterForUpdates<T> (OnObjectiveUpdate);
 			ServiceLocator.Get<IObjectivesService> ().RegisterForUpdates<T> (OnObjectiveUpdate, _objective.CurrentStatus.Param);
+			_unregisterListener = () => ServiceLocator.Get<IObjectivesService> ().UnregisterForUpdates<T> (OnObjectiveUpdate);
         }
 
 		public void Cleanup () {}
+
+		void OnDestroy ()
+		{
+			// The services may be gone by OnDestroy when the game reloads.
+			if (_unregisterListener != null && ServiceLocator.Has<IObjectivesService> ()) {
+				_unregisterListener ();
+				_unregisterListener = null;
+			}
+		}
 
 		void SetupVisuals ()
 		{
