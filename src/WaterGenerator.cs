@@ -44,6 +44,7 @@ public class WaterGenerator : BaseBehavior {
     void UpdateMesh() {
         Verts.Clear();
         foreach (var point in Polygon) {
+            if (Verts.Count == 4) break;
             Verts.Add(point);
         }
 
