@@ -94,6 +94,24 @@ namespace DorlaRia.Tests
 		}
 
 		[Fact]
+		public void TheObjectiveBannerShowsFirstAndTheDropsBeginAsItCloses()
+		{
+			Game.StartWith("{'NodeStates': {'Levels': {'NodeStatesByBranch': {'Levels_0001': {'1': {'LastTierFinished': 1}}}}}, 'MetaTutorialsSeen': {'MetaTutorialIntro': 99}}");
+			Game.OpenMap();
+			Game.Node("Levels_0001", 2).OnButtonClick();
+			Game.RunUntil(() => Game.Top == SceneState.PreGame, "the pre-level screen");
+			Game.Run("tap StartLevelRoot.OnPlayButtonPressed");
+			Game.RunUntil(() => Game.Top == SceneState.InGameUI, "the level's HUD");
+			PieceMonitor board = MonoSingletons.Get<PieceMonitor>();
+
+			// under the banner only the level's own jelly lies on the board
+			Assert.True(GameObject.Find(SceneState.InGameUI).GetComponent<UIGameHud>().ObjectiveBanner.gameObject.activeSelf);
+			Assert.Equal(1, board.LivingJellyCount);
+			Game.RunUntil(() => board.LivingJellyCount > 1, "the first drop");
+			Game.AssertNoException();
+		}
+
+		[Fact]
 		public void ClosingThePreLevelScreenGoesBackToTheMap()
 		{
 			OpenFirstLevelFromTheMap();
