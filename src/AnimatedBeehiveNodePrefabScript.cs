@@ -289,8 +289,8 @@ namespace DorlaRia
 
 		private Color GetColorForNode()
 		{
-			FactoryNodeConfig h = _node.NodeConfig.factoryNode;
-			return API.SoftCurrency.ColorForType(h.resourceType);
+			FactoryNodeConfig factoryConfig = _node.NodeConfig.factoryNode;
+			return API.SoftCurrency.ColorForType(factoryConfig.resourceType);
 		}
 	}
 }

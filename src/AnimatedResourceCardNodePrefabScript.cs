@@ -81,9 +81,9 @@ namespace DorlaRia
             GetSpriteForResource();
 
             // True when the wait is over. The label is then hidden and no tick is scheduled.
-            var showTimeLeftLabel = node.TimeUntilCanBuyCard() < 0;
+            var isWaitOver = node.TimeUntilCanBuyCard() < 0;
 
-            if (!showTimeLeftLabel)
+            if (!isWaitOver)
             {
                 // Repeating one-second tick. Its ID is kept so that OnDisable and the expiry
                 // branch of UpdateTimeCounter can cancel it.
@@ -104,8 +104,8 @@ namespace DorlaRia
             var spriteSwitch = GetComponent<TesterSpriteSwitch>();
             // Only the first supplied resource picks the card art, so suppliedResources needs at
             // least one entry.
-            var resource = _node.NodeConfig.resourceCardNode.suppliedResources[0].type;
-            var spriteName = API.SoftCurrency.ResourceCardForType(resource);
+            var resourceType = _node.NodeConfig.resourceCardNode.suppliedResources[0].type;
+            var spriteName = API.SoftCurrency.ResourceCardForType(resourceType);
 
             spriteSwitch.newCardSprite = ResourceLocator.GetSpriteForName(spriteName,
                 ResourceLocator.MAP_ASSETS_PATH);

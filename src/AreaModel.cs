@@ -113,12 +113,12 @@ namespace DorlaRia
                     throw new ConfigException("AreaModel: Couldn't load branch " + node.BranchName);
                 }
 
-                MapNodeConfig nodeType = null;
+                MapNodeConfig nodeConfig = null;
                 try
                 {
-                    nodeType = branchConfigOption.Value.MapNodeConfigsMap[node.Index];
+                    nodeConfig = branchConfigOption.Value.MapNodeConfigsMap[node.Index];
 
-                    switch (nodeType.Type)
+                    switch (nodeConfig.Type)
                     {
                         case MapNodeType.Monument:
                             // A monument starts a new subarea, and the monument itself carries the
@@ -127,7 +127,7 @@ namespace DorlaRia
                             break;
 
                         case MapNodeType.Level:
-                            if (nodeType.branchName == areaLevelBranchName)
+                            if (nodeConfig.branchName == areaLevelBranchName)
                                 levelIndex++;
                             break;
                     }
@@ -138,10 +138,10 @@ namespace DorlaRia
                 }
 
                 GeneralNodeState nodeState =
-                    playerStateService.GetNodeState(node.BranchName, node.Index, nodeType.Type);
+                    playerStateService.GetNodeState(node.BranchName, node.Index, nodeConfig.Type);
 
                 // Non-level nodes get -1 as their shown index.
-                int shownLevelIndex = nodeType.Type == MapNodeType.Level ? levelIndex : -1;
+                int shownLevelIndex = nodeConfig.Type == MapNodeType.Level ? levelIndex : -1;
                 CreateNode(worldId, ID, subareaIndex, node, branchConfigOption.Value, nodeState, shownLevelIndex);
             }
 

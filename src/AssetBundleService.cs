@@ -223,15 +223,15 @@ namespace DorlaRia
         }
 
         /// <summary>
-        /// Shared fallback for download, parse and manager-init failures; a may be null. With
+        /// Shared fallback for download, parse and manager-init failures; www may be null. With
         /// onlyLogError true, a total failure only logs a warning and still calls onDone. With
         /// false and an onError, only onError is called.
         /// </summary>
-        private void LoadAssetBundleOfflineManifest(WWW a, string errorMessage, bool onlyLogError, Action onDone, Action<string> onError)
+        private void LoadAssetBundleOfflineManifest(WWW www, string errorMessage, bool onlyLogError, Action onDone, Action<string> onError)
         {
-            if(a != null)
+            if(www != null)
             {
-                a.Dispose();
+                www.Dispose();
             }
 
             JPDebug.LogInfo("AssetBundleService: CDN manifest load fail. Set manager to offline. " + errorMessage);

@@ -69,8 +69,8 @@ namespace DorlaRia
         /// <summary>
         /// Maps a ResourceType to a BoostType despite the name. Any non-boost resource yields None.
         /// </summary>
-        public static BoostType GetResourceForBoost(ResourceType boostType) {
-            switch (boostType) {
+        public static BoostType GetResourceForBoost(ResourceType resourceType) {
+            switch (resourceType) {
                 case ResourceType.MeteorBoost:
                     return BoostType.Meteor;
                 case ResourceType.GrowBoost:

@@ -85,8 +85,8 @@ namespace DorlaRia {
 			_targetVFX = PoolManager.Pools[ "Particles" ].Spawn( vfxId );
 
 			// Diameter times 0.75. Example: radius 1.5 gives diameter 3 and scale 2.25.
-			float boostRadius = activeBoost.Config.radius * 2;
-			float vfxScale = boostRadius * 0.75f;
+			float boostDiameter = activeBoost.Config.radius * 2;
+			float vfxScale = boostDiameter * 0.75f;
 
 			_targetVFX.transform.localScale = Vector3.one * vfxScale;
 

@@ -228,20 +228,20 @@ namespace DorlaRia
 			this.transform.Rotate( new Vector3( 0, 0, UnityEngine.Random.Range( 0f, 360f ) ) );
 			Vector3 scaleVector = new Vector3(config.InitialScale, config.InitialScale);
 
-			Transform t = this.RingSpriteRenderer.transform;
-			Transform q = this.ConfirmationSpriteRenderer.transform;
-			Transform u = this.FlashSpriteRenderer.transform;
-			Transform v = this.ParticleSpriteRenderer.transform;
+			Transform ringTransform = this.RingSpriteRenderer.transform;
+			Transform confirmationTransform = this.ConfirmationSpriteRenderer.transform;
+			Transform flashTransform = this.FlashSpriteRenderer.transform;
+			Transform particleTransform = this.ParticleSpriteRenderer.transform;
 
-			t.localScale = scaleVector;
-			q.localScale = scaleVector;
+			ringTransform.localScale = scaleVector;
+			confirmationTransform.localScale = scaleVector;
 
 			Vector3 finalScaleVector = new Vector3(config.SplashFinalScale, config.SplashFinalScale);
 			Vector3 deltaScaleVector = finalScaleVector - scaleVector;
 			// Example: initial 1, final 5, FlashStartingScale 0.25 gives a starting flash scale of
 			// 2.
-			u.localScale = scaleVector + deltaScaleVector * this.FlashStartingScale;
-			v.localScale = scaleVector;
+			flashTransform.localScale = scaleVector + deltaScaleVector * this.FlashStartingScale;
+			particleTransform.localScale = scaleVector;
 
 			this.RingSpriteRenderer.sprite = this.RingSprite;
 			this.ConfirmationSpriteRenderer.sprite = this.ConfirmationSpriteK1;
@@ -268,17 +268,17 @@ namespace DorlaRia
 			{
 				// Anim start and end values are fractions of duration; with duration 0.5 and ring
 				// 0..0.4 the ring scales and fades over the first 0.2s.
-				this._firstTween.Insert(this.BlastRingAnimStart * duration, t.DOScale(this.RingFinalScale, (this.BlastRingAnimEnd - this.BlastRingAnimStart) * duration)).Join(this.RingSpriteRenderer.DOFade(0f, (this.BlastRingAnimEnd - this.BlastRingAnimStart) * duration));
+				this._firstTween.Insert(this.BlastRingAnimStart * duration, ringTransform.DOScale(this.RingFinalScale, (this.BlastRingAnimEnd - this.BlastRingAnimStart) * duration)).Join(this.RingSpriteRenderer.DOFade(0f, (this.BlastRingAnimEnd - this.BlastRingAnimStart) * duration));
 			}
 
 			if (this.FlashSprite != null)
 			{
-				this._firstTween.Insert(this.FlashAnimStart * duration, u.DOScale(config.SplashFinalScale, (this.FlashAnimEnd - this.FlashAnimStart) * duration)).Join(this.FlashSpriteRenderer.DOFade(0f, (this.FlashAnimEnd - this.FlashAnimStart) * duration));
+				this._firstTween.Insert(this.FlashAnimStart * duration, flashTransform.DOScale(config.SplashFinalScale, (this.FlashAnimEnd - this.FlashAnimStart) * duration)).Join(this.FlashSpriteRenderer.DOFade(0f, (this.FlashAnimEnd - this.FlashAnimStart) * duration));
 			}
 
 			if (this.ParticleSprite != null)
 			{
-				this._firstTween.Insert(this.ParticleAnimStart * duration, v.DOScale(config.SplashFinalScale, (this.ParticleAnimEnd - this.ParticleAnimStart) * duration)).Insert(this.ParticleFadeStart * duration, this.ParticleSpriteRenderer.DOFade(0f, (this.ParticleAnimEnd - this.ParticleFadeStart) * duration));
+				this._firstTween.Insert(this.ParticleAnimStart * duration, particleTransform.DOScale(config.SplashFinalScale, (this.ParticleAnimEnd - this.ParticleAnimStart) * duration)).Insert(this.ParticleFadeStart * duration, this.ParticleSpriteRenderer.DOFade(0f, (this.ParticleAnimEnd - this.ParticleFadeStart) * duration));
 			}
 
 			// The ease set here applies to the whole sequence, on top of the child tweens.
@@ -294,7 +294,7 @@ namespace DorlaRia
 			// notified.
 			if (this.ConfirmationSpriteK1 != null && this.ConfirmationSpriteK2 != null)
 			{
-				this._secondTween = DOTween.Sequence().Insert(this.BlastConfirmStart * duration, q.DOScale(config.SplashFinalScale,
+				this._secondTween = DOTween.Sequence().Insert(this.BlastConfirmStart * duration, confirmationTransform.DOScale(config.SplashFinalScale,
 					(this.BlastConfirmChange - this.BlastConfirmStart) * duration).SetEase(this.EasingFunction).OnComplete(() =>
 					{
 						this.ConfirmationSpriteRenderer.sprite = this.ConfirmationSpriteK2;

@@ -24,12 +24,12 @@ namespace DorlaRia
         /// </summary>
         public void FillRandomColors()
         {
-            var colorCount = new List<int>() {1, 2, 3, 4, 5};
-            foreach (var type in this.ColorIndexMapping)
+            var unusedColors = new List<int>() {1, 2, 3, 4, 5};
+            foreach (var colorIndex in this.ColorIndexMapping)
             {
-                if(type != RANDOM_COLOR)
+                if(colorIndex != RANDOM_COLOR)
                 {
-                    colorCount.Remove(type);    
+                    unusedColors.Remove(colorIndex);    
                 }
             }
 
@@ -37,9 +37,9 @@ namespace DorlaRia
             {
                 if (this.ColorIndexMapping[i] == RANDOM_COLOR)
                 {
-                    var randomIndex = UnityEngine.Random.Range(0, colorCount.Count);
-                    this.ColorIndexMapping[i] = colorCount[randomIndex];
-                    colorCount.RemoveAt(randomIndex);
+                    var randomIndex = UnityEngine.Random.Range(0, unusedColors.Count);
+                    this.ColorIndexMapping[i] = unusedColors[randomIndex];
+                    unusedColors.RemoveAt(randomIndex);
                 }
             }
         }

@@ -141,8 +141,8 @@ namespace DorlaRia.API
 				if (sr != null)
 				{
 					sr.color = new Color(sr.color.r, sr.color.g, sr.color.b, 1);
-					var s2 = delay * i + flightTime * 2f / 3f;
-					sr.DOFade(0, flightTime / 3f).SetDelay(s2);
+					var fadeDelay = delay * i + flightTime * 2f / 3f;
+					sr.DOFade(0, flightTime / 3f).SetDelay(fadeDelay);
 				}
 			}
 			result.OnComplete(() =>

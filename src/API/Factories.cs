@@ -71,9 +71,9 @@ namespace DorlaRia.API
 
 		public static void BuildSelectedFactory()
 		{
-			NodeModel monument = ServiceLocator.Get<IMapService>().SelectedNode;
-			JPDebug.Assert(monument.NodeConfig.Type == MapNodeType.Factory, "API.Factories: Trying to build selected factory, but no factory selected.");
-			BuildFactory(monument.AreaID, monument.BranchName, monument.Index);
+			NodeModel factoryNode = ServiceLocator.Get<IMapService>().SelectedNode;
+			JPDebug.Assert(factoryNode.NodeConfig.Type == MapNodeType.Factory, "API.Factories: Trying to build selected factory, but no factory selected.");
+			BuildFactory(factoryNode.AreaID, factoryNode.BranchName, factoryNode.Index);
 		}
 		public static void BuildFactory(int areaID, string branchName, int index)
 		{

@@ -93,9 +93,9 @@ namespace DorlaRia.API
         private static void AutoLoadFirstLevel()
         {
             NodeModel nodeModel = ServiceLocator.Get<IMapService>().SelectLastUnlockedLevel();
-            LevelTierConfig currentLevelDefinitionName = nodeModel.NodeConfig.LevelNode.Tier1;
+            LevelTierConfig tier1Config = nodeModel.NodeConfig.LevelNode.Tier1;
             NodePath nodeId = NodeModel.GetNodeId(nodeModel);
-            GamePlay.PrepareLevel(currentLevelDefinitionName.CurrentLevelDefinitionName, nodeId, 1);
+            GamePlay.PrepareLevel(tier1Config.CurrentLevelDefinitionName, nodeId, 1);
             LoadInGame();
         }
 
@@ -157,7 +157,7 @@ namespace DorlaRia.API
         {
             bool worldChanged;
             bool hasNewUserState;
-            bool flag = TryApplyRemoteChanges(out worldChanged, out hasNewUserState);
+            bool configsSwitched = TryApplyRemoteChanges(out worldChanged, out hasNewUserState);
             if (worldChanged)
             {
                 // The running meta tutorial sequence belongs to the old world, so it is completed
@@ -169,7 +169,7 @@ namespace DorlaRia.API
                 Init.SetupCurrentWorld(onComplete, onFail);
                 return;
             }
-            if (flag || hasNewUserState)
+            if (configsSwitched || hasNewUserState)
             {
                 string text = Init.InitializeMapService();
                 if (!string.IsNullOrEmpty(text))
@@ -217,9 +217,9 @@ namespace DorlaRia.API
                     // ContinueWithUpdate resumes it.
                     ServiceLocator.Get<IMetaTutorialService>().Suspend();
                     string worldSceneName = Worlds.GetCurrentWorldSceneName();
-                    bool flag = levelRewards != null;
+                    bool hasLevelRewards = levelRewards != null;
                     Action onCloseCallback;
-                    if (flag)
+                    if (hasLevelRewards)
                     {
                         onCloseCallback = delegate
                         {
@@ -384,18 +384,18 @@ namespace DorlaRia.API
             // A copy is taken before SwitchToPendingConfigs so there is an old config to compare
             // against afterwards. This assumes a WorldSceneConfig is already present.
             WorldSceneConfig worldSceneConfig = new WorldSceneConfig(config.Value);
-            bool flag = ServiceLocator.Get<IConfigService>().SwitchToPendingConfigs();
+            bool switchedToPendingConfigs = ServiceLocator.Get<IConfigService>().SwitchToPendingConfigs();
             // The A/B pinning override from player prefs is honoured only in CI and staging.
             if (JPEnvironment.Type == "CI" || JPEnvironment.Type == "Staging")
             {
                 worldNeedsReload = (worldNeedsReload | TryOverrideABTestPinning());
             }
-            if (flag)
+            if (switchedToPendingConfigs)
             {
                 Option<WorldSceneConfig> config2 = ServiceLocator.Get<IConfigService>().GetConfig<WorldSceneConfig>();
                 worldNeedsReload = (worldNeedsReload | !WorldSceneConfig.AreEquivalent(config2.Value, worldSceneConfig));
             }
-            return flag;
+            return switchedToPendingConfigs;
         }
 
         private static bool TryOverrideABTestPinning()

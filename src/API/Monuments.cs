@@ -89,7 +89,7 @@ namespace DorlaRia.API
 		{
 			string title = SetupBlockerPopupTitle(node);
 			string text = SetupBlockerPopupInfoText(node, unlockingNode.ShownLevelIndex);
-			int initialPlayerCount = ServiceLocator.Get< IPlayerStateService >().GetCurrentResourceAmount( price.type );
+			int currentResourceAmount = ServiceLocator.Get< IPlayerStateService >().GetCurrentResourceAmount( price.type );
 			// The button is active only if the unlocking level is completed, the monument is
 			// unlocked, and the player has at least 1 SoftCurrencyA. The full price is not part of
 			// this check.
@@ -102,7 +102,7 @@ namespace DorlaRia.API
 				JPLocalization.uiMonumentReadyToGetCleanPopupOKbutton,
 				isActive,
 				node,
-				initialPlayerCount,
+				currentResourceAmount,
 				unlockingNode, true);
 
 			ISceneLoadService loaderService = ServiceLocator.Get<ISceneLoadService>();

@@ -99,14 +99,14 @@ namespace DorlaRia.API
         /// </summary>
         private static void SayThanks()
         {
-            var powerUpShopInfoConfig = new InfoPopupConfig(JPLocalization.uiPaymentSuccess, "Thank you!", false, "OK",
+            var thanksConfig = new InfoPopupConfig(JPLocalization.uiPaymentSuccess, "Thank you!", false, "OK",
                    null)
             {
                 CustomIllustration = CustomInfoPopupIllustration.PurchaseMade,
                 PopBeforeCallback = true,
                 ShowOnTopLayer = true
             };
-            MetaGame.ShowInfoPopup(powerUpShopInfoConfig);
+            MetaGame.ShowInfoPopup(thanksConfig);
         }
 
         /// <summary>

@@ -91,8 +91,8 @@ namespace DorlaRia.API
             var areaModels = map.GetAllUnlockedAreas();
 
             //the last area might contain a node that wants to accept snapshot state
-            NodeModelContainer lastArea = areaModels[areaModels.Count - 1].Nodes;
-            Option<NodeModel> highestNodeModelOption = lastArea.HighestUnlockedLevel(ignoreSnapshot);
+            NodeModelContainer lastAreaNodes = areaModels[areaModels.Count - 1].Nodes;
+            Option<NodeModel> highestNodeModelOption = lastAreaNodes.HighestUnlockedLevel(ignoreSnapshot);
             if (highestNodeModelOption.HasValue)
             {
                 NodeModel highestNode = highestNodeModelOption.Value;
@@ -182,13 +182,13 @@ namespace DorlaRia.API
 
         private static bool TryUpdateResourceUI(bool animate, Option<BasicView> mapViewOption, Action onUpdateFinished)
         {
-            AsyncActionGroup ass = ServiceLocator.Get<IScheduler>().CreateAsyncActionGroup();
+            AsyncActionGroup actionGroup = ServiceLocator.Get<IScheduler>().CreateAsyncActionGroup();
             // The same callback is passed for both Init arguments, so it runs whichever way the
             // group ends.
-            ass.Init(onUpdateFinished, onUpdateFinished);
-            ass.Add(() =>
+            actionGroup.Init(onUpdateFinished, onUpdateFinished);
+            actionGroup.Add(() =>
             {
-                TryUpdateLivesAndCoinsHud(false, animate, ass.ReceiveCallback);
+                TryUpdateLivesAndCoinsHud(false, animate, actionGroup.ReceiveCallback);
 
             });
             bool didUpdateMap = false;
@@ -198,14 +198,14 @@ namespace DorlaRia.API
                 MetaGameUIView mapView = mapViewOption.Value as MetaGameUIView;
                 if (mapView != null)
                 {
-                    ass.Add(delegate ()
+                    actionGroup.Add(delegate ()
                     {
                         TryUpdateMapUI(mapView, false, animate, () =>
                         {
                             // The player state delta is reset only after the map counters finished
                             // animating from it.
                             ResetPlayerStateDelta();
-                            ass.ReceiveCallback();
+                            actionGroup.ReceiveCallback();
                         });  
                     });
 
@@ -213,7 +213,7 @@ namespace DorlaRia.API
                 }
             }
     
-            ass.Play();
+            actionGroup.Play();
 
             return didUpdateMap;
         }
