@@ -47,7 +47,7 @@ namespace DorlaRia
             // gives the "not_set" defaults.
             if (file != null)
             {
-                _info = (BuildInfo)JsonWrapper.LoadJSON<BuildInfo>(FILE_NAME);
+                _info = JsonWrapper.LoadJSON<BuildInfo>(FILE_NAME);
             }
             if (_info == null)
             {
