@@ -32,8 +32,7 @@ namespace DorlaRia
 			// Sets a global flag during migration so that a post-update popup is shown.
 			DorlaRia.API.LifeCycle.NeedsToShowPostUpdatePopup = true;
 			
-			var mergedData = JSON.Serialize(playerState, false);
-			data.Data = mergedData;
+			data.Data = JSON.Serialize(playerState, false);
 			data.FormatVersion = this.ToVersion; // Assure that the data version is up-to-date
 		}
 		

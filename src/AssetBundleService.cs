@@ -131,8 +131,7 @@ namespace DorlaRia
         {
             var useLocalFiles = false;
             // This is plain concatenation, so CdnUrl must end with a path separator.
-            string configUrl = useLocalFiles ? "ERROR" : JPEnvironment.Config.CdnUrl + CDN_ASSET_BUNDLE_MANIFEST;
-            return configUrl;
+            return useLocalFiles ? "ERROR" : JPEnvironment.Config.CdnUrl + CDN_ASSET_BUNDLE_MANIFEST;
         }
 
         private void SetSourceAssetBundleCdnManifest(WWW www, Action onDone, Action<string> onError)

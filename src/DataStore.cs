@@ -125,9 +125,7 @@ namespace DorlaRia
 			    T mergedData = _mergeHandler != null ? _mergeHandler(ownData, otherData) : ownData;
 
 			    // The merged result is always tagged with this store's version.
-			    SbsRichData mergedSbsData = new SbsRichData(JsonWrapper.SerializeObject(mergedData), _storeVersion);
-
-			    return mergedSbsData;
+			    return new SbsRichData(JsonWrapper.SerializeObject(mergedData), _storeVersion);
 			}
 
 			return myData;

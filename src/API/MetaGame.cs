@@ -294,9 +294,7 @@ namespace DorlaRia.API
 
 		public static void ShowInfoPopup(string title, string textBody, MetaStateTrackingData metaStateTrackingData = null, InfoPopupHeader header = InfoPopupHeader.None, NodeModel node = null)
 		{
-			InfoPopupConfig config;
-
-			config = new InfoPopupConfig(title, textBody, metaStateTrackingData, header, node);
+			InfoPopupConfig config = new InfoPopupConfig(title, textBody, metaStateTrackingData, header, node);
 
 			ShowInfoPopup(config);
 		}

@@ -272,8 +272,7 @@ namespace DorlaRia.API
                 Debug.Log("no cost for boost " + boostType + " and pack " + resPackType);
                 return TransactionResult.UnknownError;
             }
-            ResourcePack resPack = resPackOption.Value;
-            return BuyBoostPack(resPack);
+            return BuyBoostPack(resPackOption.Value);
         }
 
         public static TransactionResult BuyBoostPack(ResourcePack resPack)
