@@ -239,7 +239,7 @@ namespace DorlaRia
 		/// </summary>
 		protected CollectionSizeType GetSizeTypeForSize(int size = 1)
 		{
-			if (size > 1 && size <= FAT_ABOVE)
+			if (size > MEDIUM_ABOVE && size <= FAT_ABOVE)
 			{
 				return CollectionSizeType.Medium;
 			}

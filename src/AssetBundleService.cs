@@ -19,7 +19,7 @@ namespace DorlaRia
         /// Config version used in bundle names. It is read lazily and kept until Start resets it,
         /// so names stay fixed even if the config version changes meanwhile.
         /// </summary>
-        private int _versionAsNumber = -1;
+        private int _versionAsNumber = NO_VERSION_SET_UP;
 
         private const int NO_VERSION_SET_UP = -1;
         /// <summary>

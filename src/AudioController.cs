@@ -14,7 +14,7 @@ namespace DorlaRia {
 		/// <summary>
 		/// Starts at NO_LIMIT.
 		/// </summary>
-		public int InstanceLimit = -1;
+		public int InstanceLimit = NO_LIMIT;
 	}
 
 
