@@ -82,9 +82,9 @@ namespace DorlaRia
 
 		private void AnimateScore()
 		{
-			var score = ServiceLocator.Get<IScoreService>();
-			var currentScore = score.CurrentScore;
-			var bonusScore = score.BonusScore;
+			var scoreService = ServiceLocator.Get<IScoreService>();
+			var currentScore = scoreService.CurrentScore;
+			var bonusScore = scoreService.BonusScore;
 			// Example: current 1200 and bonus 200 count 0 to 1000 in 1 s, pause 0.5 s, then count
 			// 1000 to 1200 in 1 s.
 			var middleScore = currentScore - bonusScore;

@@ -123,9 +123,9 @@ namespace DorlaRia
         /// </summary>
         private void UpdateVolume()
         {
-            Bounds col = _collider2d.bounds;
-            _sizeY = col.size.y;
-            _volume = col.size.x * col.size.y;
+            Bounds bounds = _collider2d.bounds;
+            _sizeY = bounds.size.y;
+            _volume = bounds.size.x * bounds.size.y;
             _crossSectionArea = Mathf.Sqrt(_volume);
         }
 
@@ -152,11 +152,11 @@ namespace DorlaRia
             else
             {
                 Vector2 currentPos = PPiece.CachedTransform.position;
-                float bottom = currentPos.y + _sizeY / 2;
-                // Example: _sizeY 1 and bottom 0.25 above Level give top 0.25, wet 0.75 and s
+                float pieceTop = currentPos.y + _sizeY / 2;
+                // Example: _sizeY 1 and pieceTop 0.25 above Level give heightAboveWater 0.25, wet 0.75 and s
                 // 0.75. Gravity scale then becomes 0.25 of the original.
-                float top = Mathf.Max(0f, bottom - (FluidVolume2D.Level + FluidVolume2D.gameObject.transform.position.y));
-                float wet = _sizeY - top;
+                float heightAboveWater = Mathf.Max(0f, pieceTop - (FluidVolume2D.Level + FluidVolume2D.gameObject.transform.position.y));
+                float wet = _sizeY - heightAboveWater;
                 s = wet / _sizeY;
             }
 

@@ -87,7 +87,7 @@ namespace DorlaRia
         {
             int patternSize = 3;
             List<Vector2> directions = new List<Vector2>();
-            Vector2[] retVal = new Vector2[patternSize * patternSize];
+            Vector2[] directionsByOrder = new Vector2[patternSize * patternSize];
 
             for (int x = 0; x < patternSize; ++x)
             {
@@ -97,12 +97,12 @@ namespace DorlaRia
                     if (pattern[patternIdx] > 0)
                     {
                         var v = new Vector2(x - 1, -(y - 1));
-                        retVal[pattern[patternIdx]] = v;
+                        directionsByOrder[pattern[patternIdx]] = v;
                     }
                 }
             }
 
-            foreach (var dir in retVal)
+            foreach (var dir in directionsByOrder)
             {
                 if (dir != Vector2.zero)
                 {
@@ -212,12 +212,12 @@ namespace DorlaRia
             foreach (Vector2 dir in _searchDirections)
             {
                 //Just start for all 8 neighbors
-                Vector2 idx = newPos + (dir * _stepWidth);
+                Vector2 cellPos = newPos + (dir * _stepWidth);
 
-                if (!processedPieces.Contains(idx))
+                if (!processedPieces.Contains(cellPos))
                 {
-                    processedPieces.Add(idx);
-                    workingQueue.Enqueue(idx);
+                    processedPieces.Add(cellPos);
+                    workingQueue.Enqueue(cellPos);
                     offsetQueue.Enqueue(dir);
                 }
             }
@@ -246,7 +246,7 @@ namespace DorlaRia
             }
         }
 
-        private void TryFindNewFreeSpace(Collider2D foundCollider, HashSet<Vector2> _placedPieces, Vector2 newPos, HashSet<Vector2> _processedPieces, Queue<Vector2> _workingQueue, Queue<Vector2> _offsetQueue)
+        private void TryFindNewFreeSpace(Collider2D foundCollider, HashSet<Vector2> placedPieces, Vector2 newPos, HashSet<Vector2> processedPieces, Queue<Vector2> workingQueue, Queue<Vector2> offsetQueue)
         {
             PuzzlePiece p = foundCollider.gameObject.GetComponent<PuzzlePiece>();
             if (p != null)
@@ -257,11 +257,11 @@ namespace DorlaRia
                 if (isSameBlockerType)
                 {
                     //count for closeby
-                    _placedPieces.Add(newPos);
+                    placedPieces.Add(newPos);
 
                     if (_maxPieces > 0)
                     {
-                        if (_placedPieces.Count >= _maxPieces)
+                        if (placedPieces.Count >= _maxPieces)
                         {
                             return;
                         }
@@ -270,15 +270,15 @@ namespace DorlaRia
                     foreach (Vector2 dir in _searchDirections)
                     {
                         //Just start for all 8 neighbors
-                        Vector2 idx = newPos + (dir * _stepWidth);
+                        Vector2 cellPos = newPos + (dir * _stepWidth);
 
                         // Cells at world y of 5 or above are never queued.
-                        if (!_processedPieces.Contains(idx)
-                            && idx.y < 5)
+                        if (!processedPieces.Contains(cellPos)
+                            && cellPos.y < 5)
                         {
-                            _processedPieces.Add(idx);
-                            _workingQueue.Enqueue(idx);
-                            _offsetQueue.Enqueue(dir);
+                            processedPieces.Add(cellPos);
+                            workingQueue.Enqueue(cellPos);
+                            offsetQueue.Enqueue(dir);
                         }
                     }
                 }

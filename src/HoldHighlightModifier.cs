@@ -43,12 +43,12 @@ namespace DorlaRia
 
 			// The ring is a child of the jelly, so it inherits the jelly's scale. It stays hidden
 			// until Hold.
-			var temp = PoolManager.Pools["Particles"].Spawn(VFXConfig.VFX_HOLD_HIGHLIGHT, gameObject.transform);
-			temp.transform.localPosition = Vector3.zero;
-			temp.transform.localScale = Vector3.one;
+			var highlightTransform = PoolManager.Pools["Particles"].Spawn(VFXConfig.VFX_HOLD_HIGHLIGHT, gameObject.transform);
+			highlightTransform.transform.localPosition = Vector3.zero;
+			highlightTransform.transform.localScale = Vector3.one;
 
-			_highlightGameObject = temp.gameObject;
-			_highlightSpriteRenderer = temp.GetComponent<SpriteRenderer>();
+			_highlightGameObject = highlightTransform.gameObject;
+			_highlightSpriteRenderer = highlightTransform.GetComponent<SpriteRenderer>();
 			_highlightSpriteRenderer.enabled = false;
 		}
 		

@@ -177,9 +177,9 @@ namespace DorlaRia
         protected void ShowTerminalStateVFX()
         {
             // Parented to this transform at zero, so the effect moves with the piece.
-            Transform go = PoolManager.Pools["Particles"].Spawn(VFXConfig.VFX_JELLY_STATE_TERMINAL, Vector3.zero, Quaternion.identity, CachedTransform);
+            Transform vfxTransform = PoolManager.Pools["Particles"].Spawn(VFXConfig.VFX_JELLY_STATE_TERMINAL, Vector3.zero, Quaternion.identity, CachedTransform);
 
-            _terminalStateVfx = go.GetComponent<TerminalJellyStateVFX>();
+            _terminalStateVfx = vfxTransform.GetComponent<TerminalJellyStateVFX>();
 
             // We need to displace it in the Y axis a little bit because it doesn't look great
             _terminalStateVfx.CachedTransform.localPosition = new Vector3(0, JellyDisplay.TERMINAL_VFX_VERT_DISPLACEMENT, 0);
