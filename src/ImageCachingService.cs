@@ -177,11 +177,11 @@ namespace DorlaRia
 
             // The extra shifts mix the bits further. >> on int is arithmetic, so the sign bit is
             // copied in.
-            hash += (int)(hash << 13);
-            hash ^= (int)(hash >> 7);
-            hash += (int)(hash << 3);
-            hash ^= (int)(hash >> 17);
-            hash += (int)(hash << 5);
+            hash += hash << 13;
+            hash ^= hash >> 7;
+            hash += hash << 3;
+            hash ^= hash >> 17;
+            hash += hash << 5;
             return hash;
         }
     }

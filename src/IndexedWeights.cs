@@ -37,7 +37,7 @@ namespace DorlaRia
 
 			int row = 0;
 			foreach (float f in WeightByIndex) {
-				float w = (float)f;
+				float w = f;
 				if (w > 0 && prob <= w) {
 					break;
 				}

@@ -136,7 +136,7 @@ namespace DorlaRia
                 DisplayType = DisplayType.Jelly;
             }
 
-            ConfigureForColour(_pieceColor, (int)puzzlePiece.Size);
+            ConfigureForColour(_pieceColor, puzzlePiece.Size);
 
             // Can only switch terminal state on. Only Reset clears _isTerminal.
             CheckIfTerminal(puzzlePiece.IsTerminal);
