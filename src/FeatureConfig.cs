@@ -12,7 +12,7 @@ namespace DorlaRia {
         /// miss.
         /// </summary>
         public bool IsEnabled(Feature feature) {
-            bool result = false;
+            bool result;
             Features.TryGetValue(feature, out result);
             return result;
         }

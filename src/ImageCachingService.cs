@@ -59,9 +59,7 @@ namespace DorlaRia
         {
             // Also true when the image is only on disk. GetSprite then loads it into the atlas on
             // first use.
-            bool result = _images.ContainsKey(id) || File.Exists(GetFilename(id));
-
-            return result;
+            return _images.ContainsKey(id) || File.Exists(GetFilename(id));
         }
 
         public Sprite GetSprite(string id)

@@ -216,7 +216,7 @@ namespace DorlaRia
 
         public override float GetPopRadius()
         {
-            float radiusToUse = 0f;
+            float radiusToUse;
             if (PPiece.IsTerminal && JellyConfig.TerminalJellyRadius > 0f)
             {
                 radiusToUse = JellyConfig.TerminalJellyRadius;
