@@ -430,7 +430,7 @@ namespace DorlaRia
 					try
 					{
 						SbsKeyValueStoreData storeData = scoreItem.data;
-						if (storeData.FormatVersion == 3)
+						if (storeData.FormatVersion == PlayerState.VERSION)
 						{
 							PlayerState state = JsonWrapper.DeserializeObject<PlayerState>(storeData.Data);
 							user.PlayerState = state;

@@ -106,9 +106,9 @@ namespace DorlaRia
 
             // A saved state with a format newer than 3 is not loaded. The player is asked to
             // update and is logged out instead of being offered a switch.
-            if (result.Data.FormatVersion > 3)
+            if (result.Data.FormatVersion > PlayerState.VERSION)
             {
-                JPDebug.AddBreadcrumb("SOCIAL ID SERVICE: CONFLICT PLAYER STATE TOO NEW GOT: " + result.Data.FormatVersion + " EXPECTED: " + 3);
+                JPDebug.AddBreadcrumb("SOCIAL ID SERVICE: CONFLICT PLAYER STATE TOO NEW GOT: " + result.Data.FormatVersion + " EXPECTED: " + PlayerState.VERSION);
                 ReasonText.text = JPLocalization.uiIdentityConflictUpdate;
                 OkButton.gameObject.SetActive(true);
                 ServiceLocator.Get<ISocialdentityService>().Logout();
