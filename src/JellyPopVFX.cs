@@ -129,10 +129,10 @@ namespace DorlaRia
 				float finisherSize = (config.SplashFinalScale) - minShapeSize;
 				finisherSize = finisherSize / (maxShapeSize - minShapeSize);
 
-				int finisherBonusCount = UnityEngine.Mathf.RoundToInt(UnityEngine.Mathf.Lerp(leftoverSparklesMin, leftoverSparklesMax, finisherSize));
+				int sparkleCount = UnityEngine.Mathf.RoundToInt(UnityEngine.Mathf.Lerp(leftoverSparklesMin, leftoverSparklesMax, finisherSize));
 
 				leftoverSparkles.transform.localScale = new Vector3(config.SplashFinalScale, config.SplashFinalScale, config.SplashFinalScale);
-				leftoverSparkles.Emit(finisherBonusCount);
+				leftoverSparkles.Emit(sparkleCount);
 			}
 		}
 

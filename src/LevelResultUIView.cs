@@ -74,18 +74,18 @@ namespace DorlaRia
             _mid = null;
             _factoryReference = null;
 
-            foreach (Resource item2 in list)
+            foreach (Resource reward in list)
             {
                 // Hard and mid rewards are copied, so the last one of each type wins if duplicates
                 // arrive; soft rewards keep the original instances.
-                Resource item = new Resource(item2.type, item2.amount, item2.currencyIconName);
-                switch (item2.type)
+                Resource rewardCopy = new Resource(reward.type, reward.amount, reward.currencyIconName);
+                switch (reward.type)
                 {
                     case ResourceType.HardCurrency:
-                        _hard = item;
+                        _hard = rewardCopy;
                         break;
                     case ResourceType.MidCurrency:
-                        _mid = item;
+                        _mid = rewardCopy;
                         // Mid currency flies toward the factory closest to the selected node, so
                         // its transform is resolved here.
                         FindFactory();
@@ -95,7 +95,7 @@ namespace DorlaRia
                         {
                             _soft = new List<Resource>();
                         }
-                        _soft.Add(item2);
+                        _soft.Add(reward);
                         break;
                 }
             }
@@ -159,14 +159,14 @@ namespace DorlaRia
         private void FindFactory()
         {
             IMapService mapService = ServiceLocator.Get<IMapService>();
-            Option<NodeModel> model = mapService.TryGetClosestFactoryToNode(mapService.SelectedNode);
-            if (model.HasValue)
+            Option<NodeModel> maybeClosestFactory = mapService.TryGetClosestFactoryToNode(mapService.SelectedNode);
+            if (maybeClosestFactory.HasValue)
             {
-                NodeModel model2 = model.Value;
-                Option<MapNodePrefabScript> option3 = MonoSingletons.Get<MapNodeMonitor>(true).Get(model2.BranchName, model2.Index);
-                if (option3.HasValue)
+                NodeModel closestFactory = maybeClosestFactory.Value;
+                Option<MapNodePrefabScript> maybeFactoryPrefab = MonoSingletons.Get<MapNodeMonitor>(true).Get(closestFactory.BranchName, closestFactory.Index);
+                if (maybeFactoryPrefab.HasValue)
                 {
-                    _factoryReference = option3.Value.transform;
+                    _factoryReference = maybeFactoryPrefab.Value.transform;
                 }
             }
         }

@@ -161,13 +161,13 @@ namespace DorlaRia
                 }
                 else
                 {
-                    int usedCoins = ServiceLocator.Get<IPlayerStateService>().GetLivesAmountDelta();
+                    int livesDelta = ServiceLocator.Get<IPlayerStateService>().GetLivesAmountDelta();
                     _isAnimating = true;
                     // Close is deferred until the map HUD finishes updating.
                     API.UIUpdates.UpdateMapHUD(true, Close);
                     FlyCoins();
                     // Between 1 and 3 hearts fly, whatever the actual delta.
-                    FlyHearts(Mathf.Clamp(usedCoins, 1, 3));
+                    FlyHearts(Mathf.Clamp(livesDelta, 1, 3));
                 }
             }
         }

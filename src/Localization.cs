@@ -143,10 +143,10 @@ namespace DorlaRia
 
         public static string Format(string key, params object[] parameters)
         {
-            string preparedKey = Instance.Localize(key);
+            string localizedFormat = Instance.Localize(key);
             // The localized text is the format string, so its placeholders must match the number
             // of parameters.
-            return string.Format(preparedKey, parameters);
+            return string.Format(localizedFormat, parameters);
         }
 
         public static string FormatNumber(int number)

@@ -126,11 +126,11 @@ namespace DorlaRia
 			float duration = slow ? 1.2f : .2f;
 			float zoomDuration = slow ? 1f : .1f;
 
-			AsyncActionGroup ass = ServiceLocator.Get<IScheduler>().CreateAsyncActionGroup();
-			ass.Init(onFinished);
-			ass.Add(() => DoTweenMove(clampedTarget, duration, ass.ReceiveCallback));
-			ass.Add(() => DoTweenZoomOut(zoomDuration, ass.ReceiveCallback));
-			ass.Play();
+			AsyncActionGroup actionGroup = ServiceLocator.Get<IScheduler>().CreateAsyncActionGroup();
+			actionGroup.Init(onFinished);
+			actionGroup.Add(() => DoTweenMove(clampedTarget, duration, actionGroup.ReceiveCallback));
+			actionGroup.Add(() => DoTweenZoomOut(zoomDuration, actionGroup.ReceiveCallback));
+			actionGroup.Play();
 		}
 
 		private void DoTweenMove(Vector3 clampedTarget, float duration, Action onFinished)

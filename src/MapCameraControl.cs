@@ -140,9 +140,9 @@ namespace DorlaRia
 		{
 			if (_dragging && !DisableUserMovement)
 			{
-				Vector3 screenPoint1 = MapCamera.ScreenToWorldPoint(new Vector3(eventData.position.x, eventData.position.y, 0));
-				Vector3 screenPoint2 = MapCamera.ScreenToWorldPoint(new Vector3(eventData.position.x - eventData.delta.x, eventData.position.y - eventData.delta.y, 0));
-				_dragDelta = screenPoint1 - screenPoint2;
+				Vector3 currentWorldPoint = MapCamera.ScreenToWorldPoint(new Vector3(eventData.position.x, eventData.position.y, 0));
+				Vector3 previousWorldPoint = MapCamera.ScreenToWorldPoint(new Vector3(eventData.position.x - eventData.delta.x, eventData.position.y - eventData.delta.y, 0));
+				_dragDelta = currentWorldPoint - previousWorldPoint;
 				// Points opposite to the finger: dragging left gives +1. This biases the snap
 				// search towards the area coming into view.
 				_dragDirection = (_dragDelta.x < 0) ? 1f : -1f;
@@ -270,11 +270,11 @@ namespace DorlaRia
 				Vector2 prevTouch1WorldPos = MapCamera.ScreenToWorldPoint(touch1.position - touch1.deltaPosition);
 
 				// Difference between diameters
-				float currentMagnitude = (prevTouch0WorldPos - prevTouch1WorldPos).magnitude;
-				float prevMagnitude = (touch0WorldPos - touch1WorldPos).magnitude;
+				float prevMagnitude = (prevTouch0WorldPos - prevTouch1WorldPos).magnitude;
+				float currentMagnitude = (touch0WorldPos - touch1WorldPos).magnitude;
 
 				// Negative for increment zoom, postive for decrease zoom
-				float zoomDiff = currentMagnitude - prevMagnitude;
+				float zoomDiff = prevMagnitude - currentMagnitude;
 
 				return zoomDiff;
 			}

@@ -65,7 +65,7 @@ namespace DorlaRia
                     // The offset is added to the position, not assigned. Values run from +1 to -1
                     // over each half swing, so the steps largely cancel and the button drifts one
                     // way, then back.
-                    float elapsed = Mathf.Lerp(_floatDispStart, _floatDispEnd, _elapsedTime / FLOAT_DURATION_IN_SEC);
+                    float floatOffset = Mathf.Lerp(_floatDispStart, _floatDispEnd, _elapsedTime / FLOAT_DURATION_IN_SEC);
 
                     // Swapping the ends makes the next half swing run in the opposite direction.
                     if (_elapsedTime >= FLOAT_DURATION_IN_SEC)
@@ -76,7 +76,7 @@ namespace DorlaRia
                         _floatDispEnd = tmp;
                     }
 
-                    NodeButton.transform.localPosition += new Vector3(0.0f, elapsed);
+                    NodeButton.transform.localPosition += new Vector3(0.0f, floatOffset);
                 }
             }
 

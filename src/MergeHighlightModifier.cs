@@ -49,12 +49,12 @@ namespace DorlaRia
 		{
 			base.Awake();
 
-			Transform temp = PoolManager.Pools["Particles"].Spawn(VFXConfig.VFX_MERGE_HIGHLIGHT, gameObject.transform);
-			temp.transform.localPosition = Vector3.zero;
-			temp.transform.localScale = Vector3.one;
+			Transform highlightTransform = PoolManager.Pools["Particles"].Spawn(VFXConfig.VFX_MERGE_HIGHLIGHT, gameObject.transform);
+			highlightTransform.transform.localPosition = Vector3.zero;
+			highlightTransform.transform.localScale = Vector3.one;
 
-			_highlightGameObject = temp.gameObject;
-			_highlightSpriteRenderer = temp.GetComponent<SpriteRenderer>();
+			_highlightGameObject = highlightTransform.gameObject;
+			_highlightSpriteRenderer = highlightTransform.GetComponent<SpriteRenderer>();
 			_highlightSpriteRenderer.enabled = false;
 		}
 		

@@ -98,10 +98,10 @@ namespace DorlaRia
 			// Map dragging and the starter pack button are allowed only when no lightbox is shown
 			// and this HUD is the top state.
 			bool isLightboxViewShown = ServiceLocator.Get<ISceneLoadService>().IsLightboxViewShown();
-			bool isOnTopState = !ServiceLocator.Get<ISceneLoadService>().IsTopState(SceneState.MetaGameUI);
+			bool isNotTopState = !ServiceLocator.Get<ISceneLoadService>().IsTopState(SceneState.MetaGameUI);
 
-			TryEnableMapControls(!isLightboxViewShown && !isOnTopState);
-			SetupStarterPackButton(!isLightboxViewShown && !isOnTopState);
+			TryEnableMapControls(!isLightboxViewShown && !isNotTopState);
+			SetupStarterPackButton(!isLightboxViewShown && !isNotTopState);
 			FadeSettingsButtonAndNotificationIcon(1f);
 		}
 

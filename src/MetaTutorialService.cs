@@ -573,9 +573,9 @@ namespace DorlaRia
 
 			steps.Add(0, step);
 
-			MetaTutorialSequence testSequence = new MetaTutorialSequence(steps);
-			testSequence.Name = "MetaTutorialResourcesHint";
-			PrepareTutorialSequence(testSequence, new Option<int>(0));
+			MetaTutorialSequence hintSequence = new MetaTutorialSequence(steps);
+			hintSequence.Name = "MetaTutorialResourcesHint";
+			PrepareTutorialSequence(hintSequence, new Option<int>(0));
 		}
 
 		public void ShowResourceFinderTutorial(NodeModel targetNode, string message)

@@ -182,18 +182,18 @@ namespace DorlaRia
 									Func<T, int> currentAmountFunc,
 									Func<T,bool> excludeFunc = null) where T : class, IMergeable<T>, ICloneable<T>
 		{
-			List<MissionState> mapBuildings = new List<MissionState>();
+			List<MissionState> missionStates = new List<MissionState>();
 			int missionIndex = 0;
 			foreach (var branch in states.NodeStatesByBranch)
 			{
-				foreach (var monument in branch.Value)
+				foreach (var nodeEntry in branch.Value)
 				{
 					// Each node is counted before the filters. With FirstIndex 3 the first two
 					// nodes are skipped, and FirstIndex 0 or 1 skips none.
 					missionIndex++;
-					int currentAmount = currentAmountFunc(monument.Value);
-					MissionState missionState = new MissionState(new NodePath(branch.Key, monument.Key),
-					                                             new NodePath(branch.Key, monument.Key),
+					int currentAmount = currentAmountFunc(nodeEntry.Value);
+					MissionState missionState = new MissionState(new NodePath(branch.Key, nodeEntry.Key),
+					                                             new NodePath(branch.Key, nodeEntry.Key),
 					                                             missionDefinition,
 					                                             targetAmount, 
 					                                             currentAmount);
@@ -203,7 +203,7 @@ namespace DorlaRia
 						continue;
 					}
 
-					if (excludeFunc != null && excludeFunc(monument.Value))
+					if (excludeFunc != null && excludeFunc(nodeEntry.Value))
 					{
 						continue;
 					}
@@ -213,11 +213,11 @@ namespace DorlaRia
 						continue;
 					}
 					
-					mapBuildings.Add(missionState);
+					missionStates.Add(missionState);
 				}
 			}
 
-			return mapBuildings;
+			return missionStates;
 		}
 	}
 }

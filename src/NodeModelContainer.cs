@@ -86,10 +86,10 @@ namespace DorlaRia
                     return Option.None;
                 var branchName = _list[0].BranchName;
                 // The root branch is always the first element of the container
-                var lastUnlockedLevel = _list.LastOrDefault(node => (node.NodeConfig.Type == MapNodeType.Level && node.BranchName == branchName && node.State.IsCompleted));
-                if (lastUnlockedLevel == null)
+                var lastWonLevel = _list.LastOrDefault(node => (node.NodeConfig.Type == MapNodeType.Level && node.BranchName == branchName && node.State.IsCompleted));
+                if (lastWonLevel == null)
                     return Option.None;
-                return Option.Create(lastUnlockedLevel);
+                return Option.Create(lastWonLevel);
             }
         }
 
@@ -288,15 +288,15 @@ namespace DorlaRia
         /// The name needs at least four underscore-separated parts after the world prefix is added,
         /// otherwise indexing the split array throws.
         /// </summary>
-        public static NodePath NameToFullNodePath(string branchName)
+        public static NodePath NameToFullNodePath(string pathName)
         {
             // If world is not specified, we are on first world
-            bool firstWorld = IsInFirstWorld(branchName);
+            bool firstWorld = IsInFirstWorld(pathName);
             // "X_3_7" becomes "W1_X_3_7" and gives world 1, area 3, branch "X_3", level 7.
             // "W2_X_4_5" gives world 2, area 4, branch "W2_X_4", level 5, so names outside the
             // first world keep their prefix.
-            branchName = firstWorld ? "W1_" + branchName : branchName;
-            string[] splitName = branchName.Split('_');
+            pathName = firstWorld ? "W1_" + pathName : pathName;
+            string[] splitName = pathName.Split('_');
             string wName = splitName[0];
             int world = firstWorld ? 1 : int.Parse(wName.Replace("W", string.Empty));
             int area = int.Parse(splitName[2]);
