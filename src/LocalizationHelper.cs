@@ -125,19 +125,19 @@ namespace DorlaRia
                var modifierTypeName = EnumUtils.GetModifierTypeName(modifierType, plural);
 
                if(modifierType == ModifierType.Lock)
-                   translationText = JPLocalization.CoreGameObjectiveOpenModifierWithAmountValue(targetAmount,modifierTypeName.ToString());
+                   translationText = JPLocalization.CoreGameObjectiveOpenModifierWithAmountValue(targetAmount,modifierTypeName);
                else
-                   translationText = JPLocalization.CoreGameObjectiveCollectModifierWithAmountValue(targetAmount, modifierTypeName.ToString());
+                   translationText = JPLocalization.CoreGameObjectiveCollectModifierWithAmountValue(targetAmount, modifierTypeName);
            }
            else if(objective is CollectTypeObjective)
            {
                var collectedTypeName = EnumUtils.GetPuzzlePieceTypeName(((CollectTypeObjective)objective).CollectedTypeName, plural);
-               translationText = JPLocalization.CoreGameObjectiveCollectTypeWithAmountValue(targetAmount, collectedTypeName.ToString());
+               translationText = JPLocalization.CoreGameObjectiveCollectTypeWithAmountValue(targetAmount, collectedTypeName);
            }
            else if(objective is DontCollectModifierObjective)
            {
                var modifiertypeName = EnumUtils.GetModifierTypeName(((DontCollectModifierObjective)objective).CollectedModifier, plural);
-               translationText = JPLocalization.CoreGameObjectiveDontCollectModifierWithAmountValue(targetAmount,modifiertypeName.ToString());
+               translationText = JPLocalization.CoreGameObjectiveDontCollectModifierWithAmountValue(targetAmount,modifiertypeName);
 
            }
            else if(objective is CollectBrushObjective)
