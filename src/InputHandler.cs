@@ -235,8 +235,7 @@ namespace DorlaRia
 				// falls linearly to 0. With CancelDistance 2, fadeStrength is 0.6: nearest 0.5
 				// gives 1, nearest 1.7 gives 1 - 0.3/0.6 = 0.5, and nearest 2 gives 0.
 				float dimOverride = 1 - wellWithInCancelDistance / fadeStrength;
-				var lvlPieces = MonoSingletons.Get<PieceMonitor> ().LivingJelliesOnBoard;
-				foreach (var piece in lvlPieces) {
+				foreach (var piece in MonoSingletons.Get<PieceMonitor> ().LivingJelliesOnBoard) {
 					if (!piece.Highlighted) {
 						piece.SetDimPower (dimOverride);
 					}

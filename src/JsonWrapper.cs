@@ -47,7 +47,7 @@ namespace DorlaRia
         /// </summary>
         public static T LoadJSON<T>(string path, Type type = null) where T : class
         {
-            T toReturn = null;
+            T toReturn;
 
             TextAsset textAsset = Resources.Load<TextAsset>(path);
 

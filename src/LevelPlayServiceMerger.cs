@@ -69,9 +69,7 @@ namespace DorlaRia
 		private static IPuzzlePiece FindMerger(LevelPlayModel levelPlayModel, GameConfig gameConfig)
 		{
 			int mergerIndex = (gameConfig.MergeIntoFront) ? 0 : levelPlayModel.TouchedPieces.Count - 1;
-			IPuzzlePiece merger = levelPlayModel.TouchedPieces[mergerIndex];
-
-			return merger;
+			return levelPlayModel.TouchedPieces[mergerIndex];
 		}
 
 		private static bool IsValidMerge(LevelPlayModel levelPlayModel, IPuzzlePiece merger, JellyConfig jellyConfig, out int mergeSizeSum, out int biggestJellySize)

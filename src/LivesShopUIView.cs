@@ -48,8 +48,7 @@ namespace DorlaRia
 
             var listCost = new List<Resource> { cost };
 
-            bool hasEnoughResources = ServiceLocator.Get<IPlayerStateService>().HasEnoughResources(listCost);
-            return hasEnoughResources;
+            return ServiceLocator.Get<IPlayerStateService>().HasEnoughResources(listCost);
         }
 
         private void SetupLivesAndCoinsHud()

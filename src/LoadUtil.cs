@@ -212,8 +212,6 @@ namespace DorlaRia {
         {
             // If loading fails here, config keeps whatever the bundle call assigned, since the
             // catch handler does not reset it.
-            config = null;
-
             IAssetBundleService abs = ServiceLocator.Get<IAssetBundleService>();
             if(abs.TryGetAreaOverviewConfig(worldName, out config))
             {

@@ -24,8 +24,7 @@ namespace DorlaRia
         {
             get
             {
-                LocalizationConstants.Language language = ServiceLocator.Get<IPlayerStateService>().Language;
-                return language;
+                return ServiceLocator.Get<IPlayerStateService>().Language;
             }
             set
             {

@@ -104,7 +104,7 @@ namespace DorlaRia
        /// </summary>
        public static string Localize(IObjective objective)
        {
-           var translationText = string.Empty;
+           string translationText;
            var status = objective.CurrentStatus;
            var targetAmount = status.TargetAmount.ToString();
            var plural = objective.CurrentStatus.TargetAmount > 1;
@@ -142,7 +142,7 @@ namespace DorlaRia
            }
            else if(objective is CollectBrushObjective)
            {
-               var collectedTypeName = string.Empty;
+               string collectedTypeName;
                // Only "BadBlockerSmallBrush" gets the blocker wording. Every other brush name
                // falls back to the bad-jelly wording.
                switch(((CollectBrushObjective)objective).CollectedBrushName)

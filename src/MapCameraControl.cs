@@ -274,9 +274,7 @@ namespace DorlaRia
 				float currentMagnitude = (touch0WorldPos - touch1WorldPos).magnitude;
 
 				// Negative for increment zoom, postive for decrease zoom
-				float zoomDiff = prevMagnitude - currentMagnitude;
-
-				return zoomDiff;
+				return prevMagnitude - currentMagnitude;
 			}
 
 			return 0;

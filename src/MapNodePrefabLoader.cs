@@ -30,9 +30,7 @@ namespace DorlaRia
             clone.transform.SetParent(rootNodeTransform);
 
             // Null if the prefab lacks a MapNodePrefabScript.
-            var nodePrefabScript = clone.GetComponent<MapNodePrefabScript>();
-
-            return nodePrefabScript;
+            return clone.GetComponent<MapNodePrefabScript>();
         }
     }
 }

@@ -556,8 +556,7 @@ namespace DorlaRia
 		public string currencyIconName;
 
 		public Resource() {
-			ResourceType t = ResourceType.HardCurrency;
-            Init(t, 0, null);
+            Init(ResourceType.HardCurrency, 0, null);
         }
 
 		public Resource(Resource resource) {

@@ -359,7 +359,7 @@ namespace DorlaRia
 		private bool PlayerHasEnoughBoostForTutorial(MetaTutorialTargetConfig lightboxTarget)
 		{
 			IPlayerStateService playerStateService = ServiceLocator.Get<IPlayerStateService>();
-			BoostType boostType = BoostType.None;
+			BoostType boostType;
 			switch (lightboxTarget.TargetUIElement)
 			{
 			case UIElement.GrowBoostButton:

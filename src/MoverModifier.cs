@@ -63,7 +63,7 @@ namespace DorlaRia
 		Vector2 Movement()
 		{
 			var safety = 0;
-			var moveDir = Vector2.zero;
+			Vector2 moveDir;
 			var obstacleFreeMoveDir = Vector2.zero;
 
 			do

@@ -273,9 +273,8 @@ namespace DorlaRia
             // ArgumentOutOfRangeException, and a non-numeric suffix makes int.Parse throw
             // FormatException.
             var underscore = pathName.LastIndexOf('_');
-            var node = new NodePath(pathName.Substring(0, underscore),
+            return new NodePath(pathName.Substring(0, underscore),
                 int.Parse(pathName.Substring(underscore + 1)));
-            return node;
         }
 
         public static bool IsInFirstWorld(string branchName)
