@@ -22,10 +22,10 @@ namespace DorlaRia
                 // the badge root as its balance argument.
                 int currentHCBalance = ServiceLocator.Get<IPlayerStateService>().GetCurrentResourceAmount(ResourceType.HardCurrency);
                 Resource movesCost = GetMovesCost();
-                Resource threePackCost = new Resource(ResourceType.HardCurrency, currentHCBalance);
+                Resource currentHCBalanceResource = new Resource(ResourceType.HardCurrency, currentHCBalance);
                 LevelPlayOutcome outcome = (LevelPlayOutcome)param;
 
-                BadgeUIRoot.Show(outcome, threePackCost, movesCost);
+                BadgeUIRoot.Show(outcome, currentHCBalanceResource, movesCost);
 
                 base.Show(param, onShow);
 

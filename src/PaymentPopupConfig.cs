@@ -10,9 +10,9 @@ namespace DorlaRia
 		/// </summary>
 		public readonly string OfferId;
 		public readonly BuyHardCurrencyFlowTrackingData FlowTrackingData;
-		public PaymentPopupConfig(string productIdentifier, BuyHardCurrencyFlowTrackingData flowTrackingData)
+		public PaymentPopupConfig(string offerId, BuyHardCurrencyFlowTrackingData flowTrackingData)
 		{
-			OfferId = productIdentifier;
+			OfferId = offerId;
 			FlowTrackingData = flowTrackingData;
 		}
 	}

@@ -63,7 +63,7 @@ namespace DorlaRia
 			if (!_listeningForMoves)
 			{
 				ServiceLocator.Get<ILevelPlayService>().OnPlayerMoveStarted += HandleOnPlayerMoveStarted;
-				ServiceLocator.Get<ILevelPlayService>().OnPlayerMoveAboutToFinish += HandleOnPlayerMoveFinished;
+				ServiceLocator.Get<ILevelPlayService>().OnPlayerMoveAboutToFinish += HandleOnPlayerMoveAboutToFinish;
 				_listeningForMoves = true;
 			}
 		}
@@ -73,7 +73,7 @@ namespace DorlaRia
 			if (_listeningForMoves)
 			{
 				ServiceLocator.Get<ILevelPlayService>().OnPlayerMoveStarted -= HandleOnPlayerMoveStarted;
-				ServiceLocator.Get<ILevelPlayService>().OnPlayerMoveAboutToFinish -= HandleOnPlayerMoveFinished;
+				ServiceLocator.Get<ILevelPlayService>().OnPlayerMoveAboutToFinish -= HandleOnPlayerMoveAboutToFinish;
 				_listeningForMoves = false;
 			}
 		}
@@ -98,7 +98,7 @@ namespace DorlaRia
 			}
 		}
 
-		void HandleOnPlayerMoveFinished(LevelPlayStats obj)
+		void HandleOnPlayerMoveAboutToFinish(LevelPlayStats obj)
 		{
 			// A pending finish takes priority, so the one-round warning is not raised on a move
 			// where an action happens.

@@ -208,13 +208,13 @@ namespace DorlaRia
         /// </summary>
         static int MergeWorldID(PlayerState myState, PlayerState theirState)
         {
-            int theirWorldID = myState.LastPlayedWorldID;
+            int mergedWorldID = myState.LastPlayedWorldID;
             if (theirState.TimeStamp > myState.TimeStamp)
             {
-                theirWorldID = theirState.LastPlayedWorldID;
+                mergedWorldID = theirState.LastPlayedWorldID;
             }
 
-            return theirWorldID;
+            return mergedWorldID;
         }
 
         /// <summary>

@@ -36,18 +36,18 @@ namespace DorlaRia
                 for (var i = 0; i < configs.Count; i++)
                 {
                     // Tier keys are 1-based: list entry 0 becomes tier 1.
-                    var objectiveConfigIndex = i + 1;
-                    ObjectivesByTier.Add(objectiveConfigIndex, new List<IObjective>());
+                    var tier = i + 1;
+                    ObjectivesByTier.Add(tier, new List<IObjective>());
                     // A null entry still gets an empty list, so every tier key exists.
                     if (configs[i] != null)
                     {
                         for (var j = 0; j < configs[i].Length; j++)
                         {
                             var o = configs[i][j];
-                            ObjectivesByTier[objectiveConfigIndex].Add(ObjectiveFactory.CreateObjective(o));
+                            ObjectivesByTier[tier].Add(ObjectiveFactory.CreateObjective(o));
                         }
 
-                        MoveScoreObjectiveToLastPosition(ObjectivesByTier[objectiveConfigIndex]);
+                        MoveScoreObjectiveToLastPosition(ObjectivesByTier[tier]);
                     }
 
                 }

@@ -41,9 +41,9 @@ namespace DorlaRia
            return CurrencyCount(requestedType, resources[tier - 1]);
        }
 
-       private int CurrencyCount(ResourceType requestedType, List<Resource> resource)
+       private int CurrencyCount(ResourceType requestedType, List<Resource> resources)
        {
-           Resource r = resource.FirstOrDefault(res => res.type == requestedType);
+           Resource r = resources.FirstOrDefault(res => res.type == requestedType);
            return r != null ? r.amount : 0;
        }
        

@@ -42,7 +42,7 @@ namespace DorlaRia
         public PersistentPieceData PersistentState { get; set; }
         public bool IsDespawned { get; private set; }
 
-        private Queue<Action> OnAnimFinished = new Queue<Action>();
+        private Queue<Action> _actionsAfterAnimation = new Queue<Action>();
 
         public void OnDespawned()
         {
@@ -189,7 +189,7 @@ namespace DorlaRia
         /// </summary>
         private void Update()
         {
-            if (OnAnimFinished.Count > 0)
+            if (_actionsAfterAnimation.Count > 0)
             {
                 foreach (BasicDisplay display in Displays)
                 {
@@ -197,7 +197,7 @@ namespace DorlaRia
                         return;
                 }
 
-                Action action = OnAnimFinished.Dequeue();
+                Action action = _actionsAfterAnimation.Dequeue();
                 action.Invoke();
             }
         }
@@ -790,7 +790,7 @@ namespace DorlaRia
         {
             if (Mathf.Approximately(delay, 0f))
             {
-                OnAnimFinished.Enqueue(action);
+                _actionsAfterAnimation.Enqueue(action);
             }
             else
             {
@@ -805,7 +805,7 @@ namespace DorlaRia
         IEnumerator DoInvokeActionWithDelay(Action action, string info, float delay)
         {
             yield return new WaitForSeconds(delay);
-            OnAnimFinished.Enqueue(action);
+            _actionsAfterAnimation.Enqueue(action);
         }
 
         public void UpdateRadius()
@@ -826,7 +826,7 @@ namespace DorlaRia
             // Queued as a second step, so the collider is disabled and the piece dies only after
             // the modifiers' collection animations finish. OnCollect fires before Die, because
             // Reset inside Die clears the instance delegates.
-            OnAnimFinished.Enqueue(()=>
+            _actionsAfterAnimation.Enqueue(()=>
             {
                 _collider.enabled = false;
                 ServiceLocator.Get<ILevelPlayService>().CollectPiece(this);
@@ -910,7 +910,7 @@ namespace DorlaRia
             OnHit = delegate { };
             OnShowHitpoints = delegate { };
             OnRadiusChanged = delegate { };
-            OnAnimFinished.Clear();
+            _actionsAfterAnimation.Clear();
         }
 
         public void Configure(PuzzlePieceConfig config)

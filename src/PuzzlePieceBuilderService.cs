@@ -24,7 +24,7 @@ namespace DorlaRia
             remove { onPieceSpawned -= value; }
         }
 
-        private Dictionary<PuzzlePieceType, string> PuzzlePieceColorByType;
+        private Dictionary<PuzzlePieceType, string> _prefabNameByType;
         public PuzzlePieceBuilderStats Stats { get; private set; }
 
         public PuzzlePieceBuilderService()
@@ -36,7 +36,7 @@ namespace DorlaRia
             Stats = new PuzzlePieceBuilderStats();
             // Enum strings are used as pool prefab names. A type with no entry throws in
             // SpawnPieceFromPool.
-            PuzzlePieceColorByType = Substance.EnumUtils.EnumStringsAsDictionary<PuzzlePieceType>();
+            _prefabNameByType = Substance.EnumUtils.EnumStringsAsDictionary<PuzzlePieceType>();
             AddListener();
 		}
 
@@ -49,7 +49,7 @@ namespace DorlaRia
             ClearDelegates();
             RemoveListener();
 
-            PuzzlePieceColorByType = null;
+            _prefabNameByType = null;
             Stats = null;
 		}
 
@@ -90,7 +90,7 @@ namespace DorlaRia
 
         private Transform SpawnPieceFromPool(PuzzlePieceConfig config, Vector2 position, Quaternion rotation)
         {
-            string pieceName = PuzzlePieceColorByType[config.Type];
+            string pieceName = _prefabNameByType[config.Type];
             var piece = PoolManager.Pools["PuzzlePieces"].Spawn(pieceName, position, rotation);
 
             return piece;
@@ -330,14 +330,14 @@ namespace DorlaRia
             }
         }
 
-        private void BuildModifierAndDisplay<ModifierType>(PuzzlePiece puzzlePiece, ModifierConfig modifierConfig) where ModifierType : BasicModifier
+        private void BuildModifierAndDisplay<TModifier>(PuzzlePiece puzzlePiece, ModifierConfig modifierConfig) where TModifier : BasicModifier
 		{
-            BuildModifier<ModifierType>(puzzlePiece, modifierConfig);
+            BuildModifier<TModifier>(puzzlePiece, modifierConfig);
         }
 
-		private void BuildModifier<ModifierType>(PuzzlePiece puzzlePiece, ModifierConfig modifierConfig) where ModifierType : BasicModifier
+		private void BuildModifier<TModifier>(PuzzlePiece puzzlePiece, ModifierConfig modifierConfig) where TModifier : BasicModifier
 		{
-			IModifier modifier = puzzlePiece.AddModifier<ModifierType>(modifierConfig);
+			IModifier modifier = puzzlePiece.AddModifier<TModifier>(modifierConfig);
 		}
 
         private Transform SpawnDisplayFromPool(string displayName, PuzzlePiece puzzlePiece)

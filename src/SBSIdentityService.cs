@@ -204,9 +204,9 @@ namespace DorlaRia
         /// A result updates the login state. A conflict is stored and waits for ResolveStay or
         /// ResolveChange.
         /// </summary>
-        private void HandleIdentityCallback(Monad.Either<IdentityResult, IdentityConflict> identityConflict)
+        private void HandleIdentityCallback(Monad.Either<IdentityResult, IdentityConflict> resultOrConflict)
         {
-            identityConflict.From(
+            resultOrConflict.From(
                 result => ContinueWithIdentityResult(result),
                 conflict => ResolveConflicts(conflict)
             );

@@ -214,14 +214,14 @@ namespace DorlaRia
 			SpawnWave(restockWave);
 		}
 
-		private void SpawnWave(PuzzlePieceConfig[] restockWave)
+		private void SpawnWave(PuzzlePieceConfig[] wave)
 		{
 			// A null wave means nothing to spawn this time; when stopped, waves are dropped rather
 			// than queued.
-			if (!Started || restockWave == null)
+			if (!Started || wave == null)
 				return;
 
-			foreach (var pieceConfig in restockWave)
+			foreach (var pieceConfig in wave)
 				_builderService.SpawnPuzzlePiece(pieceConfig, RandomPositionOption());
 		}
 

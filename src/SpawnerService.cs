@@ -347,14 +347,14 @@ namespace DorlaRia
             }
 
             int piecesToSpawn = _fillMethodConfig.FillMin - pieceCount;
-            PuzzlePieceConfig[] moves = new PuzzlePieceConfig[piecesToSpawn];
+            PuzzlePieceConfig[] drops = new PuzzlePieceConfig[piecesToSpawn];
 
             for (int i = 0; i < piecesToSpawn; i++)
             {
-                moves[i] = TryGetRandomDropForStep(levelStep, cascadeStep);
+                drops[i] = TryGetRandomDropForStep(levelStep, cascadeStep);
             }
 
-            return moves;
+            return drops;
         }
 
         /// <summary>
@@ -378,14 +378,14 @@ namespace DorlaRia
             // do we need to spawn more than our batch size?
             piecesToSpawn = Mathf.Min(_fillMethodConfig.BatchSize, piecesToSpawn);
 
-            PuzzlePieceConfig[] moves = new PuzzlePieceConfig[piecesToSpawn];
+            PuzzlePieceConfig[] drops = new PuzzlePieceConfig[piecesToSpawn];
 
             for (int i = 0; i < piecesToSpawn; i++)
             {
-                moves[i] = TryGetRandomDropForStep(step);
+                drops[i] = TryGetRandomDropForStep(step);
             }
 
-            return moves;
+            return drops;
         }
 
         /// <summary>
