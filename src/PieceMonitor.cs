@@ -40,7 +40,7 @@ namespace DorlaRia
 
         public IEnumerable<IPuzzlePiece> LivingJelliesOnBoard
         {
-            get { return _allJellies == null ? (IEnumerable<IPuzzlePiece>)null : _allJellies.Where( jelly => jelly.IsAlive ); }
+            get { return _allJellies == null ? null : _allJellies.Where( jelly => jelly.IsAlive ); }
         }
 
         public int LivingFatJelliesOnBoard
