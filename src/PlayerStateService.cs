@@ -562,7 +562,7 @@ namespace DorlaRia
 
 		public bool SyncWithServer()
 		{
-			var result = false;
+			bool result;
 
 			if (HasPendingUserState())
 			{
@@ -810,8 +810,7 @@ namespace DorlaRia
 	    public int GetBoostAmount(BoostType boostType)
 		{
 			var resourceType = Resource.ResourceForBoostType(boostType);
-			int amount = GetCurrentResourceAmount(resourceType);
-			return amount;
+			return GetCurrentResourceAmount(resourceType);
 		}
 
 

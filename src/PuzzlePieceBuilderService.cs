@@ -91,9 +91,7 @@ namespace DorlaRia
         private Transform SpawnPieceFromPool(PuzzlePieceConfig config, Vector2 position, Quaternion rotation)
         {
             string pieceName = _prefabNameByType[config.Type];
-            var piece = PoolManager.Pools["PuzzlePieces"].Spawn(pieceName, position, rotation);
-
-            return piece;
+            return PoolManager.Pools["PuzzlePieces"].Spawn(pieceName, position, rotation);
         }
 
         public IPuzzlePiece SpawnPuzzlePiece(PuzzlePieceConfig config, Option<Vector2> positionOption)
@@ -337,13 +335,12 @@ namespace DorlaRia
 
 		private void BuildModifier<TModifier>(PuzzlePiece puzzlePiece, ModifierConfig modifierConfig) where TModifier : BasicModifier
 		{
-			IModifier modifier = puzzlePiece.AddModifier<TModifier>(modifierConfig);
+			puzzlePiece.AddModifier<TModifier>(modifierConfig);
 		}
 
         private Transform SpawnDisplayFromPool(string displayName, PuzzlePiece puzzlePiece)
         {
-            var display = PoolManager.Pools["Displays"].Spawn(displayName, puzzlePiece.transform.position, Quaternion.identity, puzzlePiece.transform);
-            return display;
+            return PoolManager.Pools["Displays"].Spawn(displayName, puzzlePiece.transform.position, Quaternion.identity, puzzlePiece.transform);
         }
 
         /// <summary>

@@ -195,9 +195,7 @@ namespace DorlaRia
                 Type type = pair.Key;
                 string key = pair.Value;
 
-                JSONNode element = null;
-
-                element = _sbsConfigService.GetConfig(key);
+                JSONNode element = _sbsConfigService.GetConfig(key);
 
                 if (element != null)
                 {

@@ -80,7 +80,6 @@ namespace DorlaRia
 
         private void Authenticate()
         {
-            state = AuthState.Authenticating;
             state = string.IsNullOrEmpty(UserID) ? AuthState.NotAuthenticated : AuthState.Authenticated;
             JPDebug.LogInfo(string.Format("SBSCoreService: game {0}, auth state {1}", _config.SBSGameId, state));
         }

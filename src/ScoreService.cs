@@ -133,9 +133,7 @@ namespace DorlaRia
 			int baseScore = _baseScoresByAction[action];
 			int actionMultiplier = _multipliers[action](factor);
 			// Example: a 4-piece match at tier 2 gives 15 * 6 * 2 = 180.
-			int finalScore = (baseScore * actionMultiplier) * TierMultiplier;
-
-			return finalScore;
+			return (baseScore * actionMultiplier) * TierMultiplier;
 		}
 
 		private void UpdateScore(ScoreAction action, int factor)

@@ -35,8 +35,7 @@ namespace DorlaRia {
         public int GetRandomSizeForStep(int step) {
             // calculate the weights for the current step, find the weighted piece and return it
             _currentSizeWeights = _equation.CalculateWeights(_baseSizeWeights, step, _totalSteps);
-            var randomSize = _currentSizeWeights.GetRandomIndex();
-            return randomSize;
+            return _currentSizeWeights.GetRandomIndex();
         }
     }
 }

@@ -342,9 +342,7 @@ namespace DorlaRia
             // totalSteps is.
             var jitter = (Mathf.Cos(this._phaseJitter * step + this._ofset) + 1) * this._multiplierJitter;
             var cosResult = (Mathf.Cos(this._phase * percent + this._ofset) + 1) * this._multiplier;
-            var result = this.Amplitude * (weight + cosResult + jitter);
-            
-            return result;
+            return this.Amplitude * (weight + cosResult + jitter);
         }
     }
 

@@ -141,9 +141,7 @@ namespace DorlaRia
 
         private bool UseBundles()
         {
-            bool result = true;
-
-            return result;
+            return true;
         }
 
         /// <summary>
@@ -276,7 +274,7 @@ namespace DorlaRia
 
                 for (int i = 0; i < config.Length; i++)
                 {
-                    ConditionalProfile profile = null;
+                    ConditionalProfile profile;
                     string error = string.Empty;
 
                     if (UseBundles())
@@ -325,10 +323,9 @@ namespace DorlaRia
             // step.
             int step = (cascadeStep != -1) ? cascadeStep : levelStep;
 
-            PuzzlePieceConfig piece = PuzzlePieceConfig.Jelly(
+            return PuzzlePieceConfig.Jelly(
                 GetRandomSizeForStep(step, cascadeStep != -1),
                 GetRandomColorForStep(levelStep));
-            return piece;
         }
 
         /// <summary>
@@ -429,7 +426,7 @@ namespace DorlaRia
                 return;
             }
 
-            ChurnGroup currentChurnGroup = ChurnGroup.None;
+            ChurnGroup currentChurnGroup;
 
             if (mode == ChurnPreventionMode.None)
             {

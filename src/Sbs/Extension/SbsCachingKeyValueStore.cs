@@ -62,8 +62,7 @@ namespace DorlaRia.Sbs.Extension {
         /// gives "progress.json" there.
         /// </summary>
         public string GetStorageFilename(string bucketName) {
-            var path = _dataDirectory;
-            path = Paths.PersistentDataPath ?? _dataDirectory;
+            var path = Paths.PersistentDataPath ?? _dataDirectory;
             return Path.Combine(path, string.Format("{0}.json", bucketName));
         }
     }
