@@ -76,8 +76,8 @@ namespace DorlaRia
         public override void Start()
         {
             _store = new DataStore<PlayerState>(
-                "PlayerState",
-                3,
+                PlayerState.BUCKET_NAME,
+                PlayerState.VERSION,
                 Alsanor.Services.SBS.KeyValueStore,
                 PlayerState.MergeStates
                 );
