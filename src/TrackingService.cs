@@ -508,8 +508,8 @@ namespace DorlaRia {
                 }
             }
 
-            foreach (var type2 in emptyDeltas) {
-                data[GetDeltaParamFor (type2)] = 0;
+            foreach (var missingType in emptyDeltas) {
+                data[GetDeltaParamFor (missingType)] = 0;
             }
 
             Tracking.Track ("meta_state", data);

@@ -22,26 +22,26 @@ namespace DorlaRia
 		public override void Configure(ModifierConfig config)
 		{
 			base.Configure(config);
-			var modifier = config as TutorialModifierConfig;
+			var tutorialConfig = config as TutorialModifierConfig;
 
-			if (modifier != null)
+			if (tutorialConfig != null)
 			{
 				// Always rebuilt here, so steps from an earlier configuration do not carry over.
 				InTutorialSteps = new HashSet<int>();
 
-				if (modifier.InTutorialSteps != null)
+				if (tutorialConfig.InTutorialSteps != null)
 				{
-					foreach (var tutorialStep in modifier.InTutorialSteps)
+					foreach (var tutorialStep in tutorialConfig.InTutorialSteps)
 					{
 						InTutorialSteps.Add(tutorialStep);
 					}
 				}
 
-				_isCollectable = modifier.IsCollectable;
+				_isCollectable = tutorialConfig.IsCollectable;
 
-				_mustMerge = modifier.MustMerge;
-				_mustMergeInStep = modifier.MustMergeInStep;
-				ID = modifier.ID;
+				_mustMerge = tutorialConfig.MustMerge;
+				_mustMergeInStep = tutorialConfig.MustMergeInStep;
+				ID = tutorialConfig.ID;
 			}
 			_isCollected = false;
 		}

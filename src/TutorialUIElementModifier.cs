@@ -19,18 +19,18 @@ namespace DorlaRia
 		public override void Configure(ModifierConfig config)
 		{
 			base.Configure(config);
-			var modifier = config as TutorialUIElementModifierConfig;
+			var elementConfig = config as TutorialUIElementModifierConfig;
 
-			if (modifier != null)
+			if (elementConfig != null)
 			{
 				_tutorialElement = gameObject.AddComponent<TutorialUIElement>();
-				Option<BasicView> basicViewOption = ServiceLocator.Get<ISceneLoadService>().FindView(modifier.TriggerView);
+				Option<BasicView> basicViewOption = ServiceLocator.Get<ISceneLoadService>().FindView(elementConfig.TriggerView);
 
 				if (!basicViewOption.HasValue)
 				{
 					// Thrown before any objects are created, but after the TutorialUIElement
 					// component has been added.
-					throw new ConfigException(string.Format("Trying to show a tutorial step for a scene that can't be found: {0}", modifier.TriggerView));
+					throw new ConfigException(string.Format("Trying to show a tutorial step for a scene that can't be found: {0}", elementConfig.TriggerView));
 				}
 
 				Canvas canvas = basicViewOption.Value.ViewCanvas;
@@ -48,7 +48,7 @@ namespace DorlaRia
 				rectTransform.anchorMin = viewportPosition;
 				rectTransform.anchorMax = viewportPosition;
 				_tutorialElement.RectTransform = rectTransform;
-				_tutorialElement.UIElement = modifier.UiElement;
+				_tutorialElement.UIElement = elementConfig.UiElement;
 				var monitor = MonoSingletons.Get<TutorialUIElementMonitor>();
 				monitor.Register(_tutorialElement);
 			}

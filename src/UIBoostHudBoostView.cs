@@ -94,10 +94,10 @@ namespace DorlaRia
             int boostAmount = ServiceLocator.Get<IPlayerStateService>().GetBoostAmount(BoostType);
             // This is true when at least one boost is owned. In that case the count is shown; at
             // zero the plus icon is shown instead.
-            bool hasAmountZero = boostAmount > 0;
+            bool hasBoosts = boostAmount > 0;
             AmountLabel.text = boostAmount.ToString();
-            AmountLabel.gameObject.SetActive(hasAmountZero);
-            PlusImage.gameObject.SetActive(!hasAmountZero);
+            AmountLabel.gameObject.SetActive(hasBoosts);
+            PlusImage.gameObject.SetActive(!hasBoosts);
         }
     }
 }

@@ -21,12 +21,12 @@ namespace DorlaRia
 		/// When awarded is true the boost is shown as already given: the claim button, amount text
 		/// and resource text are hidden and only the close button is shown.
 		/// </summary>
-		public void Setup(ResourcesPopupConfig config, ResourcePack _resPack, bool awarded) {
+		public void Setup(ResourcesPopupConfig config, ResourcePack resPack, bool awarded) {
 			Title.text = config.Node.NodeConfig.BoostNode.Name;
 			Info.text = config.Node.NodeConfig.BoostNode.GetInfoText();
 			AwardedBoost.NeedsText = !awarded;
-			AwardedBoost.Setup(_resPack.Content);
-			AwardedAmount.text = string.Format("You just got {0} boosts for FREE!", _resPack.Content.amount);
+			AwardedBoost.Setup(resPack.Content);
+			AwardedAmount.text = string.Format("You just got {0} boosts for FREE!", resPack.Content.amount);
 			AwardedAmount.enabled = !awarded;
 			ClaimButton.gameObject.SetActive(!awarded);
 			CloseButton.gameObject.SetActive(awarded);

@@ -42,10 +42,10 @@ namespace DorlaRia
         private void RemoveListeners()
         {
             // A null result is tolerated here, which matters during shutdown.
-            var ls = ServiceLocator.Get<ILevelPlayService>();
-            if (ls != null) {
-                ls.OnChainReaction -= ShowChainReactionSign;
-                ls.OnCascadeDrop -= ShowCascadeSign;
+            var levelPlayService = ServiceLocator.Get<ILevelPlayService>();
+            if (levelPlayService != null) {
+                levelPlayService.OnChainReaction -= ShowChainReactionSign;
+                levelPlayService.OnCascadeDrop -= ShowCascadeSign;
             }
         }
 

@@ -54,8 +54,8 @@ namespace DorlaRia
         /// </summary>
         public void ToggleCheatPanel()
         {
-            bool toggle = !CheatPanel.gameObject.activeSelf;
-            if (!toggle) {
+            bool showPanel = !CheatPanel.gameObject.activeSelf;
+            if (!showPanel) {
                 ServiceLocator.Get<IScheduler>().ScheduleAction(() => {
                         MonoSingletons.Get<TouchController>().IsActive = true;
                     }, 0.2f, false
@@ -65,7 +65,7 @@ namespace DorlaRia
             }
             
             OnSliderValueChanged();
-            CheatPanel.gameObject.SetActive(toggle);
+            CheatPanel.gameObject.SetActive(showPanel);
         }
         
         /// <summary>

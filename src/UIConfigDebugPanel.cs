@@ -74,11 +74,11 @@ namespace DorlaRia
 
 		private void SetupABTestPinning()
 		{
-			var dictionary = ServiceLocator.Get<IConfigService>().GetABTests();
+			var abTests = ServiceLocator.Get<IConfigService>().GetABTests();
 			var pinnings = ServiceLocator.Get<IConfigService>().CurrentABTestGroups;
 			ABTestDropdowns = new List<UIABTestDropdown>();
 
-			foreach (var ab in dictionary) {
+			foreach (var ab in abTests) {
 				var go = GameObject.Instantiate(ABTestDropdownPrefab);
 				go.transform.SetParent(ABTestDropDownContainer.transform);
 				var script = go.GetComponent<UIABTestDropdown>();

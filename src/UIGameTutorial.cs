@@ -142,13 +142,13 @@ namespace DorlaRia
             Container.anchorMax = new Vector2(Container.anchorMax.x, 1f - step.PositionY);
             Container.anchorMin = new Vector2(Container.anchorMin.x, 1f - step.PositionY);
 
-            string descriptionTextKey = !string.IsNullOrEmpty(step.DescriptionTextKey)
+            string descriptionText = !string.IsNullOrEmpty(step.DescriptionTextKey)
                 ? JPLocalization.GetContent(step.DescriptionTextKey)
                 : string.Empty;
 
             SetupIllustration(step.ImageName);
 
-            DescriptionText.text = descriptionTextKey;
+            DescriptionText.text = descriptionText;
         }
 
         void SetupIllustration(string imageName)

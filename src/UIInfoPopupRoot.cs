@@ -144,8 +144,8 @@ namespace DorlaRia
             this.UpdateIllustration.gameObject.SetActive(config.CustomIllustration == CustomInfoPopupIllustration.Update);
 
             // The text moves to the top when an overlay takes space, and is centered otherwise.
-            var shouldShowInfoText = !(config.CustomIllustration == CustomInfoPopupIllustration.None);
-            this.InfoText.alignment = shouldShowInfoText ? TextAlignmentOptions.Top : TextAlignmentOptions.Center;
+            var hasCustomIllustration = !(config.CustomIllustration == CustomInfoPopupIllustration.None);
+            this.InfoText.alignment = hasCustomIllustration ? TextAlignmentOptions.Top : TextAlignmentOptions.Center;
         }
 
         private void FindIconFor(NodeModel node)

@@ -143,13 +143,13 @@ namespace DorlaRia
 
         private void SetupFinalBlockerSizes(float resFactor)
         {
-            var worldPoint1 = RectTransformUtility.WorldToScreenPoint(Camera.main, ReticleBottomRight.transform.position);
-            var worldPoint2 = RectTransformUtility.WorldToScreenPoint(Camera.main, ReticleTopLeft.transform.position);
-            _yPosition = worldPoint2.y / Screen.height;
-            _finalTopSize = Mathf.Round((Screen.height - worldPoint2.y) * resFactor);
-            _finalBottomSize = Mathf.Round((worldPoint1.y) * resFactor);
-            _finalLeftSize = Mathf.Round(worldPoint2.x * resFactor);
-            _finalRightSize = Mathf.Round((Screen.width - worldPoint1.x) * resFactor);
+            var bottomRightScreenPoint = RectTransformUtility.WorldToScreenPoint(Camera.main, ReticleBottomRight.transform.position);
+            var topLeftScreenPoint = RectTransformUtility.WorldToScreenPoint(Camera.main, ReticleTopLeft.transform.position);
+            _yPosition = topLeftScreenPoint.y / Screen.height;
+            _finalTopSize = Mathf.Round((Screen.height - topLeftScreenPoint.y) * resFactor);
+            _finalBottomSize = Mathf.Round((bottomRightScreenPoint.y) * resFactor);
+            _finalLeftSize = Mathf.Round(topLeftScreenPoint.x * resFactor);
+            _finalRightSize = Mathf.Round((Screen.width - bottomRightScreenPoint.x) * resFactor);
 
             OnLightboxPositioned();
         }

@@ -116,11 +116,11 @@ namespace DorlaRia
 		{
 			bool pushed = LightboxController.Setup(spotlight.Rect, spotlight.Scale, allowTapOnBlockers, overshoot, spotlight.ShouldTween, () =>
 			{
-				bool banner = TryShowMessageBox(config, config.BannerConfig.Type);
+				bool isContinueStep = TryShowMessageBox(config, config.BannerConfig.Type);
 
 				// TryShowMessageBox returns true only for Continue steps, so this branch covers
 				// every banner type that shows a message box.
-				if (!banner)
+				if (!isContinueStep)
 				{
 					InitArrow(config.ArrowConfig, LightboxController.Reticle.rectTransform);
 					if (_onFinished != null)

@@ -366,17 +366,17 @@ namespace DorlaRia
         private void AppendTextMoveTween(Sequence sequence, float fontOffsetX)
 		{
             // Move towards the finger, but get it further away depending on the screen count
-            Vector3 screenPos = UnityEngine.Camera.main.ScreenToWorldPoint(MonoSingletons.Get<TouchController>().GetInputStatus().Position);
+            Vector3 fingerWorldPos = UnityEngine.Camera.main.ScreenToWorldPoint(MonoSingletons.Get<TouchController>().GetInputStatus().Position);
 
             // Hack-ish
-            if(screenPos.x < -2.5f)
+            if(fingerWorldPos.x < -2.5f)
             {
                 // Left of x = -2.5 the text flips to the finger's right. Example: x -3 gives -2,
                 // while x 0 gives -1, in both cases 1 unit higher.
                 fontOffsetX = -1f;
             }
 
-            Vector2 destination = new Vector2(screenPos.x - fontOffsetX, screenPos.y + FONT_OFFSET_Y);
+            Vector2 destination = new Vector2(fingerWorldPos.x - fontOffsetX, fingerWorldPos.y + FONT_OFFSET_Y);
             if(_count > 1)
             {
                 // Only move on the 2nd time on

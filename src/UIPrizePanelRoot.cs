@@ -66,17 +66,17 @@ namespace DorlaRia
 		/// </summary>
 		public void FlyResources(Action onFinished, Transform viewTransform, Transform targetTransform)
 		{
-			AsyncActionGroup ass = ServiceLocator.Get<IScheduler>().CreateAsyncActionGroup();
-			ass.Init(onFinished);
+			AsyncActionGroup actionGroup = ServiceLocator.Get<IScheduler>().CreateAsyncActionGroup();
+			actionGroup.Init(onFinished);
 			// The map HUD refresh runs in the same group, so onFinished also waits for it.
-			ass.Add(() => API.UIUpdates.UpdateMapHUD(true, ass.ReceiveCallback));
-			AnimateSoftCurrencies(viewTransform, ass);
-			AnimateMediumCurrencies(viewTransform, targetTransform, ass);
-			AnimateHardCurrencies(viewTransform, ass);
-			ass.Play();
+			actionGroup.Add(() => API.UIUpdates.UpdateMapHUD(true, actionGroup.ReceiveCallback));
+			AnimateSoftCurrencies(viewTransform, actionGroup);
+			AnimateMediumCurrencies(viewTransform, targetTransform, actionGroup);
+			AnimateHardCurrencies(viewTransform, actionGroup);
+			actionGroup.Play();
 		}
 
-		private void AnimateSoftCurrencies(Transform viewTransform, AsyncActionGroup ass)
+		private void AnimateSoftCurrencies(Transform viewTransform, AsyncActionGroup actionGroup)
 		{
 			// Containers hidden during Setup are skipped, so only displayed soft prizes fly.
 			foreach (UIResourceContainer container in SoftCurrencyPrizes.Containers)
@@ -84,13 +84,13 @@ namespace DorlaRia
 				if (container.gameObject.activeInHierarchy)
 				{
 					AnimateCurrencies(container.Resource, container.ResourceIcon.transform.position, 
-								viewTransform, ass);
+								viewTransform, actionGroup);
 				}
 			}
 		}
 
 		private void AnimateMediumCurrencies(Transform viewTransform, 
-						Transform targetTransform, AsyncActionGroup ass)
+						Transform targetTransform, AsyncActionGroup actionGroup)
 		{
 			// The mid prize needs a factory target; without one it is not flown and its sound is
 			// not played.
@@ -99,38 +99,38 @@ namespace DorlaRia
 					&& MediumCurrencyPrize.Resource != null
 					&& MediumCurrencyPrize.Resource.amount > 0)
 			{
-				ass.Add(() => 
+				actionGroup.Add(() => 
 							API.Animation.FlyResource(MediumCurrencyPrize.Resource, 
 								MediumCurrencyPrize.ResourceIcon.transform.position, 
-								targetTransform.position, viewTransform, ass.ReceiveCallback));
+								targetTransform.position, viewTransform, actionGroup.ReceiveCallback));
 				// The earn sound is its own action and must call ReceiveCallback, or the group
 				// never finishes.
-				ass.Add(() =>
+				actionGroup.Add(() =>
 				{
 					ServiceLocator.Get<IAudioService>().PlaySFX(AudioConfig.SFX_EARN_HONEYCOMB, 1, 0);
-					ass.ReceiveCallback();
+					actionGroup.ReceiveCallback();
 				});
 			}
 		}
 
-		private void AnimateHardCurrencies(Transform viewTransform, AsyncActionGroup ass)
+		private void AnimateHardCurrencies(Transform viewTransform, AsyncActionGroup actionGroup)
 		{
 			if (HardCurrencyPrize.gameObject.activeInHierarchy)
 			{
 				AnimateCurrencies(HardCurrencyPrize.Resource, 
 							HardCurrencyPrize.ResourceIcon.transform.position, 
 							viewTransform, 
-							ass);
+							actionGroup);
 			}
 		}
 
 		private void AnimateCurrencies(Resource resource, Vector3 position, 
-						Transform parent, AsyncActionGroup ass)
+						Transform parent, AsyncActionGroup actionGroup)
 		{
 			// Null or zero amounts add no action, so no flight is waited on.
 			if (resource != null && resource.amount > 0)
 			{
-				ass.Add(() => API.Animation.FlyResourceFrom(resource, position, parent, ass.ReceiveCallback));
+				actionGroup.Add(() => API.Animation.FlyResourceFrom(resource, position, parent, actionGroup.ReceiveCallback));
 			}
 		}
 	}

@@ -151,13 +151,13 @@ public const float SUPPLIED_RES_LABEL_UPDATE_DURATION = 1.0f;
 
 		public void AnimateResources(Action onFinished, Transform parent)
 		{
-			AsyncActionGroup ass = ServiceLocator.Get<IScheduler>().CreateAsyncActionGroup();
-			ass.Init(onFinished);
+			AsyncActionGroup actionGroup = ServiceLocator.Get<IScheduler>().CreateAsyncActionGroup();
+			actionGroup.Init(onFinished);
 
-			ass.Add(() => API.UIUpdates.UpdateMapHUD(true, ass.ReceiveCallback));
+			actionGroup.Add(() => API.UIUpdates.UpdateMapHUD(true, actionGroup.ReceiveCallback));
 			// The price is flown from the buy button with a null parent.
-			ass.Add(() => API.Animation.FlyResourceTo(_price, BuyButton.transform.position, 
-								null, ass.ReceiveCallback));
+			actionGroup.Add(() => API.Animation.FlyResourceTo(_price, BuyButton.transform.position, 
+								null, actionGroup.ReceiveCallback));
 
 			// Iterate over resource containers and perform any necessary tween-in animations on
 			// the individual components. Don't do this, however, on already-active resources,
@@ -169,17 +169,17 @@ public const float SUPPLIED_RES_LABEL_UPDATE_DURATION = 1.0f;
 					// This copy keeps the flown amount, because the tween below runs the container
 					// down to 0.
 					Resource res = new Resource(container.Resource);
-					ass.Add(() => API.Animation.FlyResourceFrom(res, SuppliedResources.transform.position,
-											null, ass.ReceiveCallback));
+					actionGroup.Add(() => API.Animation.FlyResourceFrom(res, SuppliedResources.transform.position,
+											null, actionGroup.ReceiveCallback));
 					// The tween and the flight each count as one action in the group.
 					void doTween() {
-						container.TweenTo(0, SUPPLIED_RES_LABEL_UPDATE_DURATION, ass.ReceiveCallback);
+						container.TweenTo(0, SUPPLIED_RES_LABEL_UPDATE_DURATION, actionGroup.ReceiveCallback);
 					}
-					ass.Add(doTween);
+					actionGroup.Add(doTween);
 				}
 			}
 
-			ass.Play();
+			actionGroup.Play();
 		}
 	}
 }

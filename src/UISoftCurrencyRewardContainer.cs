@@ -21,8 +21,8 @@ namespace DorlaRia
 
             for (int i = 0; i < rewards.Count; i++) {
                 List<Resource> reward = rewards[i];
-                var softReward = reward.Where(r => r.type == ResourceType.HardCurrency).ToList();
-                CurrencyList[i].Setup(softReward, null);
+                var hardCurrencyReward = reward.Where(r => r.type == ResourceType.HardCurrency).ToList();
+                CurrencyList[i].Setup(hardCurrencyReward, null);
                 CurrencyList[i].gameObject.SetActive(true);
                 // Scaling is reset to one when not requested, because slots are reused across
                 // calls and could keep an earlier doubled scale.

@@ -183,7 +183,7 @@ namespace DorlaRia
         [Pure]
         public Option<NodeModel> GetNextNode(NodeModel currentNode)
         {
-            Option<NodeModel> nextNode1;
+            Option<NodeModel> nextNode;
             var areaModel = GetAreaModel(currentNode.AreaID);
             if (!areaModel.HasValue)
             {
@@ -192,11 +192,11 @@ namespace DorlaRia
             else
             {
                 var val = areaModel.Value;
-                nextNode1 = val.Nodes.Get(currentNode.BranchName, currentNode.Index + 1);
+                nextNode = val.Nodes.Get(currentNode.BranchName, currentNode.Index + 1);
             }
 
-            if (nextNode1.HasValue)
-                return nextNode1;
+            if (nextNode.HasValue)
+                return nextNode;
 
             if (currentNode.NodeConfig.Type == MapNodeType.Monument)
             {

@@ -99,9 +99,9 @@ namespace Versioning
             TextAsset versionAsset = Resources.Load<TextAsset>(VERSION_FILE_NAME);
 
             try {
-                Version loadedManuallConfigVersion = GetVersionFromString(versionAsset.text);
-                UpdateDeviceBundleVersionInEditor(loadedManuallConfigVersion);
-                return loadedManuallConfigVersion;
+                Version loadedVersion = GetVersionFromString(versionAsset.text);
+                UpdateDeviceBundleVersionInEditor(loadedVersion);
+                return loadedVersion;
             }
             catch (Exception e) {
                 if(e is ArgumentException || e is NullReferenceException) {
