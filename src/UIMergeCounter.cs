@@ -148,7 +148,7 @@ namespace DorlaRia
             foreach(var jelly in jellies)
             {
                 _touchedPieceCount += 1;
-                _touchedJellySize += (int)jelly.Size;
+                _touchedJellySize += jelly.Size;
             }
         }
 
