@@ -294,17 +294,15 @@ namespace DorlaRia {
         }
 
         private static void AddBoostStats (LevelPlayStats levelPlayStats, Dictionary<string, object> data) {
-            int count = 0;
+            int count;
             // When a boost type was never used, TryGetValue leaves 0, so all three keys are always
             // present.
             levelPlayStats.BoostsUsed.TryGetValue (BoostType.Grow, out count);
             data.Add ("b1_use", count);
 
-            count = 0;
             levelPlayStats.BoostsUsed.TryGetValue (BoostType.Meteor, out count);
             data.Add ("b2_use", count);
 
-            count = 0;
             levelPlayStats.BoostsUsed.TryGetValue (BoostType.Swap, out count);
             data.Add ("b3_use", count);
         }

@@ -67,8 +67,7 @@ namespace DorlaRia
                     iconName = ResourceLocator.COLOR_BOOST + "_large";
                     break;
             }
-            var sprite = ResourceLocator.GetSpriteForName(iconName, ResourceLocator.GetFolderPathFor(type));
-            return sprite;
+            return ResourceLocator.GetSpriteForName(iconName, ResourceLocator.GetFolderPathFor(type));
         }
     }
 }

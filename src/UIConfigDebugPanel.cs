@@ -36,8 +36,7 @@ namespace DorlaRia
 			// With bundled configs forced, AB tests do not apply, so no pinning dropdowns are
 			// built.
 			bool forceBundles = ServiceLocator.Get<ISettingsService>().IsEnabled(SettingsService.PPREFS_KEY_FORCE_BUNDLED_CONFIGS);
-			bool isInteractible = true;
-			ForceBundlesToggle.interactable = isInteractible;
+			ForceBundlesToggle.interactable = true;
 			ForceBundlesToggle.isOn = forceBundles;
 			ConfigVersion.text = string.Format("Configs v.: {0}", ConfigService.ConfigVersion.ToString());
 

@@ -27,8 +27,7 @@ namespace DorlaRia
 
         public void FindNamedObject(string name, System.Action<GameObject> callback)
         {
-            GameObject go = null;
-            go = GameObject.Find(name);
+            GameObject go = GameObject.Find(name);
             if (go == null) {
                 StartCoroutine(LoadUIScene(name, callback));
             } else {

@@ -84,8 +84,7 @@ public class WaterGenerator : BaseBehavior {
     }
 
     Mesh GetMesh() {
-        var mesh = new Mesh();
-        return mesh;
+        return new Mesh();
     }
 
     // Update is called once per frame

@@ -371,7 +371,7 @@ namespace DorlaRia
         [Pure]
         public Option<NodeModel> TryGetClosestLevelForTypeWithLowestTier(NodeModel startNode, ResourceType resourceType, bool allAreas = false)
         {
-            List<AreaModel> areas = null;
+            List<AreaModel> areas;
             if (allAreas)
             {
                 areas = GetAllUnlockedAreas();
