@@ -51,7 +51,7 @@ namespace DorlaRia
         {
             base.Show(param, onShow);
             Setup();
-            //This must be done in a editor-agnostic fashion. Because of WIN-1124, these must be reactivated on entering the UI or they won't show up in legacy mode.
+            //This must be done in a editor-agnostic fashion. These must be reactivated on entering the UI or they won't show up in legacy mode.
             if (!ExceptionReporter.gameObject.activeSelf) {
                 ExceptionReporter.gameObject.SetActive(true);
             }
