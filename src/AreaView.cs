@@ -54,8 +54,6 @@ namespace DorlaRia
 
 		Object _cachedPrefab;
 
-		bool _resetting;
-
 		Object CachedPrefab
 		{
 			get
@@ -92,7 +90,6 @@ namespace DorlaRia
 			var tempBuildingPosition = BuildingContainer.transform.position;
 			NodeContainer.transform.position = Vector3.zero;
 			BuildingContainer.transform.position = Vector3.zero;
-			_resetting = forceReset;
 			foreach (NodeModel node in areaModel.Nodes)
 			{
 				// Unavailable nodes are skipped, except monuments, which are always built so they
@@ -103,11 +100,10 @@ namespace DorlaRia
 					// Boost nodes are built only while the Boosts feature is enabled.
 					if (node.NodeConfig.Type != MapNodeType.Boost || ServiceLocator.Get<IConfigService>().IsFeatureEnabled(Feature.Boosts))
 					{
-						CreateNodeButton(node);
+						CreateNodeButton(node, forceReset);
 					}
 				}
 			}
-			_resetting = false;
 			BuildingContainer.transform.position = tempBuildingPosition;
 			NodeContainer.transform.position = tempNodePosition;
 		}
@@ -147,7 +143,7 @@ namespace DorlaRia
 		}
 
 		// Button Instantiation
-		Transform CreateNodeButton(NodeModel node)
+		Transform CreateNodeButton(NodeModel node, bool forceReset)
 		{
 			MapNodeMonitor monitor = MonoSingletons.Get<MapNodeMonitor>();
 
@@ -155,7 +151,7 @@ namespace DorlaRia
 
 			MapNodePrefabScript nodeGO;
 
-			if (existingNode.HasValue && !_resetting)
+			if (existingNode.HasValue && !forceReset)
 			{
 				nodeGO = existingNode.Value;
 			}

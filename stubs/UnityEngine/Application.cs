@@ -119,9 +119,6 @@ namespace UnityEngine
 	{
 		public static string deviceName { get { return "DorlaRia host"; } }
 		// This machine stands for the device: its name, hashed, stays the same from run to run.
-		public static string deviceUniqueIdentifier
-		{
-			get { return Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant(); }
-		}
+		public static string deviceUniqueIdentifier { get; } = Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant();
 	}
 }
