@@ -114,8 +114,7 @@ namespace DorlaRia
 
         /// <summary>
         /// Entries for the same step merge into one. For example, step 3 with [A] and [B, C]
-        /// becomes [A, B, C]. The first entry object is modified, so its DefinedDrops array is
-        /// replaced in the source config too.
+        /// becomes [A, B, C]. The merged entry is a new object, so the source config is left as it is.
         /// </summary>
         private void SetupDefinedDrops(DropsDefinitionConfig config)
         {
@@ -129,7 +128,7 @@ namespace DorlaRia
                     if (_definedDropByStep.ContainsKey(drop.step))
                     {
                         DefinedDropConfig existingDefinedDrop = _definedDropByStep[drop.step];
-                        existingDefinedDrop.DefinedDrops = existingDefinedDrop.DefinedDrops.Concat(drop.DefinedDrops).ToArray();
+                        _definedDropByStep[drop.step] = new DefinedDropConfig { step = drop.step, DefinedDrops = existingDefinedDrop.DefinedDrops.Concat(drop.DefinedDrops).ToArray() };
                     }
                     else
                     {

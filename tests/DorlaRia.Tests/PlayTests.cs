@@ -497,5 +497,22 @@ namespace DorlaRia.Tests
 			Assert.Contains(Game.Log, line => line.StartsWith("Log Tracking round_end") && line.Contains("churn=Rule_Set_Normal") && line.Contains("definition=Level_W1_003_T1"));
 			Game.AssertNoException();
 		}
+
+		[Fact]
+		public void DropsDefinedTwiceForOneStepJoinOnceHoweverOftenTheLevelIsPrepared()
+		{
+			Game.Start(SceneState.Initial);
+			LevelConfig level = ServiceLocator.Get<IConfigService>().LoadLevelForDefinition("Level_W1_003_T1").Value;
+			// level 3 drops its own jellies on step 3; a second entry for that step adds as many again
+			DefinedDropConfig stepThree = level.DropsDefinitionConfig.DefinedDrops[0];
+			int count = stepThree.DefinedDrops.Length;
+			level.DropsDefinitionConfig.DefinedDrops = new[] { stepThree, new DefinedDropConfig { step = 3, DefinedDrops = stepThree.DefinedDrops } };
+			ISpawnerService spawner = ServiceLocator.Get<ISpawnerService>();
+
+			// prepared again, as for a replay
+			spawner.Configure(level, 20, 5, 5);
+			spawner.Configure(level, 20, 5, 5);
+			Assert.Equal(2 * count, spawner.TryGetDefinedDropForStep(3).DefinedDrops.Length);
+		}
 	}
 }
