@@ -129,8 +129,8 @@ namespace DorlaRia
         {
             if (config.Node != null)
             {
-                FindIconFor(config.Node);
                 this.Illustration.gameObject.SetActive(true);
+                FindIconFor(config.Node);
             }
             else
             {

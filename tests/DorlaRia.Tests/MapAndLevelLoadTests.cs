@@ -55,6 +55,8 @@ namespace DorlaRia.Tests
 			Game.Run("frames 1");
 			UIInfoPopupRoot popup = ((InfoPopupUIView)ServiceLocator.Get<ISceneLoadService>().Peek().View).InfoPopupRoot;
 			Assert.Equal(LocalizationHelper.UnlockedByLevel(1), popup.InfoText.text);
+			// the building has no icon: no illustration shows
+			Assert.False(popup.Illustration.gameObject.activeSelf);
 			Assert.Equal("Factory_0001", ServiceLocator.Get<IMapService>().SelectedNode.BranchName);
 		}
 
