@@ -12,14 +12,14 @@ namespace DorlaRia
 		public UIElement UiElement;
 		public string TriggerView;
 
-		public TutorialUIElementModifierConfig() : base(ModifierType.Tutorial)
+		public TutorialUIElementModifierConfig() : base(ModifierType.TutorialUIElement)
 		{
 			TypeLocked = true;
 			DisplayName = null;
 			UiElement = UIElement.None;
 		}
 
-		public TutorialUIElementModifierConfig(UIElement uiElement, string triggerView) : base(ModifierType.Tutorial)
+		public TutorialUIElementModifierConfig(UIElement uiElement, string triggerView) : base(ModifierType.TutorialUIElement)
 		{
 			TypeLocked = true;
 			DisplayName = null;
