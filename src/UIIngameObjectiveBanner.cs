@@ -54,8 +54,8 @@ namespace DorlaRia
             SetupMovesText(moves);
             SetupTierMultiplierText(tierMultiplier);
 
-            MyAnimator.SetTrigger("Enter");
             gameObject.SetActive(true);
+            MyAnimator.SetTrigger("Enter");
         }
 
         void ToggleButton(bool state)
