@@ -339,7 +339,7 @@ namespace DorlaRia
         /// With pushFirst, the top view is held above the new one. Once the push completes, it is
         /// pushed back and then popped by the queued callback, revealing the new view.
         /// onReplaceFinish runs after that pop. Without pushFirst, the current view hides first and
-        /// the push follows.
+        /// the push follows; onReplaceFinish runs once that push completes.
         /// </summary>
         public void ReplaceTopWith
         (string name, object param, bool pushFirst = true,
@@ -354,7 +354,7 @@ namespace DorlaRia
             }
             else
             {
-                PopThenPush(name, param, destroyPoppedView);
+                PopThenPush(name, param, destroyPoppedView, onReplaceFinish);
             }
         }
 
@@ -443,7 +443,7 @@ namespace DorlaRia
             _sceneCache.Cleanup();
         }
 
-        private void PopThenPush(string name, object param, bool destroyPoppedView = false)
+        private void PopThenPush(string name, object param, bool destroyPoppedView = false, Action onPushComplete = null)
         {
             IsPopping = true;
             SceneState currentState = _sceneStack.Pop();
@@ -452,7 +452,7 @@ namespace DorlaRia
             {
                 DeActivateState(currentState);
                 IsPopping = false;
-                Push(name, param);
+                Push(name, param, onPushComplete);
                 if (destroyPoppedView)
                 {
                     UnityEngine.Object.Destroy(currentState.View.gameObject);
